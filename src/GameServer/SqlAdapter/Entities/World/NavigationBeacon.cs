@@ -1,0 +1,7 @@
+namespace SqlAdapter
+{
+	public class NavigationBeacon : BaseInstanceSpaceObject
+	{
+		public int ViewType;
+	}
+}

@@ -1,0 +1,11 @@
+namespace SqlAdapter
+{
+    public class MissionTree
+    {
+
+    }
+
+    public class MissionNode
+    {
+    }
+}

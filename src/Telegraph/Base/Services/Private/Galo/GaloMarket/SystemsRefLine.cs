@@ -1,0 +1,5 @@
+public class SystemsRefLine
+{
+    public int SystemA;
+    public int SystemB;
+}
