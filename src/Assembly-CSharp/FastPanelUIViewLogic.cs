@@ -421,7 +421,7 @@ internal class FastPanelUIViewLogic : BaseUIViewLogic
         TargetUI.CurrentSelectedTargetNumber = 0;
         ViewGlobalController.FunctionPanelView.NeedUpdate = true;
         TargetUI.NeedUpdateTarget = true;
-        TargetPointersController.UpdatePointers();
+        TargetPointersController.UpdatePointers(null);
     }
 
     private static void OpenOverviewFunction()

@@ -255,5 +255,6 @@ namespace SqlAdapter
         Analysis = 0,
         Targeting = 1,
         Ready = 2,
+        NoTarget = 3,
     }
 }

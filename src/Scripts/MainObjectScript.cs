@@ -1419,7 +1419,7 @@ public class MainObjectScript : MonoBehaviour
         {
             var thisObject = Instantiate(GetPrefabForWreck(objectsForCreate[i].ViewType));
             thisObject.transform.parent = _shipsForSpace.transform;
-            thisObject.transform.position = new Vector3(objectsForCreate[i].X, objectsForCreate[i].Y, 5);
+            thisObject.transform.position = new Vector3((float)objectsForCreate[i].X, (float)objectsForCreate[i].Y, 5);
             thisObject.transform.rotation = Quaternion.AngleAxis((float)objectsForCreate[i].Rotate, Vector3.forward);
             thisObject.name = "#wreck_#" + objectsForCreate[i].Id;
 
@@ -1452,7 +1452,7 @@ public class MainObjectScript : MonoBehaviour
         {
             var thisObject = Instantiate(GetPrefabForAsteroid(objectsForCreate[i].ViewType));
             thisObject.transform.parent = _shipsForSpace.transform;
-            thisObject.transform.position = new Vector3(objectsForCreate[i].X, objectsForCreate[i].Y, 5);
+            thisObject.transform.position = new Vector3((float)objectsForCreate[i].X, (float)objectsForCreate[i].Y, 5);
             thisObject.name = (objectsForCreate[i].IsPartOfAsteroid ? "#partofasteroid_#" : "#asteroid_#") + objectsForCreate[i].Id;
 
             var script = thisObject.GetComponent<AsteroidLogic>();
@@ -1535,7 +1535,7 @@ public class MainObjectScript : MonoBehaviour
         {
             var thisObject = Instantiate(_containerPrefab);
             thisObject.transform.parent = _shipsForSpace.transform;
-            thisObject.transform.position = new Vector3(objectsForCreate[i].X, objectsForCreate[i].Y, 5);
+            thisObject.transform.position = new Vector3((float)objectsForCreate[i].X, (float)objectsForCreate[i].Y, 5);
             thisObject.name = "#container_#" + objectsForCreate[i].Id;
 
             var script = thisObject.GetComponent<ContainerLogic>();

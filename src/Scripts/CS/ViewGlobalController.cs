@@ -1000,6 +1000,7 @@ public class ViewGlobalController : MonoBehaviour
           } 
           else
           {
+              UndockCheckUIViewLogic.UndockCheckList = lList;
               UndockCheckView.NeedUpdate = true;
               CloseCurrentAndOpenNewUI(CurrentView, UndockCheckView);
               fastUI.IsActive = true;

@@ -1102,7 +1102,7 @@ namespace SqlAdapter
         /// </summary>
         public static int GetCurrentCPU(List<ShipEquipment> shipEquipment)
         {
-            return shipEquipment.Where(item => item.Item != null).Sum(item => item.Item.ItemEquipment.PowerGrid);
+            return shipEquipment.Where(item => item.Item != null).Sum(item => item.Item.ItemEquipment.CPU);
         }
 
         /// <summary>

@@ -44,7 +44,7 @@ public class FileService
         {
             try
             {
-                File.WriteAllText(Application.persistentDataPath + "\\" + _fileName, json);
+                File.WriteAllText(Path.Combine(Application.persistentDataPath, _fileName), json);
             }
             catch (Exception e)
             {
@@ -56,7 +56,7 @@ public class FileService
     public StarSystem LoadSystemsData2()
     {
         StarSystem store = new StarSystem();
-        string json = File.ReadAllText(Application.persistentDataPath + "\\" + _fileName);
+        string json = File.ReadAllText(Path.Combine(Application.persistentDataPath, _fileName));
         if (json.Contains('�'))
         {
             json = json.Replace("�", string.Empty);
@@ -69,14 +69,14 @@ public class FileService
     {
         try
         {
-            File.Copy(Application.persistentDataPath + "\\" + _fileName, Application.persistentDataPath + "\\" + _fileName.Replace(".json", "BackUp.json"));
+            File.Copy(Path.Combine(Application.persistentDataPath, _fileName), Path.Combine(Application.persistentDataPath, _fileName.Replace(".json", "BackUp.json")));
         }
         catch
         {
             try
             {
-                File.Delete(Application.persistentDataPath + "\\" + _fileName.Replace(".json", "BackUp.json"));
-                File.Copy(Application.persistentDataPath + "\\" + _fileName, Application.persistentDataPath + "\\" + _fileName.Replace(".json", "BackUp.json"));
+                File.Delete(Path.Combine(Application.persistentDataPath, _fileName.Replace(".json", "BackUp.json")));
+                File.Copy(Path.Combine(Application.persistentDataPath, _fileName), Path.Combine(Application.persistentDataPath, _fileName.Replace(".json", "BackUp.json")));
             }
             catch (Exception e)
             {
@@ -96,7 +96,7 @@ public class FileService
     {
         _fileName = "UserSettingsData.json";
         UserSettings store = new UserSettings();
-        string json = File.ReadAllText(Application.persistentDataPath + "\\" + _fileName);
+        string json = File.ReadAllText(Path.Combine(Application.persistentDataPath, _fileName));
         if (json.Contains('�'))
         {
             json = json.Replace("�", string.Empty);
@@ -165,7 +165,7 @@ public class FileService
         TextReader textReader = null;
         try
         {
-            var fileStream = File.Open(Application.persistentDataPath + "\\" + _fileName, FileMode.Open);
+            var fileStream = File.Open(Path.Combine(Application.persistentDataPath, _fileName), FileMode.Open);
             textReader = new StreamReader(fileStream);
             var xSerializer = new System.Xml.Serialization.XmlSerializer(typeof(List<string>));
             var xmlSettings = new System.Xml.XmlReaderSettings
@@ -190,7 +190,7 @@ public class FileService
         TextWriter textWriter = null;
         try
         {
-            var fileStream = File.Create(Application.persistentDataPath + "\\" + _fileName);
+            var fileStream = File.Create(Path.Combine(Application.persistentDataPath, _fileName));
             textWriter = new StreamWriter(fileStream);
             var xSerializer = new System.Xml.Serialization.XmlSerializer(typeof(List<string>));
             xSerializer.Serialize(textWriter, data);

@@ -494,7 +494,7 @@ public class MainPlayerController : MonoBehaviour
 
                         MainDataModel.CurrentStation = MainDataModel.Stations[0];
 
-                        SetNewCurrentPosition(new Vector2(MainDataModel.Stations[0].X, MainDataModel.Stations[0].Y));
+                        SetNewCurrentPosition(new Vector2((float)MainDataModel.Stations[0].X, (float)MainDataModel.Stations[0].Y));
                     }
                 }
 

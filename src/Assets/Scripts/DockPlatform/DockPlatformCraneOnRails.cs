@@ -3,7 +3,7 @@ using UnityEngine;
 public class СargoСraneOnRails : MonoBehaviour
 {
     [SerializeField] private bool _isLeftPosition;
-    private Random _random = new Random();
+    private System.Random _random = new System.Random();
     private bool _moving;
 
     private const float ALLMOVING_RANGE = 5.177f;

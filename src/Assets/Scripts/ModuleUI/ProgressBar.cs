@@ -48,7 +48,7 @@ public class ProgressBar : MonoBehaviour
         LabelValue.enabled = newActive;
     }
 
-    public void SetNewValue(double maxValue, double currentValue, bool printDelta, bool printOnlyCurrentValue, string titleName = "")
+    public void SetNewValue(double maxValue, double currentValue, bool printDelta = false, bool printOnlyCurrentValue = false, string titleName = "")
     {
         SetNewValueText((float)maxValue, (float)currentValue, printDelta, printOnlyCurrentValue, titleName);
     }

@@ -416,7 +416,7 @@ class ItemListViewUIViewLogic : BaseUIViewLogic
                 }
             }
 
-            _infoText.text = TextHelper.GetInfoTextByItem(itemFromStatic);
+            _infoText.text = TextHelper.GetInfoTextByItem(itemFromStatic, false);
         }
         else
         {
@@ -448,7 +448,7 @@ class ItemListViewUIViewLogic : BaseUIViewLogic
                 }
                 else
                 {
-                    ViewGlobalController.ItemCountView.InitInfoPanel(SendItemFromCargoToStorage,
+                    ((ItemCountPanelUI)ViewGlobalController.ItemCountView).InitInfoPanel(SendItemFromCargoToStorage,
                         MainDataModel.CurrentCargo[_currentSelectedItem], ItemCountPanelUI.CountPanelState.Default);
                     ViewGlobalController.ItemCountView.SetActive(true);
                 }
@@ -466,7 +466,7 @@ class ItemListViewUIViewLogic : BaseUIViewLogic
                     {
                         itemSendForCount.Count = (int) _emptyForCountOfItem;
                     }
-                    ViewGlobalController.ItemCountView.InitInfoPanel(SendItemFromWreckToCargo,
+                    ((ItemCountPanelUI)ViewGlobalController.ItemCountView).InitInfoPanel(SendItemFromWreckToCargo,
                         itemSendForCount, ItemCountPanelUI.CountPanelState.Default);
                     ViewGlobalController.ItemCountView.SetActive(true);
                 }
@@ -486,7 +486,7 @@ class ItemListViewUIViewLogic : BaseUIViewLogic
                     {
                         itemSendForCount.Count = (int) _emptyForCountOfItem;
                     }
-                    ViewGlobalController.ItemCountView.InitInfoPanel(SendItemFromContainerToCargo, itemSendForCount,
+                    ((ItemCountPanelUI)ViewGlobalController.ItemCountView).InitInfoPanel(SendItemFromContainerToCargo, itemSendForCount,
                         ItemCountPanelUI.CountPanelState.Default);
                     ViewGlobalController.ItemCountView.SetActive(true);
                 }
@@ -522,7 +522,7 @@ class ItemListViewUIViewLogic : BaseUIViewLogic
             }
             else
             {
-                ViewGlobalController.ItemCountView.InitInfoPanel(SendItemFromCargoToSpace,
+                ((ItemCountPanelUI)ViewGlobalController.ItemCountView).InitInfoPanel(SendItemFromCargoToSpace,
                     MainDataModel.CurrentCargo[_currentSelectedItem], ItemCountPanelUI.CountPanelState.Default);
                 ViewGlobalController.ItemCountView.SetActive(true);
             }
@@ -540,17 +540,17 @@ class ItemListViewUIViewLogic : BaseUIViewLogic
     {
         if (ViewState == ItemListViewState.CargoView)
         {
-            ViewGlobalController.InfoPanelView.InitInfoPanel(InfoPanelType.Item,
+            ((InfoPanelUI)ViewGlobalController.InfoPanelView).InitInfoPanel(InfoPanelType.Item,
                 MainDataModel.CurrentCargo[_currentSelectedItem].ItemName);
         }
         else if (ViewState == ItemListViewState.WreckView)
         {
-            ViewGlobalController.InfoPanelView.InitInfoPanel(InfoPanelType.Item,
+            ((InfoPanelUI)ViewGlobalController.InfoPanelView).InitInfoPanel(InfoPanelType.Item,
                 MainDataModel.CurrentSelectedForLootWreck.ItemsForLoot[_currentSelectedItem].ItemName);
         }
         else if (ViewState == ItemListViewState.ContainerView)
         {
-            ViewGlobalController.InfoPanelView.InitInfoPanel(InfoPanelType.Item,
+            ((InfoPanelUI)ViewGlobalController.InfoPanelView).InitInfoPanel(InfoPanelType.Item,
                 MainDataModel.CurrentSelectedForLootContainer.ItemsForLoot[_currentSelectedItem].ItemName);
         }
         ViewGlobalController.InfoPanelView.SetActive(true);

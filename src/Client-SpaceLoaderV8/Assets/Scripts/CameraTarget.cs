@@ -11,7 +11,7 @@ public class CameraTarget : MonoBehaviour
             CurrentCameraTarget = MainObjectScript.PlayerShipGO;
         }
 
-        if (CurrentCameraTarget != null && MainController.MapState == MapStateType.SpaceView)
+        if (CurrentCameraTarget != null && MainController.MapState == MapStateEnum.Empty)
         {
             if(MainController.GameState == GameStateEnum.GameOnSpace || MainController.GameState == GameStateEnum.SelfDestruct)
             MainObjectScript.MainCamera.transform.position = new Vector3(CurrentCameraTarget.transform.position.x, CurrentCameraTarget.transform.position.y - MainObjectScript.MainCamera.orthographicSize*0.25f, -15);

@@ -1083,8 +1083,8 @@ namespace netAPP
         private class message
         {
             public CommandEnum cmd;
-            public Object data;
-            public message(CommandEnum cmd, Object data)
+            public object data;
+            public message(CommandEnum cmd, object data)
             {
                 this.cmd = cmd;
                 this.data = data;

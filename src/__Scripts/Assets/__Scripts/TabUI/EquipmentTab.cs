@@ -605,7 +605,7 @@ internal class EquipmentTab : TabUI
                     }
                 }
 
-                ViewGlobalController.SelectItemView.InitPanel(
+                ((SelectItemListUI)ViewGlobalController.SelectItemView).InitPanel(
                     (item) => EquipItem(item),
                     _currentItemList,
                     string.Format("Выбор оборудования для установки {0}", IsShipCalculator ? "из списка." : "со склада."),
@@ -629,7 +629,7 @@ internal class EquipmentTab : TabUI
             }
             _shipSelecting = true;
 
-            ViewGlobalController.SelectItemView.InitPanel(
+            ((SelectItemListUI)ViewGlobalController.SelectItemView).InitPanel(
                 (item) => EquipItem(item),
                 _currentItemList,
                 string.Format("Выбор корпуса корабля из списка."),
@@ -800,7 +800,7 @@ internal class EquipmentTab : TabUI
         _currentItemList = MainDataModel.CurrentStationStorage.Where((st) => st.ItemName != null &&
             StaticValues.EquipmentStatic.FirstOrDefault((equipment) => equipment.Name == st.ItemName) != null && StaticValues.ItemToSlotIsOk(StaticValues.EquipmentStatic.FirstOrDefault((equipment) => equipment.Name == st.ItemName).ItemEquipment.Size, _selectedSlotSize, StaticValues.EquipmentStatic.FirstOrDefault((equipment) => equipment.Name == st.ItemName).Group, _selectedSlotType)).ToList();
 
-        ViewGlobalController.SelectItemView.InitPanel(
+        ((SelectItemListUI)ViewGlobalController.SelectItemView).InitPanel(
             (item) => EquipItem(item),
             _currentItemList,
             string.Format("Выбор оборудования для установки {0}", IsShipCalculator ? "из списка." : "со склада."),
@@ -824,7 +824,7 @@ internal class EquipmentTab : TabUI
     {
         if (_itemSlotList[index].Equipment != null)
         {
-            ViewGlobalController.InfoPanelView.InitInfoPanel(InfoPanelType.Item, _itemSlotList[index].Equipment.ItemName);
+            ((InfoPanelUI)ViewGlobalController.InfoPanelView).InitInfoPanel(InfoPanelType.Item, _itemSlotList[index].Equipment.ItemName);
             ViewGlobalController.InfoPanelView.SetActive(true);
         }
     }
@@ -833,21 +833,21 @@ internal class EquipmentTab : TabUI
     {
         if (_itemSelecting)
         {
-            ViewGlobalController.InfoPanelView.InitInfoPanel(InfoPanelType.Item, _currentItemList[_currentSelectedItem].ItemName);
+            ((InfoPanelUI)ViewGlobalController.InfoPanelView).InitInfoPanel(InfoPanelType.Item, _currentItemList[_currentSelectedItem].ItemName);
         }
         else if (_shipSelecting)
         {
-            ViewGlobalController.InfoPanelView.InitInfoPanel(InfoPanelType.Ship, _currentItemList[_currentSelectedItem].ItemName);
+            ((InfoPanelUI)ViewGlobalController.InfoPanelView).InitInfoPanel(InfoPanelType.Ship, _currentItemList[_currentSelectedItem].ItemName);
         }
         else
         {
             if (_currentSelectedSlotId != 0)
             {
-                ViewGlobalController.InfoPanelView.InitInfoPanel(InfoPanelType.Item, _itemSlotList[_currentSelectedSlotId - 1].Equipment.ItemName);
+                ((InfoPanelUI)ViewGlobalController.InfoPanelView).InitInfoPanel(InfoPanelType.Item, _itemSlotList[_currentSelectedSlotId - 1].Equipment.ItemName);
             }
             else if (_currentSelectedSlotId == 0)
             {
-                ViewGlobalController.InfoPanelView.InitInfoPanel(InfoPanelType.Ship, _shipType);
+                ((InfoPanelUI)ViewGlobalController.InfoPanelView).InitInfoPanel(InfoPanelType.Ship, _shipType);
             }
         }
         ViewGlobalController.InfoPanelView.SetActive(true);

@@ -270,8 +270,8 @@ internal class SchemesTab : TabUI
         {
             var itemsForSend = MainDataModel.CurrentStationStorage.Where(
                     st => st.ItemName != null && StaticValues.SchemesStatic.FirstOrDefault(sk => sk.Name == st.ItemName) != null).ToList();
-            ViewGlobalController.SelectItemView.InitPanel(SendLoadBookOrScheme, itemsForSend, "Выбор чертежа для загрузки со склада.",
-                "Загрузка чертежа", SpriteTypeEnum.Equipment, "Чертежей");
+            ((SelectItemListUI)ViewGlobalController.SelectItemView).InitPanel(SendLoadBookOrScheme, itemsForSend, "Выбор чертежа для загрузки со склада.",
+                "Загрузка чертежа", SpriteTypeEnum.Equipment, "Чертежей", false);
             ViewGlobalController.SelectItemView.SetActive(true);
         }
         catch (Exception ex)
@@ -287,7 +287,7 @@ internal class SchemesTab : TabUI
     {
         if (_currentSelectedScheme != null)
         {
-            ViewGlobalController.InfoPanelView.InitInfoPanel(InfoPanelType.Item, _currentSelectedScheme.ProductionResultName);
+            ((InfoPanelUI)ViewGlobalController.InfoPanelView).InitInfoPanel(InfoPanelType.Item, _currentSelectedScheme.ProductionResultName);
         }
     }
 

@@ -513,7 +513,7 @@ internal class ItemsListTab : TabUI
             }
             else
             {
-                ViewGlobalController.ItemCountView.InitInfoPanel(this.SendItemFromCargoToStorage, MainDataModel.CurrentCargo[this._currentSelectedItem], ItemCountPanelUI.CountPanelState.Default);
+                ((ItemCountPanelUI)ViewGlobalController.ItemCountView).InitInfoPanel(this.SendItemFromCargoToStorage, MainDataModel.CurrentCargo[this._currentSelectedItem], ItemCountPanelUI.CountPanelState.Default);
                 ViewGlobalController.ItemCountView.SetActive(true);
             }
         }
@@ -525,7 +525,7 @@ internal class ItemsListTab : TabUI
             }
             else
             {
-                ViewGlobalController.ItemCountView.InitInfoPanel(this.SendItemFromCargoToSpace, MainDataModel.CurrentCargo[this._currentSelectedItem], ItemCountPanelUI.CountPanelState.Default);
+                ((ItemCountPanelUI)ViewGlobalController.ItemCountView).InitInfoPanel(this.SendItemFromCargoToSpace, MainDataModel.CurrentCargo[this._currentSelectedItem], ItemCountPanelUI.CountPanelState.Default);
                 ViewGlobalController.ItemCountView.SetActive(true);
             }
         }
@@ -554,7 +554,7 @@ internal class ItemsListTab : TabUI
             item.Count = (int)(this._emptyForCountOfItem / staticItem.Volume);
         }
 
-        ViewGlobalController.ItemCountView.InitInfoPanel(this.SendItemFromStorageToCargo, item, ItemCountPanelUI.CountPanelState.Default);
+        ((ItemCountPanelUI)ViewGlobalController.ItemCountView).InitInfoPanel(this.SendItemFromStorageToCargo, item, ItemCountPanelUI.CountPanelState.Default);
         ViewGlobalController.ItemCountView.SetActive(true);
     }
 
@@ -564,7 +564,7 @@ internal class ItemsListTab : TabUI
     public void RefineOre()
     {
         this.HideButtonsAndLabels();
-        ViewGlobalController.ItemCountView.InitInfoPanel(this.RefineOreAndResultToStorage, this.ItemList[this._currentSelectedItem], ItemCountPanelUI.CountPanelState.RefineOre);
+        ((ItemCountPanelUI)ViewGlobalController.ItemCountView).InitInfoPanel(this.RefineOreAndResultToStorage, this.ItemList[this._currentSelectedItem], ItemCountPanelUI.CountPanelState.RefineOre);
         ViewGlobalController.ItemCountView.SetActive(true);
     }
 
@@ -583,7 +583,7 @@ internal class ItemsListTab : TabUI
     public void ItemToMarket()
     {
         this.HideButtonsAndLabels();
-        ViewGlobalController.ItemCountView.InitMarketPanel(this.SendItemFromStorageToMarket, this.ItemList[this._currentSelectedItem], ItemCountPanelUI.CountPanelState.ToMarket, MainDataModel.Wallet);
+        ((ItemCountPanelUI)ViewGlobalController.ItemCountView).InitMarketPanel(this.SendItemFromStorageToMarket, this.ItemList[this._currentSelectedItem], ItemCountPanelUI.CountPanelState.ToMarket, MainDataModel.Wallet);
         ViewGlobalController.ItemCountView.SetActive(true);
     }
 
@@ -637,7 +637,7 @@ internal class ItemsListTab : TabUI
     /// </summary>
     public void OpenInfoPanel()
     {
-        ViewGlobalController.InfoPanelView.InitInfoPanel(InfoPanelType.Item, this.ItemList[this._currentSelectedItem].ItemName);
+        ((InfoPanelUI)ViewGlobalController.InfoPanelView).InitInfoPanel(InfoPanelType.Item, this.ItemList[this._currentSelectedItem].ItemName);
         ViewGlobalController.InfoPanelView.SetActive(true);
     }
 }

@@ -208,7 +208,7 @@ internal class MarketMyGoodsOrMyOrdersTab : TabUI
     {
         var item = this._itemsForTab[index];
 
-        ((ItemCountPanelUI)ViewGlobalController.ItemCountView).InitMarketPanel(this.SendBuyOrder, item, this._isMyGoodsTabNotMyOrders ? ItemCountPanelUI.CountPanelState.SellOrder : ItemCountPanelUI.CountPanelState.BuyOrder, this._isMyGoodsTabNotMyOrders ? MainDataModel.Wallet : this.GetItemCountForOrder(item.ItemName, MainDataModel.CurrentCharacter.SystemID, MainDataModel.CurrentCharacter.InstanceID));
+        ((ItemCountPanelUI)ViewGlobalController.ItemCountView).InitMarketPanel(this.SendBuyOrder, item, this._isMyGoodsTabNotMyOrders ? ItemCountPanelUI.CountPanelState.FromMarket : ItemCountPanelUI.CountPanelState.FromStorageForOrder, this._isMyGoodsTabNotMyOrders ? MainDataModel.Wallet : this.GetItemCountForOrder(item.ItemName, MainDataModel.CurrentCharacter.SystemID, MainDataModel.CurrentCharacter.InstanceID));
 
         ViewGlobalController.ItemCountView.SetActive(true);
     }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using SqlAdapter;
-using SqlAdapter.DataSource;
 using UnityEngine;
 using UnityEngine.UI;
 using Object = UnityEngine.Object;

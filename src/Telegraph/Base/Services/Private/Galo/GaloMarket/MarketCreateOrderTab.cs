@@ -335,7 +335,7 @@ internal class MarketCreateOrderTab : TabUI
             ItemName = currentItem.Name
         };
 
-        ViewGlobalController.ItemCountView.InitMarketPanel(SendOrderForCreate, newItemOrder, ItemCountPanelUI.CountPanelState.CreateNewOrder, MainDataModel.Wallet);
+        ((ItemCountPanelUI)ViewGlobalController.ItemCountView).InitMarketPanel(SendOrderForCreate, newItemOrder, ItemCountPanelUI.CountPanelState.CreateNewOrder, MainDataModel.Wallet);
         ViewGlobalController.ItemCountView.SetActive(true);
     }
 

@@ -156,7 +156,7 @@ internal class MarketGoodsOrOrdersTab : TabUI
     //кнопка-вопрос
     public void InfoButtonClick()
     {
-        ViewGlobalController.InfoPanelView.InitInfoPanel(InfoPanelType.Item, _currentItem.Name);
+        ((InfoPanelUI)ViewGlobalController.InfoPanelView).InitInfoPanel(InfoPanelType.Item, _currentItem.Name);
         ViewGlobalController.InfoPanelView.SetActive(true);
     }
 
@@ -393,7 +393,7 @@ internal class MarketGoodsOrOrdersTab : TabUI
     {
         Market itemForOrder = _itemsForTab[index];
 
-        ViewGlobalController.ItemCountView.InitMarketPanel(SendBuyOrder, itemForOrder, _isGoodsTabNotOrders ? ItemCountPanelUI.CountPanelState.BuyItemFromMarket : ItemCountPanelUI.CountPanelState.SellItemToMarket, _isGoodsTabNotOrders ? MainDataModel.Wallet : GetItemCountForOrder(itemForOrder.ItemName, MainDataModel.CurrentCharacter.SystemID, MainDataModel.CurrentCharacter.InstanceID));
+        ((ItemCountPanelUI)ViewGlobalController.ItemCountView).InitMarketPanel(SendBuyOrder, itemForOrder, _isGoodsTabNotOrders ? ItemCountPanelUI.CountPanelState.FromMarket : ItemCountPanelUI.CountPanelState.FromStorageForOrder, _isGoodsTabNotOrders ? MainDataModel.Wallet : GetItemCountForOrder(itemForOrder.ItemName, MainDataModel.CurrentCharacter.SystemID, MainDataModel.CurrentCharacter.InstanceID));
         ViewGlobalController.ItemCountView.SetActive(true);
     }
 

@@ -1,0 +1,9 @@
+/// <summary>
+/// Что показывает информационная панель.
+/// </summary>
+internal enum InfoPanelType
+{
+    Item,
+    Ship,
+    Skill
+}

@@ -1,0 +1,11 @@
+/// <summary>
+/// Режим редактора (имя приходит из кнопки интерфейса).
+/// </summary>
+internal enum EditorState
+{
+    MapEditor,
+    MapEditorSystemView,
+    ShipEditorMenu,
+    ShipEditor,
+    ShipCargoEditor
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Вид записи в списке изменений версии.
+/// </summary>
+public enum AboutVersionRecordType
+{
+    Plus,
+    Update,
+    Repair
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Вид окна сообщения.
+/// </summary>
+public enum AlertType
+{
+    AlertOk,
+    AlertYesNo,
+    AlertTextYesCancel
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Отметка окон-диалогов поверх основного интерфейса.
+/// </summary>
+internal interface IAlertUI
+{
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Тексты интерфейса: ключи Resources/Text/UITexts.
+/// </summary>
+internal enum UITextCode
+{
+    TableOfContent
+}

@@ -1,0 +1,11 @@
+/// <summary>
+/// Вид контакта.
+/// </summary>
+public enum ContactType
+{
+    Pilots,
+    MyContacts,
+    Agents,
+    Passengers,
+    EmptyCabin
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Список кораблей.
+/// </summary>
+internal enum ShipListType
+{
+    CurrentUserHangar
+}

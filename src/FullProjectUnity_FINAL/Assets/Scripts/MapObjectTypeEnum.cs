@@ -1,0 +1,8 @@
+/// <summary>
+/// Вид объекта на карте системы.
+/// </summary>
+internal enum MapObjectTypeEnum
+{
+    Planet,
+    PlanetWithStation
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Список сканера (имя приходит из кнопки интерфейса).
+/// </summary>
+internal enum TypeOfScannerList
+{
+    LastScanner,
+    Ships,
+    Asteroids
+}

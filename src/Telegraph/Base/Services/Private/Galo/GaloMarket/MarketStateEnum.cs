@@ -1,0 +1,9 @@
+/// <summary>
+/// Режим каталога: дерево, поиск, найденные предметы.
+/// </summary>
+internal enum MarketStateEnum
+{
+    Hierarchy,
+    Find,
+    FoundedItems
+}

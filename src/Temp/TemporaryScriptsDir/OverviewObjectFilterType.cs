@@ -1,0 +1,13 @@
+/// <summary>
+/// Фильтр списка объектов в обзоре.
+/// </summary>
+public enum OverviewObjectFilterType
+{
+    Ships,
+    StationsAndOtherContstructions,
+    Wrecks,
+    Containers,
+    Asteroids,
+    Drones,
+    RocketsAndDevices
+}
