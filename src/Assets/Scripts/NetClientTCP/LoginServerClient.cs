@@ -194,11 +194,14 @@ namespace netAPP
                 output.Write(BitConverter.GetBytes(StreamWriter.Length), 0, 4);
                 output.Write(StreamWriter, 0, StreamWriter.Length);
                 output.Flush();
-                mtx.ReleaseMutex();
             }
             catch (Exception ex)
             {
                 MainObjectScript.ExceptionForLogString = "Client.send.error:" + ex.ToString();
+            }
+            finally
+            {
+                mtx.ReleaseMutex();
             }
         }
 

@@ -139,11 +139,14 @@ namespace netAPP
                 // Сообщение.
                 output.Write(StreamWriter, 0, StreamWriter.Length);
                 output.Flush();
-                mtx.ReleaseMutex();
             }
             catch (Exception e)
             {
                 MainObjectScript.ExceptionForLogString = "Client.send.error:" + e.ToString();
+            }
+            finally
+            {
+                mtx.ReleaseMutex();
             }
         }
         #endregion
