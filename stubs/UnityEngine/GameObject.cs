@@ -97,16 +97,22 @@ namespace UnityEngine
             return default;
         }
 
-        // Self first, then children depth-first; inactive objects are skipped (as Unity's default).
+        // Self first, then children depth-first. Inactive objects are skipped, except when the
+        // receiver itself is inactive: the scripts look up parts of views that are still hidden.
         public T GetComponentInChildren<T>()
         {
-            if (_destroyed || !activeInHierarchy) return default;
+            return FindInChildren<T>(!activeInHierarchy);
+        }
+
+        T FindInChildren<T>(bool includeInactive)
+        {
+            if (_destroyed || (!includeInactive && !activeInHierarchy)) return default;
             foreach (var c in _components)
                 if (!c._destroyed && c is T t) return t;
             foreach (var child in _transform._children)
             {
                 if (child._destroyed) continue;
-                T found = child._go.GetComponentInChildren<T>();
+                T found = child._go.FindInChildren<T>(includeInactive);
                 if (found != null) return found;
             }
             return default;

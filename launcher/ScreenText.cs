@@ -1,0 +1,107 @@
+// Does Unity's part: stands in for the Unity player's screen (what the active views and the scene show).
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Text;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Launcher
+{
+    /// <summary>What the screen shows, as text: the active views with their widgets, then the clickable objects.</summary>
+    public static class ScreenText
+    {
+        public static string Show(Scene scene)
+        {
+            var sb = new StringBuilder();
+            var views = scene.Views.GroupBy(v => v.Script).ToList();
+            var viewObjects = new HashSet<GameObject>(views.Select(g => g.Key.gameObject));
+
+            foreach (var group in views.Where(g => g.Key.gameObject.activeInHierarchy))
+            {
+                var script = group.Key;
+                var names = group.SelectMany(v => v.StaticNames).Concat(group.Select(v => v.Name)).Distinct();
+                sb.Append("== ").Append(string.Join(" / ", names)).Append(" (").Append(script.GetType().Name).Append(")\n");
+
+                var consumed = new HashSet<Text>();
+                foreach (var c in script.gameObject.GetComponentsInChildren<Component>())
+                {
+                    if (OwnerView(c.gameObject, viewObjects) != script.gameObject) continue;
+                    switch (c)
+                    {
+                        case InputField input:
+                            consumed.UnionWith(input.gameObject.GetComponentsInChildren<Text>());
+                            Line(sb, "input", input, script, Quote(input.text));
+                            break;
+                        case Button button:
+                            var label = button.GetComponentInChildren<Text>();
+                            if (label != null) consumed.Add(label);
+                            Line(sb, button.interactable ? "button" : "button (off)", button, script, Quote(label?.text ?? ""));
+                            break;
+                        case Toggle toggle:
+                            consumed.UnionWith(toggle.gameObject.GetComponentsInChildren<Text>());
+                            Line(sb, "toggle", toggle, script, toggle.isOn ? "on" : "off");
+                            break;
+                        case Dropdown dropdown:
+                            consumed.UnionWith(dropdown.gameObject.GetComponentsInChildren<Text>());
+                            var option = dropdown.options.Count > 0 ? dropdown.options[dropdown.value].text : "";
+                            Line(sb, "dropdown", dropdown, script, Quote(option));
+                            break;
+                        case Slider slider:
+                            Line(sb, "slider", slider, script, slider.value.ToString(CultureInfo.InvariantCulture) + " / " +
+                                                               slider.maxValue.ToString(CultureInfo.InvariantCulture));
+                            break;
+                        case Text text when !consumed.Contains(text) && text.text.Length > 0:
+                            Line(sb, "text", text, script, Quote(text.text));
+                            break;
+                    }
+                }
+            }
+
+            var clickable = EngineHost.AllObjects
+                .Where(go => go.activeInHierarchy && go.GetComponent<Collider2D>() is Collider2D col && col.enabled)
+                .ToList();
+            if (clickable.Count > 0 && Camera.main != null)
+            {
+                sb.Append("== objects (tap x y)\n");
+                foreach (var go in clickable)
+                {
+                    // Space is seen through the main camera, the star map through the map camera.
+                    var camera = go.tag.StartsWith("Map") ? scene.MapCamera : Camera.main;
+                    var p = camera.WorldToScreenPoint(go.transform.position);
+                    sb.Append("  ").Append(go.name).Append(" [").Append(go.tag).Append("] at ")
+                        .Append(p.x.ToString("0", CultureInfo.InvariantCulture)).Append(' ')
+                        .Append(p.y.ToString("0", CultureInfo.InvariantCulture)).Append('\n');
+                }
+            }
+            return sb.ToString().TrimEnd('\n');
+        }
+
+        static void Line(StringBuilder sb, string kind, Component c, Component view, string value) =>
+            sb.Append("  ").Append(kind).Append(' ').Append(PathOf(c, view.gameObject)).Append(": ").Append(value).Append('\n');
+
+        static string Quote(string s) => "\"" + s.Replace("\n", "\\n") + "\"";
+
+        // The nearest view that holds the object.
+        static GameObject OwnerView(GameObject go, HashSet<GameObject> views)
+        {
+            for (Transform t = go.transform; t != null; t = t.parent)
+                if (views.Contains(t.gameObject)) return t.gameObject;
+            return null;
+        }
+
+        /// <summary>The object's name, with its parent's when the parent is not the view itself.</summary>
+        public static string PathOf(Component c, GameObject view)
+        {
+            var parent = c.transform.parent;
+            return parent == null || parent.gameObject == view ? c.name : parent.name + "/" + c.name;
+        }
+
+        /// <summary>The button's label: its first active text.</summary>
+        public static string Label(Button button) => button.GetComponentInChildren<Text>()?.text ?? "";
+
+        public static IEnumerable<Button> ButtonsIn(GameObject view) => view.GetComponentsInChildren<Button>();
+
+        public static IEnumerable<InputField> InputsIn(GameObject view) => view.GetComponentsInChildren<InputField>();
+    }
+}
