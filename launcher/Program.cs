@@ -56,6 +56,8 @@ namespace Launcher
                     }
                 }
             }
+            // As the Unity player does, quitting ends the process, whatever threads the scripts left running.
+            Environment.Exit(0);
             return 0;
         }
 

@@ -1,0 +1,113 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using GameServer;
+
+namespace Client.Tests
+{
+    /// <summary>
+    /// A player at the launcher: the game runs as its own process, as a player starts it, pointed by its
+    /// settings file at the stand-in server on a free loopback port; the player types commands and reads the screen.
+    /// </summary>
+    internal sealed class Player : IDisposable
+    {
+        internal readonly StandInServer Server;
+        internal readonly string DataFolder;
+        readonly StringBuilder _screen = new StringBuilder();
+        readonly StringBuilder _log = new StringBuilder();
+        Process _game;
+
+        /// <summary>With a server unless <paramref name="withServer"/> is false; then the settings point at a closed port.</summary>
+        internal Player(bool withServer = true, string dataFolder = null, StandInServer server = null)
+        {
+            DataFolder = dataFolder ?? Directory.CreateTempSubdirectory("player").FullName;
+            Server = server ?? (withServer ? new StandInServer() : null);
+            if (Server != null && server == null)
+                Server.Start(0, 0);
+            if (!File.Exists(Path.Combine(DataFolder, "UserSettingsData.json")))
+                File.WriteAllText(Path.Combine(DataFolder, "UserSettingsData.json"), "{\"IP\":\"127.0.0.1:" + (Server?.LoginPort ?? ClosedPort()) + "\"}");
+        }
+
+        internal Player Start()
+        {
+            _screen.Clear();
+            var start = new ProcessStartInfo("dotnet", "Launcher.dll --data \"" + DataFolder + "\"")
+            {
+                WorkingDirectory = AppContext.BaseDirectory,
+                RedirectStandardInput = true,
+                RedirectStandardOutput = true,
+                RedirectStandardError = true,
+                StandardOutputEncoding = Encoding.UTF8
+            };
+            start.Environment.Remove("PERSISTENT_DATA_PATH");
+            _game = Process.Start(start);
+            _game.OutputDataReceived += (s, e) => { lock (_screen) _screen.AppendLine(e.Data); };
+            _game.ErrorDataReceived += (s, e) => { lock (_log) _log.AppendLine(e.Data); };
+            _game.BeginOutputReadLine();
+            _game.BeginErrorReadLine();
+            return this;
+        }
+
+        internal void Do(string line) => _game.StandardInput.WriteLine(line);
+
+        internal string Screen
+        {
+            get { lock (_screen) return _screen.ToString(); }
+        }
+
+        /// <summary>Looks at the screen (`show`) until it shows <paramref name="text"/>; returns that screen.</summary>
+        internal string WaitFor(string text, double seconds = 20)
+        {
+            var end = DateTime.Now.AddSeconds(seconds);
+            while (true)
+            {
+                int mark = Screen.Length;
+                Do("show");
+                Do("wait 0.2");
+                Thread.Sleep(300);
+                string shown = Screen.Substring(mark);
+                if (shown.Contains(text))
+                    return shown;
+                if (DateTime.Now > end || _game.HasExited)
+                    throw new Xunit.Sdk.XunitException("the screen did not show \"" + text + "\":\n" + shown + "\nlog:\n" + _log);
+            }
+        }
+
+        /// <summary>Closes the open alert, as its OK button does.</summary>
+        internal void CloseAlert() => Do("click alert CloseAlert");
+
+        internal bool Quits(double seconds = 10) => _game.WaitForExit(TimeSpan.FromSeconds(seconds));
+
+        /// <summary>Quits the game (as the player would) and waits for it, leaving the server running.</summary>
+        internal void Stop()
+        {
+            if (!_game.HasExited)
+            {
+                Do("quit");
+                if (!_game.WaitForExit(10000))
+                    _game.Kill();
+            }
+            _game.WaitForExit();
+        }
+
+        static int ClosedPort()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+
+        public void Dispose()
+        {
+            if (_game != null)
+                Stop();
+            Server?.Dispose();
+        }
+    }
+}
