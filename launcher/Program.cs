@@ -43,7 +43,7 @@ namespace Launcher
                 Console.Out.WriteLine("* on screen: " + screen);
                 while (!game.QuitRequested)
                 {
-                    while (!game.QuitRequested && lines.TryTake(out var line)) game.Do(line);
+                    if (lines.TryTake(out var line)) game.Do(line);
                     if (lines.IsCompleted) break;
                     game.Frame();
 
