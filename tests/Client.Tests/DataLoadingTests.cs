@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using SqlAdapter;
 using Xunit;
@@ -6,11 +7,19 @@ namespace Client.Tests
 {
     public class DataLoadingTests
     {
-        public DataLoadingTests() => GameData.Load();
-
         [Fact]
-        public void StartupLoading_FeedsTextsItemsMapAndStations()
+        public void StartupLoading_FeedsTextsItemsMapStationsAndTheMarketSkillAndSchemeTrees()
         {
+            // MainObjectScript.Start loads the data, in the launcher's scene (no server: nothing else happens).
+            string data = Directory.CreateTempSubdirectory("data").FullName;
+            File.WriteAllText(Path.Combine(data, "UserSettingsData.json"), "{\"IP\":\"127.0.0.1:1\"}");
+            using (Launcher.Game.Start(data)) { }
+
+            // The trees of the market, skills and schemes (whose nodes are what a scheme makes) hold the loaded items.
+            Assert.Contains(MainController.MarketHierarchy, n => n.Group == "#MarketShipNode" && n.NodeItems.Any(i => i.Name == "Prospector"));
+            Assert.Contains(MainController.SkillsHierarchy, n => n.NodeItems != null && n.NodeItems.Any(i => i.Name == "Mining#Skills#1"));
+            Assert.Contains(MainController.SchemesHierarchy, n => n.Group == "MinerLaser" && n.NodeItems.Any(i => i.Name == "Mining Laser Mk2"));
+
             // Texts: by code, as the dialog and UI views ask for them.
             Assert.Equal("Доставка груза", TextHelper.GetDialogTextById(TextCode.DeliveryMission));
             Assert.Equal("Оглавление", TextHelper.GetUITextById(UITextCode.TableOfContent));
