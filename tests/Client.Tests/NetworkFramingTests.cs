@@ -110,9 +110,6 @@ namespace Client.Tests
             catch (NullReferenceException) { } // never started: no socket to close
             _listener.Stop();
             Thread.Sleep(100);
-            // A failed send leaves the clients' shared send lock abandoned: take it back for the next tests.
-            Free(AppServerClient.mtx);
-            Free(LoginServerClient.mtx);
             MainController.AppServerClient = new AppServerClient();
             MainController.LoginClient = null;
             MainController.IsValidVersion = false;
@@ -122,14 +119,6 @@ namespace Client.Tests
             ServerTime.Offset = 0;
             MainObjectScript.ExceptionForLogString = string.Empty;
             GameData.ClearPlayer();
-        }
-
-        static void Free(Mutex mutex)
-        {
-            bool owned;
-            try { owned = mutex.WaitOne(1000); }
-            catch (AbandonedMutexException) { owned = true; }
-            if (owned) mutex.ReleaseMutex();
         }
 
         static NetworkStream Accept(TcpListener listener)
