@@ -6,7 +6,6 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Text;
 using System.Threading;
 using UnityEngine;
 using UnityEngine.UI;
@@ -32,8 +31,7 @@ namespace Launcher
             "  wait <seconds>                let the game run\n" +
             "  quit                          quit the game";
 
-        readonly TextWriter _echo;
-        readonly LogCapture _log;
+        readonly TextWriter _echo, _logEcho;
         readonly Stopwatch _clock = Stopwatch.StartNew();
         double _nextFrame;
         string _oldEnvPath;
@@ -44,15 +42,12 @@ namespace Launcher
         /// <summary>True once the player quit or the game asked to (Application.Quit).</summary>
         public bool QuitRequested => _quit || EngineHost.QuitRequested;
 
-        /// <summary>Everything the game logged (Debug.Log / LogWarning / LogError) since Start.</summary>
-        public string Log => _log.Text;
-
         /// <param name="echo">Where the command output is printed as well (the console); null: nowhere.</param>
-        /// <param name="logEcho">Where the game's log is written as well; null: nowhere.</param>
+        /// <param name="logEcho">Where the game's log is written; null: nowhere.</param>
         public Game(TextWriter echo = null, TextWriter logEcho = null)
         {
             _echo = echo;
-            _log = new LogCapture(logEcho);
+            _logEcho = logEcho ?? TextWriter.Null;
         }
 
         /// <summary>Builds the scene with the given persistent data folder (null: PERSISTENT_DATA_PATH) and runs the first frame.</summary>
@@ -76,8 +71,8 @@ namespace Launcher
                 }
                 EngineHost.PersistentDataPath = dataFolder;
             }
-            EngineHost.LogWriter = _log;
-            EngineHost.ErrorWriter = _log;
+            EngineHost.LogWriter = _logEcho;
+            EngineHost.ErrorWriter = _logEcho;
             Scene = Scene.Build();
             Frame();
         }
@@ -102,9 +97,6 @@ namespace Launcher
             }
             return true;
         }
-
-        /// <summary>What the screen shows (the `show` command).</summary>
-        public string Show() => ScreenText.Show(Scene);
 
         /// <summary>Applies one command line, between frames, and returns what it printed.</summary>
         public string Do(string commandLine)
@@ -141,7 +133,7 @@ namespace Launcher
                 case "":
                     return "";
                 case "show":
-                    return Show();
+                    return ScreenText.Show(Scene);
                 case "type" when words.Length >= 3:
                     return TypeInto(FindView(words[1]), words[2], words.Length > 3 ? words[3] : "");
                 case "click" when words.Length >= 3:
@@ -260,42 +252,6 @@ namespace Launcher
             EngineHost.LogWriter = null;
             EngineHost.ErrorWriter = null;
             if (_envChanged) Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", _oldEnvPath);
-        }
-
-        // The game's log: kept for Log, and written on to the echo writer.
-        sealed class LogCapture : TextWriter
-        {
-            readonly StringBuilder _text = new StringBuilder();
-            readonly TextWriter _echo;
-
-            internal LogCapture(TextWriter echo) { _echo = echo; }
-
-            public override Encoding Encoding => Encoding.UTF8;
-
-            internal string Text
-            {
-                get { lock (_text) return _text.ToString(); }
-            }
-
-            public override void Write(char value)
-            {
-                lock (_text) _text.Append(value);
-                _echo?.Write(value);
-            }
-
-            public override void Write(string value)
-            {
-                lock (_text) _text.Append(value);
-                _echo?.Write(value);
-            }
-
-            public override void WriteLine(string value)
-            {
-                lock (_text) _text.Append(value).Append('\n');
-                _echo?.WriteLine(value);
-            }
-
-            public override void Flush() => _echo?.Flush();
         }
     }
 }

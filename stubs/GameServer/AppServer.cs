@@ -39,7 +39,6 @@ namespace GameServer
                         client.Send(CommandEnum.Error, "Персонаж не найден.");
                         break;
                     }
-                    client.CharacterName = character.Name;
                     EnterGame(client, character);
                     break;
                 case CommandEnum.CheckStationEventsAfterDocking:

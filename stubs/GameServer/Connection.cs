@@ -18,7 +18,6 @@ namespace GameServer
         private readonly object _writeLock = new object();
 
         internal string LoginName;
-        internal string CharacterName;
 
         internal Connection(TcpClient tcp)
         {

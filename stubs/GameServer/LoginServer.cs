@@ -71,7 +71,6 @@ namespace GameServer
                         client.Send(CommandEnum.Error, "Персонаж " + name + " не найден.");
                         break;
                     }
-                    client.CharacterName = name;
                     // The app server is reached at the address by which the client reached this server.
                     client.Send(CommandEnum.Connect, client.LocalAddress + ":" + _server.AppPort);
                     break;

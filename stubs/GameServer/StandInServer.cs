@@ -45,11 +45,6 @@ namespace GameServer
             get { lock (_loginConnections) return _loginConnections.Count; }
         }
 
-        internal IEnumerable<Connection> AppConnections
-        {
-            get { lock (_appConnections) return _appConnections.ToList(); }
-        }
-
         private int Listen(int port, List<Connection> connections, Action<Connection, CommandEnum, string> handle)
         {
             var listener = new TcpListener(IPAddress.Loopback, port);

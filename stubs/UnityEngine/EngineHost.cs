@@ -15,8 +15,6 @@ namespace UnityEngine
         static readonly List<Object> PendingDestroy = new List<Object>();
         static readonly HashSet<KeyCode> KeysDown = new HashSet<KeyCode>();
         static readonly HashSet<(Collider2D, Collider2D)> Overlapping = new HashSet<(Collider2D, Collider2D)>();
-        static readonly List<string> Urls = new List<string>();
-        static readonly List<Exception> Errors = new List<Exception>();
         static int _suspended;
         static string _resourcesPath;
 
@@ -49,13 +47,7 @@ namespace UnityEngine
         public static void Click(Vector3 screenPoint)
         {
             MousePosition = screenPoint;
-            PressKey(KeyCode.Mouse0);
-        }
-
-        // Input.GetKeyDown(key) is true during the next frame only.
-        public static void PressKey(KeyCode key)
-        {
-            lock (KeysDown) KeysDown.Add(key);
+            lock (KeysDown) KeysDown.Add(KeyCode.Mouse0);
         }
 
         internal static bool IsKeyDown(KeyCode key)
@@ -66,24 +58,6 @@ namespace UnityEngine
         // ---- What the scripts asked of the application ----
 
         public static bool QuitRequested { get; internal set; }
-
-        public static IReadOnlyList<string> OpenedUrls
-        {
-            get { lock (Urls) return Urls.ToArray(); }
-        }
-
-        internal static void OpenUrl(string url)
-        {
-            lock (Urls) Urls.Add(url);
-        }
-
-        // Exceptions thrown by the scripts' messages (they are logged and the frame goes on, as in Unity).
-        public static IReadOnlyList<Exception> Exceptions
-        {
-            get { lock (Errors) return Errors.ToArray(); }
-        }
-
-        public static int FrameCount { get; private set; }
 
         // ---- Scene ----
 
@@ -147,7 +121,6 @@ namespace UnityEngine
             RemoveDestroyed();
             lock (KeysDown) KeysDown.Clear();
             Time._time += deltaTime;
-            FrameCount++;
         }
 
         // The application quits: OnApplicationQuit on every script that has it.
@@ -174,7 +147,6 @@ namespace UnityEngine
             Overlapping.Clear();
             Time._time = 0;
             Time._deltaTime = 0;
-            FrameCount = 0;
             MousePosition = Vector3.zero;
             Touches.Clear();
             PointerOverUI = false;
@@ -184,8 +156,6 @@ namespace UnityEngine
             Application.runInBackground = false;
             EventSystem.current = null;
             QuitRequested = false;
-            lock (Urls) Urls.Clear();
-            lock (Errors) Errors.Clear();
         }
 
         // ---- Lifecycle (called by GameObject, Behaviour, Transform, Object) ----
@@ -351,7 +321,6 @@ namespace UnityEngine
             }
             catch (TargetInvocationException e) when (e.InnerException != null)
             {
-                lock (Errors) Errors.Add(e.InnerException);
                 Debug.LogError(e.InnerException);
             }
         }

@@ -87,7 +87,8 @@ namespace UnityEngine
 
         public static bool runInBackground { get; set; }
 
-        public static void OpenURL(string url) => EngineHost.OpenUrl(url);
+        // No browser here: the address is written to the log.
+        public static void OpenURL(string url) => Debug.Log("open URL: " + url);
 
         public static void Quit() => EngineHost.QuitRequested = true;
     }
@@ -102,7 +103,7 @@ namespace UnityEngine
         public int fingerId { get; set; }
     }
 
-    // Mouse, keys and touches are set by the host (EngineHost.MousePosition, Click, PressKey, Touches).
+    // Mouse, keys and touches are set by the host (EngineHost.MousePosition, Click, Touches).
     public static class Input
     {
         public static Vector3 mousePosition => EngineHost.MousePosition;

@@ -61,7 +61,7 @@ namespace SqlAdapter
         /// <param name="isCargoAlmostFull">Трюм сильно заполнен (предупреждение LowEmptyCargo).</param>
         public static void CheckShipSystems(ref List<UndockCheck> checkList, List<ShipEquipment> shipEquipment, string shipType, ShipCurrentValues currentValues, bool isCargoAlmostFull)
         {
-            var equipment = shipEquipment.Where(item => item.Item != null).ToList();
+            var fittedGroups = new HashSet<ItemGroupEnum>(shipEquipment.Where(item => item.Item != null).Select(item => item.Item.Group));
             int maxArmor = StaticValues.GetMaxArmor(shipType, shipEquipment);
             int maxFuel = StaticValues.GetMaxFuel(shipEquipment);
 
@@ -70,28 +70,28 @@ namespace SqlAdapter
                 switch (check.CheckType)
                 {
                     case UndockCheckType.LifeSupportSystem:
-                        check.CheckIsOk = equipment.Any(item => item.Item.Group == ItemGroupEnum.LifeSupportSystem);
+                        check.CheckIsOk = fittedGroups.Contains(ItemGroupEnum.LifeSupportSystem);
                         break;
                     case UndockCheckType.Sensor:
-                        check.CheckIsOk = equipment.Any(item => item.Item.Group == ItemGroupEnum.Sensor);
+                        check.CheckIsOk = fittedGroups.Contains(ItemGroupEnum.Sensor);
                         break;
                     case UndockCheckType.Drive:
-                        check.CheckIsOk = equipment.Any(item => item.Item.Group == ItemGroupEnum.Drive);
+                        check.CheckIsOk = fittedGroups.Contains(ItemGroupEnum.Drive);
                         break;
                     case UndockCheckType.Reactor:
-                        check.CheckIsOk = equipment.Any(item => item.Item.Group == ItemGroupEnum.EnergyGenerator);
+                        check.CheckIsOk = fittedGroups.Contains(ItemGroupEnum.EnergyGenerator);
                         break;
                     case UndockCheckType.CPU:
-                        check.CheckIsOk = equipment.Any(item => item.Item.Group == ItemGroupEnum.CPU);
+                        check.CheckIsOk = fittedGroups.Contains(ItemGroupEnum.CPU);
                         break;
                     case UndockCheckType.FuelTank:
-                        check.CheckIsOk = equipment.Any(item => item.Item.Group == ItemGroupEnum.FuelTank);
+                        check.CheckIsOk = fittedGroups.Contains(ItemGroupEnum.FuelTank);
                         break;
                     case UndockCheckType.ShieldGenerator:
-                        check.IsWarning = !equipment.Any(item => item.Item.Group == ItemGroupEnum.ShieldGenerator);
+                        check.IsWarning = !fittedGroups.Contains(ItemGroupEnum.ShieldGenerator);
                         break;
                     case UndockCheckType.Cargo:
-                        check.IsWarning = !equipment.Any(item => item.Item.Group == ItemGroupEnum.CargoSlot);
+                        check.IsWarning = !fittedGroups.Contains(ItemGroupEnum.CargoSlot);
                         break;
                     case UndockCheckType.CurrentCPU:
                         check.CheckIsOk = StaticValues.GetCurrentCPU(shipEquipment) <= StaticValues.GetMaxCPU(shipEquipment);
