@@ -8,7 +8,7 @@ using SqlAdapter;
 
 namespace GameServer
 {
-    internal sealed class AppServer
+    internal sealed partial class AppServer
     {
         private readonly StandInServer _server;
 
@@ -20,6 +20,12 @@ namespace GameServer
         internal void Handle(Connection client, CommandEnum cmd, string json)
         {
             var world = _server.World;
+            lock (world)
+                Handle(world, client, cmd, json);
+        }
+
+        private void Handle(World world, Connection client, CommandEnum cmd, string json)
+        {
             switch (cmd)
             {
                 case CommandEnum.Version:
@@ -39,13 +45,32 @@ namespace GameServer
                         client.Send(CommandEnum.Error, "Персонаж не найден.");
                         break;
                     }
+                    client.Character = character;
                     EnterGame(client, character);
                     break;
                 case CommandEnum.CheckStationEventsAfterDocking:
                     client.Send(CommandEnum.GetDialog, null);
                     break;
+                default:
+                    if (client.Character == null)
+                        break;
+                    HandleStation(client, client.Character, cmd, json);
+                    HandleSkillsAndProduction(client, client.Character, cmd, json);
+                    HandleMarket(client, client.Character, cmd, json);
+                    HandleSocial(client, client.Character, cmd, json);
+                    HandleSpace(client, client.Character, cmd, json);
+                    HandleTravel(client, client.Character, cmd, json);
+                    break;
             }
         }
+
+        // Each area answers its own requests in its own file; an area with no file answers nothing.
+        partial void HandleStation(Connection client, Character character, CommandEnum cmd, string json);
+        partial void HandleSkillsAndProduction(Connection client, Character character, CommandEnum cmd, string json);
+        partial void HandleMarket(Connection client, Character character, CommandEnum cmd, string json);
+        partial void HandleSocial(Connection client, Character character, CommandEnum cmd, string json);
+        partial void HandleSpace(Connection client, Character character, CommandEnum cmd, string json);
+        partial void HandleTravel(Connection client, Character character, CommandEnum cmd, string json);
 
         /// <summary>The character first, then what the loading screen counts (eight steps), then the ship's state.</summary>
         private void EnterGame(Connection client, Character character)
@@ -55,7 +80,7 @@ namespace GameServer
             client.Send(CommandEnum.StationGetInformation, character.InStation ? _server.World.StationOf(character) : null);
             if (character.InStation)
             {
-                client.Send(CommandEnum.StationGetStock, new List<CommonItem>());
+                client.Send(CommandEnum.StationGetStock, _server.World.Storage(character));
                 client.Send(CommandEnum.GetHangarAroundShips, new List<Ship>());
             }
             client.Send(CommandEnum.GetCharacterShipsOnStation, new List<Ship> { ship });
@@ -73,7 +98,7 @@ namespace GameServer
                 CurrentEnergy = ship.CurrentEnergy,
                 CurrentFuel = ship.CurrentFuel
             });
-            client.Send(CommandEnum.GetCargo, new List<CommonItem>());
+            client.Send(CommandEnum.GetCargo, _server.World.Cargo(ship));
             client.Send(CommandEnum.Credits, character.Wallet);
         }
     }

@@ -18,6 +18,8 @@ namespace GameServer
         private readonly object _writeLock = new object();
 
         internal string LoginName;
+        /// <summary>The character this app connection plays (the World's own object).</summary>
+        internal Character Character;
 
         internal Connection(TcpClient tcp)
         {

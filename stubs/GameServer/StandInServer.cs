@@ -45,6 +45,13 @@ namespace GameServer
             get { lock (_loginConnections) return _loginConnections.Count; }
         }
 
+        /// <summary>The app connections whose character is at the given place (system and location).</summary>
+        internal List<Connection> PlayersAt(int systemId, int instanceId)
+        {
+            lock (_appConnections)
+                return _appConnections.Where(c => c.Character != null && c.Character.SystemID == systemId && c.Character.InstanceID == instanceId).ToList();
+        }
+
         private int Listen(int port, List<Connection> connections, Action<Connection, CommandEnum, string> handle)
         {
             var listener = new TcpListener(IPAddress.Loopback, port);

@@ -7,12 +7,15 @@ using SqlAdapter;
 
 namespace GameServer
 {
-    internal sealed class World
+    internal sealed partial class World
     {
         internal const string Version = "v. 0.2.15";
 
         private readonly Dictionary<string, string> _accounts = new Dictionary<string, string>();
         private readonly List<Character> _characters = new List<Character>();
+        private readonly List<Ship> _ships = new List<Ship>();
+        private readonly Dictionary<string, List<CommonItem>> _storages = new Dictionary<string, List<CommonItem>>();
+        private readonly Dictionary<int, List<CommonItem>> _cargos = new Dictionary<int, List<CommonItem>>();
         private int _lastShipId;
         internal readonly List<Station> Stations;
 
@@ -89,6 +92,7 @@ namespace GameServer
                 };
                 character.CurrentShip = NewShip(character, StaticValues.ShipStatic[0].ItemShipValue.ItemShipName);
                 _characters.Add(character);
+                StartingStock(character);
                 return character;
             }
         }
@@ -109,7 +113,91 @@ namespace GameServer
             ship.Shield = StaticValues.GetMaxShield(ship.UserShipEquipment);
             ship.CurrentEnergy = StaticValues.GetMaxEnergy(ship.UserShipEquipment);
             ship.CurrentFuel = StaticValues.GetMaxFuel(ship.UserShipEquipment);
+            _ships.Add(ship);
             return ship;
+        }
+
+        /// <summary>
+        /// What a new pilot finds in the station's storage, from the item data: some ore of each kind, fuel,
+        /// a spare module that the ship has a free slot for, a skill chip, a blueprint; and a second hull in the hangar.
+        /// </summary>
+        private void StartingStock(Character character)
+        {
+            var storage = Storage(character);
+            foreach (var ore in StaticValues.OtherItemsStatic.Where(i => i.Group == ItemGroupEnum.BaseResource))
+                Put(storage, ore.Name, 100);
+            var fuel = StaticValues.OtherItemsStatic.FirstOrDefault(i => i.Group == ItemGroupEnum.Fuel);
+            if (fuel != null)
+                Put(storage, fuel.Name, 5);
+            var ship = character.CurrentShip;
+            List<StaticValues.Slot> slotsFree = null;
+            StaticValues.ShipIsHaveFreeSlotForEquip_GetSlots(ref slotsFree, ship.Type, out var slots, out _);
+            StaticValues.ShipIsHaveFreeSlotForEquip_SetSlots(ref slotsFree, ship.Type, ref slots, ship.UserShipEquipment);
+            var spare = StaticValues.EquipmentStatic.FirstOrDefault(i => i.ItemEquipment != null
+                && ship.UserShipEquipment.All(e => e.ItemName != i.Name)
+                && StaticValues.GetSlotTypeByItemGroup(i.Group, ship.Type, i.ItemEquipment.Size, slotsFree) != SlotTypeEnum.Empty);
+            if (spare != null)
+                Put(storage, spare.Name, 1);
+            var chip = StaticValues.SkillStatic.FirstOrDefault(i => i.Quality == 1);
+            if (chip != null)
+                Put(storage, chip.Name, 1);
+            if (StaticValues.SchemesStatic.Count > 0)
+                Put(storage, StaticValues.SchemesStatic[0].Name, 1);
+            if (StaticValues.ShipStatic.Count > 1)
+            {
+                var second = NewShip(character, StaticValues.ShipStatic[1].ItemShipValue.ItemShipName);
+                second.SystemID = character.SystemID;
+                second.InstanceID = character.InstanceID;
+            }
+        }
+
+        /// <summary>The character's storage at the station where the character is.</summary>
+        internal List<CommonItem> Storage(Character character)
+        {
+            return Storage(character.Name, character.SystemID, character.InstanceID);
+        }
+
+        internal List<CommonItem> Storage(string characterName, int systemId, int instanceId)
+        {
+            var key = characterName + "#" + systemId + "#" + instanceId;
+            if (!_storages.TryGetValue(key, out var items))
+                _storages.Add(key, items = new List<CommonItem>());
+            return items;
+        }
+
+        internal List<CommonItem> Cargo(Ship ship)
+        {
+            if (!_cargos.TryGetValue(ship.Id, out var items))
+                _cargos.Add(ship.Id, items = new List<CommonItem>());
+            return items;
+        }
+
+        /// <summary>All the character's ships: the one flown and the ones left in hangars.</summary>
+        internal List<Ship> Ships(Character character)
+        {
+            return _ships.Where(s => s.CharacterName == character.Name).ToList();
+        }
+
+        /// <summary>Adds items to a list, to the entry of the same item if there is one.</summary>
+        internal static void Put(List<CommonItem> items, string itemName, int count)
+        {
+            var entry = items.FirstOrDefault(i => i.ItemName == itemName);
+            if (entry == null)
+                items.Add(new CommonItem { ItemName = itemName, Count = count, CurrentHP = StaticValues.GetItemFromStaticData(itemName)?.MaxHP ?? 100 });
+            else
+                entry.Count += count;
+        }
+
+        /// <summary>Takes items from a list; false (and nothing taken) when it holds fewer.</summary>
+        internal static bool Take(List<CommonItem> items, string itemName, int count)
+        {
+            var entry = items.FirstOrDefault(i => i.ItemName == itemName);
+            if (entry == null || count <= 0 || entry.Count < count)
+                return false;
+            entry.Count -= count;
+            if (entry.Count == 0)
+                items.Remove(entry);
+            return true;
         }
 
         /// <summary>Each slot of the hull gets the first item of the equipment data that the slot takes.</summary>

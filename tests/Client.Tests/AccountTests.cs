@@ -7,25 +7,7 @@ namespace Client.Tests
     /// <summary>Account and character: register, log in, recover a password, create and choose a character, enter the game.</summary>
     public class AccountTests
     {
-        const string Email = "kira@example.org", Password = "secret1";
-
-        static Player WithAccount(params string[] characters)
-        {
-            var player = new Player();
-            var world = player.Server.World;
-            world.Register(new Login { Name = Email, Pass = Password });
-            foreach (var name in characters)
-                world.CreateCharacter(Email, new CreateCharacter { CharacterName = name, AvatarId = 3, StartClass = 1 });
-            return player;
-        }
-
-        static void LogIn(Player player, string password = Password)
-        {
-            player.WaitFor("LoginUI");
-            player.Do("type login _loginInputField " + Email);
-            player.Do("type login _passInputField " + password);
-            player.Do("click login Connect");
-        }
+        const string Email = Player.Email, Password = Player.Password;
 
         static void Register(Player player, string login, string password, string repeated)
         {
@@ -56,7 +38,7 @@ namespace Client.Tests
         [Fact]
         public void Register_FormChecksSendNothing_AndATakenLoginIsRefused()
         {
-            using (var player = WithAccount().Start())
+            using (var player = Player.WithAccount().Start())
             {
                 player.WaitFor("LoginUI");
                 player.Do("click login Registration");
@@ -80,13 +62,13 @@ namespace Client.Tests
         [Fact]
         public void LogIn_WrongPasswordAlerts_RightOneListsTheCharacters_AndTheLoginIsKeptForTheNextStart()
         {
-            using (var player = WithAccount("Kira Nova").Start())
+            using (var player = Player.WithAccount("Kira Nova").Start())
             {
-                LogIn(player, "wrong-password");
+                player.LogIn("wrong-password");
                 player.WaitFor("Проверьте корректность пары логин-пароль.");
                 player.CloseAlert();
 
-                LogIn(player);
+                player.LogIn();
                 player.WaitFor("Kira Nova\\nНа станции Aurora Prime");
 
                 player.Stop();
@@ -98,7 +80,7 @@ namespace Client.Tests
         [Fact]
         public void ForgotPassword_ShowsTheServersMessage()
         {
-            using (var player = WithAccount().Start())
+            using (var player = Player.WithAccount().Start())
             {
                 player.WaitFor("LoginUI");
                 player.Do("click login ForgotPasswordOpen");
@@ -113,12 +95,12 @@ namespace Client.Tests
         [Fact]
         public void CreateCharacter_WizardChecksTheName_ServerStoresIt_AndATakenNameIsRefused()
         {
-            using (var player = WithAccount())
+            using (var player = Player.WithAccount())
             {
                 player.Server.World.Register(new Login { Name = "other@example.org", Pass = Password });
                 player.Server.World.CreateCharacter("other@example.org", new CreateCharacter { CharacterName = "Taken Name" });
                 player.Start();
-                LogIn(player);
+                player.LogIn();
                 player.WaitFor("CreateCharacterUI (CreateCharacterUIViewLogic)");
 
                 player.Do("click createcharacter NextStoryStep");
@@ -149,9 +131,9 @@ namespace Client.Tests
         [Fact]
         public void SelectCharacter_EntersTheGameDockedWithTheReleaseNotesAndTheCharacterSheet()
         {
-            using (var player = WithAccount("Kira Nova").Start())
+            using (var player = Player.WithAccount("Kira Nova").Start())
             {
-                LogIn(player);
+                player.LogIn();
                 player.WaitFor("Новое в версии 0.2.15");
                 player.Do("click aboutversion Close");
                 player.Do("click selectcharacter SelectCharacter 0");
@@ -169,14 +151,14 @@ namespace Client.Tests
         [Fact]
         public void Quit_FromTheLoginCreateCharacterAndSelectCharacterScreens()
         {
-            using (var player = WithAccount())
+            using (var player = Player.WithAccount())
             {
                 player.Start().WaitFor("LoginUI");
                 player.Do("click login Quit");
                 Assert.True(player.Quits());
 
                 player.Start();
-                LogIn(player);
+                player.LogIn();
                 player.WaitFor("CreateCharacterUI (CreateCharacterUIViewLogic)"); // no character yet: the wizard's back button quits
                 player.Do("click createcharacter Back");
                 Assert.True(player.Quits());

@@ -6,6 +6,7 @@ using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using GameServer;
+using SqlAdapter;
 
 namespace Client.Tests
 {
@@ -15,6 +16,7 @@ namespace Client.Tests
     /// </summary>
     internal sealed class Player : IDisposable
     {
+        internal const string Email = "kira@example.org", Password = "secret1";
         internal readonly StandInServer Server;
         internal readonly string DataFolder;
         readonly StringBuilder _screen = new StringBuilder();
@@ -50,6 +52,37 @@ namespace Client.Tests
             _game.BeginOutputReadLine();
             _game.BeginErrorReadLine();
             return this;
+        }
+
+        /// <summary>A player with an account on a new server, with these characters.</summary>
+        internal static Player WithAccount(params string[] characters)
+        {
+            var player = new Player();
+            var world = player.Server.World;
+            world.Register(new Login { Name = Email, Pass = Password });
+            foreach (var name in characters)
+                world.CreateCharacter(Email, new CreateCharacter { CharacterName = name, AvatarId = 3, StartClass = 1 });
+            return player;
+        }
+
+        /// <summary>A started game, logged in and docked with a new character: on the station screen.</summary>
+        internal static Player Docked(string character = "Kira Nova")
+        {
+            var player = WithAccount(character).Start();
+            player.LogIn();
+            player.WaitFor("Новое в версии 0.2.15");
+            player.Do("click aboutversion Close");
+            player.Do("click selectcharacter SelectCharacter 0");
+            player.WaitFor("_stationOnlyDockUI (BaseUIViewLogic)");
+            return player;
+        }
+
+        internal void LogIn(string password = Password)
+        {
+            WaitFor("LoginUI");
+            Do("type login _loginInputField " + Email);
+            Do("type login _passInputField " + password);
+            Do("click login Connect");
         }
 
         internal void Do(string line) => _game.StandardInput.WriteLine(line);
