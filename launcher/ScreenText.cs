@@ -51,6 +51,10 @@ namespace Launcher
                             Line(sb, "slider", slider, script, slider.value.ToString(CultureInfo.InvariantCulture) + " / " +
                                                                slider.maxValue.ToString(CultureInfo.InvariantCulture));
                             break;
+                        case Image image when image.sprite != null || !image.color.Equals(Color.white):
+                            Line(sb, "image", image, script, ((image.sprite != null ? image.sprite.name : "") + " " +
+                                                              (image.color.Equals(Color.white) ? "" : ((Color32)image.color).ToString())).Trim());
+                            break;
                         case Text text when !consumed.Contains(text) && text.text.Length > 0:
                             Line(sb, "text", text, script, Quote(text.text));
                             break;

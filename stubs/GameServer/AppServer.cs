@@ -47,9 +47,7 @@ namespace GameServer
                     }
                     client.Character = character;
                     EnterGame(client, character);
-                    break;
-                case CommandEnum.CheckStationEventsAfterDocking:
-                    client.Send(CommandEnum.GetDialog, null);
+                    HandleSocial(client, character, cmd, json);
                     break;
                 default:
                     if (client.Character == null)

@@ -52,6 +52,20 @@ namespace GameServer
                 return _appConnections.Where(c => c.Character != null && c.Character.SystemID == systemId && c.Character.InstanceID == instanceId).ToList();
         }
 
+        /// <summary>The app connection that plays the named character; null when the pilot is not in the game.</summary>
+        internal Connection PlayerNamed(string characterName)
+        {
+            lock (_appConnections)
+                return _appConnections.LastOrDefault(c => c.Character != null && c.Character.Name == characterName);
+        }
+
+        /// <summary>The account's login connection, for what the client takes only from the login server.</summary>
+        internal Connection LoginOf(string loginName)
+        {
+            lock (_loginConnections)
+                return _loginConnections.LastOrDefault(c => c.LoginName == loginName);
+        }
+
         private int Listen(int port, List<Connection> connections, Action<Connection, CommandEnum, string> handle)
         {
             var listener = new TcpListener(IPAddress.Loopback, port);

@@ -21,7 +21,6 @@ namespace SqlAdapter
 		public Agent AgentTo { get; set; }
         public int SystemIdTo { get; set; }
         public int InstanceIdTo { get; set; }//Instance To
-		[JsonIgnore]
 		public string StationTo { get; set; }
 		
 		public DateTime LastValidTimeOfStart { get; set; }	
