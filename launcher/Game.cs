@@ -24,7 +24,7 @@ namespace Launcher
         public const string Help =
             "commands:\n" +
             "  show                          the active views: texts, input fields, buttons; clickable objects\n" +
-            "  type <view> <field> <text>    set an input field (field name on the view's script or object name)\n" +
+            "  type <view> <field> <text>    set an input field (field name on the view's script or object name) or a dropdown's option\n" +
             "  click <view> <method> [arg]   call a view's public method, as its button would\n" +
             "  press <view> <button>         press a button of the view (its label or object name)\n" +
             "  tap <x> <y>                   click at a screen point (space, map)\n" +
@@ -50,15 +50,18 @@ namespace Launcher
             _logEcho = logEcho ?? TextWriter.Null;
         }
 
-        /// <summary>Builds the scene with the given persistent data folder (null: PERSISTENT_DATA_PATH) and runs the first frame.</summary>
-        public static Game Start(string dataFolder, TextWriter echo = null, TextWriter logEcho = null)
+        /// <summary>
+        /// Builds the scene with the given persistent data folder (null: PERSISTENT_DATA_PATH) and runs the first frame;
+        /// in edit mode with MainObjectScript._isEditMode ticked, as in the inspector.
+        /// </summary>
+        public static Game Start(string dataFolder, TextWriter echo = null, TextWriter logEcho = null, bool editMode = false)
         {
             var game = new Game(echo, logEcho);
-            game.Run(dataFolder);
+            game.Run(dataFolder, editMode);
             return game;
         }
 
-        void Run(string dataFolder)
+        void Run(string dataFolder, bool editMode)
         {
             if (!string.IsNullOrEmpty(dataFolder))
             {
@@ -74,6 +77,7 @@ namespace Launcher
             EngineHost.LogWriter = _logEcho;
             EngineHost.ErrorWriter = _logEcho;
             Scene = Scene.Build();
+            typeof(MainObjectScript).GetField("_isEditMode", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(Scene.ScriptOf("MainObject"), editMode);
             Frame();
         }
 
@@ -164,6 +168,14 @@ namespace Launcher
         {
             var input = FieldsOf<InputField>(view).FirstOrDefault(f => Is(f.Key, fieldName)).Value
                         ?? ScreenText.InputsIn(view.gameObject).FirstOrDefault(i => Is(i.name, fieldName));
+            // A dropdown takes the option with that text, as the player's pick in its list.
+            if (input == null && FieldsOf<Dropdown>(view).FirstOrDefault(f => Is(f.Key, fieldName)).Value is Dropdown dropdown)
+            {
+                int option = dropdown.options.FindIndex(o => Is(o.text, text));
+                if (option < 0) return "no option " + text + " in " + fieldName;
+                dropdown.value = option;
+                return "";
+            }
             if (input == null) return "no input field " + fieldName + " on " + view.GetType().Name;
             input.text = text;
             return "";

@@ -1,4 +1,4 @@
-// Does Unity's part: stands in for the Unity player's main loop (Launcher [--data <persistentDataFolder>]).
+// Does Unity's part: stands in for the Unity player's main loop (Launcher [--data <persistentDataFolder>] [--edit]).
 using System;
 using System.Collections.Concurrent;
 using System.Linq;
@@ -16,12 +16,14 @@ namespace Launcher
         public static int Main(string[] args)
         {
             string data = null;
+            bool editMode = false;
             for (int i = 0; i < args.Length; i++)
             {
                 if (args[i] == "--data" && i + 1 < args.Length) data = args[++i];
+                else if (args[i] == "--edit") editMode = true;
                 else
                 {
-                    Console.Error.WriteLine("usage: Launcher [--data <persistentDataFolder>]");
+                    Console.Error.WriteLine("usage: Launcher [--data <persistentDataFolder>] [--edit]");
                     return 2;
                 }
             }
@@ -35,7 +37,7 @@ namespace Launcher
                 lines.CompleteAdding();
             }) { IsBackground = true };
 
-            using (var game = Game.Start(data, Console.Out, Console.Error))
+            using (var game = Game.Start(data, Console.Out, Console.Error, editMode))
             {
                 Console.Out.WriteLine(Game.Help);
                 reader.Start();

@@ -66,12 +66,15 @@ namespace Launcher
                 sb.Append("== objects (tap x y)\n");
                 foreach (var go in clickable)
                 {
-                    // Space is seen through the main camera, the star map through the map camera.
-                    var camera = go.tag.StartsWith("Map") ? scene.MapCamera : Camera.main;
+                    // Space is seen through the main camera, the star map through the map camera (the editor's through the main one).
+                    var camera = go.tag.StartsWith("Map") && !MainObjectScript.IsEditMode ? scene.MapCamera : Camera.main;
                     var p = camera.WorldToScreenPoint(go.transform.position);
                     sb.Append("  ").Append(go.name).Append(" [").Append(go.tag).Append("] at ")
                         .Append(p.x.ToString("0", CultureInfo.InvariantCulture)).Append(' ')
-                        .Append(p.y.ToString("0", CultureInfo.InvariantCulture)).Append('\n');
+                        .Append(p.y.ToString("0", CultureInfo.InvariantCulture));
+                    // The name written on the object (a system's or a ship's).
+                    if (go.GetComponentInChildren<TextMesh>() is TextMesh label && label.text.Length > 0) sb.Append(' ').Append(Quote(label.text));
+                    sb.Append('\n');
                 }
             }
             return sb.ToString().TrimEnd('\n');

@@ -423,7 +423,7 @@ internal class EditorUI : BaseUIViewLogic
         {
             if (_currentSelectedSystem != null)
             {
-                _currentSystemLocations = _currentSelectedSystem.Instance.ToList();
+                _currentSelectedSystem.Instance = _currentSystemLocations;
                 _currentSelectedSystem.Name = _systemNameTextField.text;
             }
         }
@@ -482,7 +482,7 @@ internal class EditorUI : BaseUIViewLogic
             code += SystemToText(system);
         }
 
-        File.WriteAllText(Application.persistentDataPath + "\\AllSystemsCode.cs", code);
+        File.WriteAllText(Path.Combine(Application.persistentDataPath, "AllSystemsCode.cs"), code);
     }
 
     public void NewSaveToFile()
@@ -491,7 +491,7 @@ internal class EditorUI : BaseUIViewLogic
         {
             string code = string.Empty;
             code = SystemToText(system);
-            File.WriteAllText(Application.persistentDataPath + "\\newSystemsCode" + system.SystemsID + ".cs", code);
+            File.WriteAllText(Path.Combine(Application.persistentDataPath, "newSystemsCode" + system.SystemsID + ".cs"), code);
         }
     }
 
@@ -503,7 +503,7 @@ internal class EditorUI : BaseUIViewLogic
             code += this.SystemToText(system);
         }
 
-        File.WriteAllText(Application.persistentDataPath + "\\OldSystemsCode.cs", code);
+        File.WriteAllText(Path.Combine(Application.persistentDataPath, "OldSystemsCode.cs"), code);
     }
 
     public void SaveShipEquipment()
@@ -517,6 +517,8 @@ internal class EditorUI : BaseUIViewLogic
         }
 
         ShipForEditor.Name = _botShipNameInputField.text;
+        ShipForEditor.Type = _equipmentUI._blueprintsShip.ShipType;
+        ShipForEditor.UserShipEquipment = _equipmentUI._blueprintsShip.UserShipEquipment;
 
         string cargo = string.Empty;
         foreach (var equipment in ShipForEditor.UserShipEquipment)
@@ -530,7 +532,7 @@ internal class EditorUI : BaseUIViewLogic
             userShipEquipment += string.Format(this._shipEquipmentTemplate, equipment.Item.Name);
         }
 
-        File.WriteAllText(Application.persistentDataPath + "\\ShipBot_" + botName + ".cs", string.Format(this._shipBotTemplate, ShipForEditor.Name, ShipForEditor.Type, userShipEquipment, cargo));
+        File.WriteAllText(Path.Combine(Application.persistentDataPath, "ShipBot_" + botName + ".cs"), string.Format(this._shipBotTemplate, ShipForEditor.Name, ShipForEditor.Type, userShipEquipment, cargo));
     }
 
     private void MapEditorUpdate()
@@ -607,7 +609,7 @@ internal class EditorUI : BaseUIViewLogic
         if (instanceType.Contains("planet"))
         {
             ++_planetCount;
-            return _currentSelectedSystem.Name + "-" + _planetCount;
+            return (_isAddNewSystem ? _systemNameTextField.text : _currentSelectedSystem.Name) + "-" + _planetCount;
         }
 
         if (instanceType.Contains("asteroidbelt"))
@@ -635,7 +637,7 @@ internal class EditorUI : BaseUIViewLogic
             starSystem.Type = StarType.F5.ToString();
         }
 
-        if (starSystem.Instance == null)
+        if (starSystem.Instance == null || starSystem.Instance.Count == 0)
         {
             if (!MainDataModel.StarSystems.Contains(starSystem))
             {
@@ -654,7 +656,7 @@ internal class EditorUI : BaseUIViewLogic
 
             try
             {
-                instancesText += string.Format(_instanceTemplate, instance.InstanceID, instance.SystemsID, instance.InstanceName, instance.StartX, instance.StartY, station);
+                instancesText += string.Format(_instanceTemplate, instance.InstanceID, instance.SystemsID, instance.InstanceName, instance.StartX, instance.StartY, instance.InstanceName, station);
             }
             catch (Exception e)
             {

@@ -70,7 +70,7 @@ internal class EquipmentTab : TabUI
     private bool _equipmentNeedUpdate = false;
     private SlotTypeEnum _selectedSlotType = SlotTypeEnum.Empty;
     private int _selectedSlotSize = 0;
-    private ShipBasic _blueprintsShip = null;
+    internal ShipBasic _blueprintsShip = null;
 
     private List<bool> _isSlotTypeSelectingList = new List<bool> { true, false, false, false, false, false, false, false };
     private List<SlotTypeForView> _slotTypeList = new List<SlotTypeForView>()
@@ -293,7 +293,7 @@ internal class EquipmentTab : TabUI
                     Type = "RookieShip",
                     UserShipEquipment = new List<ShipEquipment>()
                 },
-                new Character(),
+                MainDataModel.CurrentCharacter = new Character(),
                 false,
                 false);
             SetCalculatorState(true);
@@ -551,7 +551,7 @@ internal class EquipmentTab : TabUI
     {
         if (_currentSelectedSlotId > 0)
         {
-            var currentItemSlot = _itemSlotList.FirstOrDefault((item) => item.Id == _currentSelectedSlotId);
+            var currentItemSlot = _itemSlotList.ElementAtOrDefault(_currentSelectedSlotId - 1);
             if (currentItemSlot != null && currentItemSlot.Equipment != null)
             {
                 if (IsShipCalculator)
@@ -683,6 +683,7 @@ internal class EquipmentTab : TabUI
                 if (itemEquipment != null)
                 {
                     _blueprintsShip.UserShipEquipment.Add(new ShipEquipment{
+                        SlotId = _currentSelectedSlotId - 1 + _indexDelta,
                         Item = itemEquipment
                     });
                 }
@@ -697,6 +698,7 @@ internal class EquipmentTab : TabUI
             _shipType = MainDataModel.PlayerShip.ShipType;
         }
         _newShipType = false;
+        _newItem = null;
         _itemSelecting = false;
         _shipSelecting = false;
         // Создание слотов.
