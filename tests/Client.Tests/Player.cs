@@ -32,10 +32,11 @@ namespace Client.Tests
                 File.WriteAllText(Path.Combine(DataFolder, "UserSettingsData.json"), "{\"IP\":\"127.0.0.1:" + (Server?.LoginPort ?? ClosedPort()) + "\"}");
         }
 
-        internal Player Start()
+        /// <summary>Starts the game; in its edit mode (the editor, `--edit`) if <paramref name="editMode"/>.</summary>
+        internal Player Start(bool editMode = false)
         {
             _screen.Clear();
-            var start = new ProcessStartInfo("dotnet", "Launcher.dll --data \"" + DataFolder + "\"")
+            var start = new ProcessStartInfo("dotnet", "Launcher.dll --data \"" + DataFolder + "\"" + (editMode ? " --edit" : ""))
             {
                 WorkingDirectory = AppContext.BaseDirectory,
                 RedirectStandardInput = true,
