@@ -23,7 +23,7 @@ namespace Launcher
 
         public const string Help =
             "commands:\n" +
-            "  show                          the active views: texts, input fields, buttons; clickable objects\n" +
+            "  show                          the active views: texts, input fields, buttons, icons and colours; clickable objects\n" +
             "  type <view> <field> <text>    set an input field (field name on the view's script or object name) or a dropdown's option\n" +
             "  click <view> <method> [arg]   call a view's public method, as its button would\n" +
             "  press <view> <button>         press a button of the view (its label or object name)\n" +
