@@ -1,6 +1,5 @@
 // Stand-in for the game's app (game) server: the social requests (local chat, feedback and votes, rating,
 // news, agents, contacts, dialogs and missions), answered from the World's state and the request.
-using System.Linq;
 using Newtonsoft.Json;
 using SqlAdapter;
 

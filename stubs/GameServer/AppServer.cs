@@ -47,7 +47,7 @@ namespace GameServer
                     }
                     client.Character = character;
                     EnterGame(client, character);
-                    HandleSocial(client, character, cmd, json);
+                    HandleSocial(client, character, cmd, json); // the pilot's contacts and missions
                     break;
                 default:
                     if (client.Character == null)
