@@ -42,7 +42,7 @@ internal enum FastUIType
     MyOrders = MarketMyOrders,
 
     Production,
-    ProductionAndSchemes,
+    ProductionAndSchemes = Production, // the same window: the menu opens it as Production, its tab names it ProductionAndSchemes
 
     Terminal,
     Contacts,

@@ -123,6 +123,7 @@ internal class LoadingUI : BaseUIViewLogic
                     MainDataModel.CurrentCharacter.InStation
                         ? ViewGlobalController.StationOnlyDockView
                         : ViewGlobalController.InSpaceView);
+                ViewGlobalController.FastPanelView.SetActive(true);
 
                 if (MainDataModel.CurrentCharacter.InStation)
                 {

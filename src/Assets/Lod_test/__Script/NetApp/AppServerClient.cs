@@ -31,7 +31,6 @@ namespace netAPP
             {
                 work = false;
                 tcp.Close();
-                ThreadRead.Abort();
                 System.Threading.Thread.Sleep(100);
             }
             _ip = ip;
