@@ -2,6 +2,7 @@
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using UnityEngine;
 using UnityEngine.UI;
@@ -24,6 +25,9 @@ namespace Launcher
                 sb.Append("== ").Append(string.Join(" / ", names)).Append(" (").Append(script.GetType().Name).Append(")\n");
 
                 var consumed = new HashSet<Text>();
+                // Pictures are art, left out; but the view's own images (an indicator, a portrait) are shown with their colour.
+                var ownImages = script.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+                    .Select(f => f.GetValue(script)).OfType<Image>().ToList();
                 foreach (var c in script.gameObject.GetComponentsInChildren<Component>())
                 {
                     if (OwnerView(c.gameObject, viewObjects) != script.gameObject) continue;
@@ -50,6 +54,9 @@ namespace Launcher
                         case Slider slider:
                             Line(sb, "slider", slider, script, slider.value.ToString(CultureInfo.InvariantCulture) + " / " +
                                                                slider.maxValue.ToString(CultureInfo.InvariantCulture));
+                            break;
+                        case Image image when ownImages.Contains(image):
+                            Line(sb, "image", image, script, image.color.ToString());
                             break;
                         case Text text when !consumed.Contains(text) && text.text.Length > 0:
                             Line(sb, "text", text, script, Quote(text.text));

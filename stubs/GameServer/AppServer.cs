@@ -29,7 +29,7 @@ namespace GameServer
             switch (cmd)
             {
                 case CommandEnum.Version:
-                    client.Send(CommandEnum.Version, World.Version);
+                    client.Send(CommandEnum.Version, _server.Version);
                     break;
                 case CommandEnum.Time:
                     client.Send(CommandEnum.Time, DateTime.Now.Ticks);
@@ -60,6 +60,7 @@ namespace GameServer
                     HandleSocial(client, client.Character, cmd, json);
                     HandleSpace(client, client.Character, cmd, json);
                     HandleTravel(client, client.Character, cmd, json);
+                    HandleNotifications(client, client.Character, cmd, json);
                     break;
             }
         }
@@ -71,6 +72,7 @@ namespace GameServer
         partial void HandleSocial(Connection client, Character character, CommandEnum cmd, string json);
         partial void HandleSpace(Connection client, Character character, CommandEnum cmd, string json);
         partial void HandleTravel(Connection client, Character character, CommandEnum cmd, string json);
+        partial void HandleNotifications(Connection client, Character character, CommandEnum cmd, string json);
 
         /// <summary>The character first, then what the loading screen counts (eight steps), then the ship's state.</summary>
         private void EnterGame(Connection client, Character character)

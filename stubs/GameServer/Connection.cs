@@ -18,7 +18,7 @@ namespace GameServer
         private readonly object _writeLock = new object();
 
         internal string LoginName;
-        /// <summary>The character this app connection plays (the World's own object).</summary>
+        /// <summary>The character this connection plays (the World's own object).</summary>
         internal Character Character;
 
         internal Connection(TcpClient tcp)

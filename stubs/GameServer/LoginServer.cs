@@ -5,7 +5,7 @@ using SqlAdapter;
 
 namespace GameServer
 {
-    internal sealed class LoginServer
+    internal sealed partial class LoginServer
     {
         private readonly StandInServer _server;
 
@@ -20,7 +20,7 @@ namespace GameServer
             switch (cmd)
             {
                 case CommandEnum.Version:
-                    client.Send(CommandEnum.Version, World.Version);
+                    client.Send(CommandEnum.Version, _server.Version);
                     client.Send(CommandEnum.GetOnlineCount, _server.OnlineCount);
                     break;
                 case CommandEnum.GetOnlineCount:
@@ -66,11 +66,13 @@ namespace GameServer
                     break;
                 case CommandEnum.CharSelection:
                     var name = JsonConvert.DeserializeObject<string>(json);
-                    if (world.Character(client.LoginName, name) == null)
+                    var character = world.Character(client.LoginName, name);
+                    if (character == null)
                     {
                         client.Send(CommandEnum.Error, "Персонаж " + name + " не найден.");
                         break;
                     }
+                    Entered(client, character);
                     // The app server is reached at the address by which the client reached this server.
                     client.Send(CommandEnum.Connect, client.LocalAddress + ":" + _server.AppPort);
                     break;

@@ -24,6 +24,9 @@ namespace GameServer
         public int LoginPort { get; private set; }
         public int AppPort { get; private set; }
 
+        /// <summary>The version both servers announce; the client asks to be updated when it differs from its own.</summary>
+        public string Version { get; set; } = World.Version;
+
         public StandInServer()
         {
             World = new World();
@@ -34,8 +37,8 @@ namespace GameServer
         /// <summary>Starts both listeners on loopback; port 0 takes a free port.</summary>
         public void Start(int loginPort, int appPort)
         {
-            LoginPort = Listen(loginPort, _loginConnections, _login.Handle);
-            AppPort = Listen(appPort, _appConnections, _app.Handle);
+            LoginPort = Listen(loginPort, _loginConnections, _login.Handle, _login.Closed);
+            AppPort = Listen(appPort, _appConnections, _app.Handle, null);
             // The client counts itself online while the login server pings it at least every 5 s.
             _pingTimer = new Timer(_ => Broadcast(_loginConnections, CommandEnum.Ping, string.Empty), null, 0, 1000);
         }
@@ -52,7 +55,14 @@ namespace GameServer
                 return _appConnections.Where(c => c.Character != null && c.Character.SystemID == systemId && c.Character.InstanceID == instanceId).ToList();
         }
 
-        private int Listen(int port, List<Connection> connections, Action<Connection, CommandEnum, string> handle)
+        /// <summary>The login connections that play a character.</summary>
+        internal List<Connection> PilotsOnline()
+        {
+            lock (_loginConnections)
+                return _loginConnections.Where(c => c.Character != null).ToList();
+        }
+
+        private int Listen(int port, List<Connection> connections, Action<Connection, CommandEnum, string> handle, Action<Connection> closed)
         {
             var listener = new TcpListener(IPAddress.Loopback, port);
             listener.Start();
@@ -72,13 +82,13 @@ namespace GameServer
                     }
                     var connection = new Connection(tcp);
                     lock (connections) connections.Add(connection);
-                    new Thread(() => Serve(connection, connections, handle)) { IsBackground = true }.Start();
+                    new Thread(() => Serve(connection, connections, handle, closed)) { IsBackground = true }.Start();
                 }
             }) { IsBackground = true }.Start();
             return ((IPEndPoint)listener.LocalEndpoint).Port;
         }
 
-        private static void Serve(Connection connection, List<Connection> connections, Action<Connection, CommandEnum, string> handle)
+        private static void Serve(Connection connection, List<Connection> connections, Action<Connection, CommandEnum, string> handle, Action<Connection> closed)
         {
             while (connection.TryRead(out var cmd, out var json))
             {
@@ -96,6 +106,7 @@ namespace GameServer
             }
             lock (connections) connections.Remove(connection);
             connection.Close();
+            closed?.Invoke(connection);
         }
 
         private static void Broadcast(List<Connection> connections, CommandEnum cmd, object data)

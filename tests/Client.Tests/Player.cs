@@ -92,6 +92,12 @@ namespace Client.Tests
             get { lock (_screen) return _screen.ToString(); }
         }
 
+        /// <summary>The game's log (its standard error).</summary>
+        internal string Log
+        {
+            get { lock (_log) return _log.ToString(); }
+        }
+
         /// <summary>Looks at the screen (`show`) until it shows <paramref name="text"/>; returns that screen.</summary>
         internal string WaitFor(string text, double seconds = 20)
         {
@@ -127,7 +133,7 @@ namespace Client.Tests
             _game.WaitForExit();
         }
 
-        static int ClosedPort()
+        internal static int ClosedPort()
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();

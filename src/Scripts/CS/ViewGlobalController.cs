@@ -1216,6 +1216,15 @@ public class ViewGlobalController : MonoBehaviour
 
     internal static void CloseCurrentAndOpenNewUI(BaseUIViewLogic currentUI, BaseUIViewLogic newUI)
     {
+        // Вкладка открывается в своем окне: окно открывается и выбирает ее.
+        var window = newUI.transform.parent.GetComponent<TabControllerUI>();
+        if (newUI is TabUI && window != null)
+        {
+            window.OpenedTab = (TabUI)newUI;
+            var windowTab = window.transform.parent.GetComponent<TabUI>();
+            CloseCurrentAndOpenNewUI(currentUI, windowTab != null ? windowTab : window);
+            return;
+        }
         SetMarkerVisibility(newUI);
         currentUI.gameObject.SetActive(false);
       newUI.gameObject.SetActive(true);

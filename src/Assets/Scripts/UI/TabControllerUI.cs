@@ -13,6 +13,11 @@ internal class TabControllerUI : BaseUIViewLogic
 
     internal List<ITab> TabContentList = new List<ITab>();
 
+    /// <summary>
+    /// Вкладка, открытая сама по себе: окно выбирает ее при следующем обновлении.
+    /// </summary>
+    internal ITab OpenedTab;
+
     private void OnEnable()
     {
         if (_tabsPrefabList == null || _tabsPrefabList.Count == 0)
@@ -51,7 +56,8 @@ internal class TabControllerUI : BaseUIViewLogic
         if (NeedUpdate)
         {
             NeedUpdate = false;
-            UpdateDisabledStatusForTabs();
+            UpdateDisabledStatusForTabs(OpenedTab == null ? 0 : TabContentList.IndexOf(OpenedTab));
+            OpenedTab = null;
         }
     }
 
