@@ -83,12 +83,14 @@ namespace Client.Tests
         }
 
         [Fact]
-        public void Navigation_InSpace_TheFastPanelOpensTheMap_AndADisabledTabStaysClosed()
+        public void Navigation_InSpace_TheFastPanelOpensTheMapAndClosesBackToSpace_AndADisabledTabStaysClosed()
         {
             using (var player = InSpace(out _, out _))
             {
                 player.Do("click fastpanel OpenUI 2");
                 player.WaitFor("MapUI (TabControllerUI)");
+                player.Do("click viewglobal CloseCurrentView");
+                WaitWithout(player, "== InSpaceView", "== MapView");
                 player.Do("click fastpanel OpenUI 4");
                 player.WaitFor("(AgentsAndMissionsTab)");
                 int mark = player.Screen.Length;
