@@ -61,12 +61,11 @@ namespace GameServer
 
         private bool IsOnline(string characterName) => _server.PlayerNamed(characterName) != null;
 
-        /// <summary>A pilot enters the game: its contacts and missions; those who have it in their contacts see it online.</summary>
+        /// <summary>A pilot enters the game (the login server sent its contact list): its missions; those who have it in their contacts see it online.</summary>
         private void EnterSocial(Connection client, Character character)
         {
             var world = _server.World;
             character.LastEnterDateTime = System.DateTime.Now;
-            _server.LoginOf(client.LoginName)?.Send(CommandEnum.GetMyContactList, world.MyContactList(character.Name, IsOnline));
             foreach (var name in world.ContactsKnowing(character.Name))
                 _server.PlayerNamed(name)?.Send(CommandEnum.AddToMyContactList, new MyContacts { CharacterName = name, ContactName = character.Name });
             client.Send(CommandEnum.GetAllMyMissions, world.MissionsOf(character));
