@@ -89,15 +89,7 @@ namespace GameServer
             client.Send(CommandEnum.GetMyProductionSchemes, new List<UserProductionScheme>());
             client.Send(CommandEnum.GetUserProductionOnLines, new List<CurrentProduction>());
             client.Send(CommandEnum.MainShipEquipment, ship.UserShipEquipment);
-            client.Send(CommandEnum.MainShipValue, new ShipCurrentValues
-            {
-                CharacterName = character.Name,
-                ShipName = ship.Name,
-                CurrentArmor = ship.Armor,
-                CurrentShield = ship.Shield,
-                CurrentEnergy = ship.CurrentEnergy,
-                CurrentFuel = ship.CurrentFuel
-            });
+            client.Send(CommandEnum.MainShipValue, ValuesOf(character));
             client.Send(CommandEnum.GetCargo, _server.World.Cargo(ship));
             client.Send(CommandEnum.Credits, character.Wallet);
         }

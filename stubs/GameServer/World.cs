@@ -119,7 +119,8 @@ namespace GameServer
 
         /// <summary>
         /// What a new pilot finds in the station's storage, from the item data: some ore of each kind, fuel,
-        /// a spare module that the ship has a free slot for, a skill chip, a blueprint; and a second hull in the hangar.
+        /// a spare module (the last external one of the starting fit, whose slot stays free), a skill chip, a blueprint;
+        /// and a second hull in the hangar.
         /// </summary>
         private void StartingStock(Character character)
         {
@@ -130,14 +131,12 @@ namespace GameServer
             if (fuel != null)
                 Put(storage, fuel.Name, 5);
             var ship = character.CurrentShip;
-            List<StaticValues.Slot> slotsFree = null;
-            StaticValues.ShipIsHaveFreeSlotForEquip_GetSlots(ref slotsFree, ship.Type, out var slots, out _);
-            StaticValues.ShipIsHaveFreeSlotForEquip_SetSlots(ref slotsFree, ship.Type, ref slots, ship.UserShipEquipment);
-            var spare = StaticValues.EquipmentStatic.FirstOrDefault(i => i.ItemEquipment != null
-                && ship.UserShipEquipment.All(e => e.ItemName != i.Name)
-                && StaticValues.GetSlotTypeByItemGroup(i.Group, ship.Type, i.ItemEquipment.Size, slotsFree) != SlotTypeEnum.Empty);
+            var spare = ship.UserShipEquipment.LastOrDefault(e => StaticValues.IsExternalEquipment(e.Item.Group));
             if (spare != null)
-                Put(storage, spare.Name, 1);
+            {
+                ship.UserShipEquipment.Remove(spare);
+                Put(storage, spare.ItemName, 1);
+            }
             var chip = StaticValues.SkillStatic.FirstOrDefault(i => i.Quality == 1);
             if (chip != null)
                 Put(storage, chip.Name, 1);
@@ -212,10 +211,11 @@ namespace GameServer
                     && equipment.All(e => e.ItemName != i.Name)
                     && StaticValues.GetSlotTypeByItemGroup(i.Group, ship.Type, i.ItemEquipment.Size, slotsFree) == slot.Type
                     && i.ItemEquipment.Size <= Math.Max(slot.Size, 1));
-                if (item == null)
+                var viewSlot = ViewSlots(ship.Type).FirstOrDefault(s => s.Type == slot.Type && equipment.All(e => e.SlotId != s.Id));
+                if (item == null || viewSlot == null)
                     continue;
                 slotsFree[(int)slot.Type].Count--;
-                equipment.Add(new ShipEquipment { ShipId = ship.Id, SlotId = slot.Id, ItemName = item.Name, CurrentHP = item.MaxHP });
+                equipment.Add(new ShipEquipment { ShipId = ship.Id, SlotId = viewSlot.Id, ItemName = item.Name, CurrentHP = item.MaxHP });
             }
             return equipment;
         }

@@ -231,6 +231,14 @@ namespace UnityEngine
 
         public Vector3 TransformDirection(Vector3 direction) => Quaternion.Rotate(rotation, direction);
 
+        // True for the transform itself and for any transform below the given one.
+        public bool IsChildOf(Transform parent)
+        {
+            for (Transform t = this; (object)t != null; t = t._parent)
+                if (t == parent) return true;
+            return false;
+        }
+
         // Relative to the transform's own axes (Unity's default Space.Self).
         public void Rotate(float xAngle, float yAngle, float zAngle) =>
             localRotation = Quaternion.Mul(_lr, Quaternion.Euler(xAngle, yAngle, zAngle));

@@ -1216,6 +1216,9 @@ public class ViewGlobalController : MonoBehaviour
 
     internal static void CloseCurrentAndOpenNewUI(BaseUIViewLogic currentUI, BaseUIViewLogic newUI)
     {
+        TabControllerUI.OpenedView = newUI;
+        for (var parent = newUI.transform.parent; parent != null; parent = parent.parent)
+            if (parent.GetComponent<TabControllerUI>() != null) newUI = parent.GetComponent<TabControllerUI>();
         SetMarkerVisibility(newUI);
         currentUI.gameObject.SetActive(false);
       newUI.gameObject.SetActive(true);

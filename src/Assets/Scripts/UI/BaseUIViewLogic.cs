@@ -10,7 +10,7 @@ internal class BaseUIViewLogic : MonoBehaviour
     /// </summary>
     internal bool NeedUpdate;
 
-    internal bool activeSelf => gameObject.activeSelf;
+    internal bool activeSelf => gameObject.activeInHierarchy;
 
     internal virtual void SetActive(bool active)
     {

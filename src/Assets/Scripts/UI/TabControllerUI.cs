@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -12,6 +13,9 @@ internal class TabControllerUI : BaseUIViewLogic
     private List<TabTitleButton> _tabTitleList = new List<TabTitleButton>();
 
     internal List<ITab> TabContentList = new List<ITab>();
+
+    // Вид, открытый последним (ViewGlobalController.CloseCurrentAndOpenNewUI): показывается вкладка, в которой он лежит.
+    internal static BaseUIViewLogic OpenedView;
 
     private void OnEnable()
     {
@@ -36,7 +40,7 @@ internal class TabControllerUI : BaseUIViewLogic
             TabContentList.Add((ITab) _tabsPrefabList[ i ]);
         }
         InitController();
-        UpdateController(0);
+        UpdateController(OpenedTabIndex());
 
         if (TabContentList.Count == 0 || TabContentList.Count != _tabTitleList.Count)
         {
@@ -51,7 +55,7 @@ internal class TabControllerUI : BaseUIViewLogic
         if (NeedUpdate)
         {
             NeedUpdate = false;
-            UpdateDisabledStatusForTabs();
+            UpdateDisabledStatusForTabs(OpenedTabIndex());
         }
     }
 
@@ -99,6 +103,11 @@ internal class TabControllerUI : BaseUIViewLogic
                 activeTab.Active = false;
             TabContentList[ currentSelectedIndex ].Active = true;
         }
+    }
+
+    private int OpenedTabIndex()
+    {
+        return Math.Max(0, _tabsPrefabList.FindIndex(tab => OpenedView != null && OpenedView.transform.IsChildOf(tab.transform)));
     }
 
     internal void SetActiveTabByIndex(int tabIndex)
