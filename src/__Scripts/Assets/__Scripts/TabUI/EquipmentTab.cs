@@ -304,7 +304,7 @@ internal class EquipmentTab : TabUI
 
     private void Update()
     {
-        if (NeedUpdate)
+        if (NeedUpdate || _equipmentNeedUpdate)
         {
             UpdateTab();
         }
@@ -551,7 +551,7 @@ internal class EquipmentTab : TabUI
     {
         if (_currentSelectedSlotId > 0)
         {
-            var currentItemSlot = _itemSlotList.FirstOrDefault((item) => item.Id == _currentSelectedSlotId);
+            var currentItemSlot = _itemSlotList.ElementAtOrDefault(_currentSelectedSlotId - 1);
             if (currentItemSlot != null && currentItemSlot.Equipment != null)
             {
                 if (IsShipCalculator)
@@ -654,7 +654,7 @@ internal class EquipmentTab : TabUI
     {
         if (newState)
         {
-            IsShipCalculator = !IsShipCalculator;
+            IsShipCalculator = newState;
             if (IsShipCalculator)
             {
                 _newItem = null;
@@ -683,7 +683,8 @@ internal class EquipmentTab : TabUI
                 if (itemEquipment != null)
                 {
                     _blueprintsShip.UserShipEquipment.Add(new ShipEquipment{
-                        Item = itemEquipment
+                        Item = itemEquipment,
+                        SlotId = _currentSelectedSlotId - 1 + _indexDelta
                     });
                 }
                 else
@@ -816,7 +817,7 @@ internal class EquipmentTab : TabUI
         MainController.AppServerClient.send(CommandEnum.ItemFromEquipToStorage, new ShipEquipment()
         {
             Item = _itemSlotList[index].Equipment.Item,
-            SlotId = _currentSelectedSlotId
+            SlotId = index + _indexDelta
         });
     }
 

@@ -549,9 +549,9 @@ internal class ItemsListTab : TabUI
 
         CommonItem item = this.ItemList[this._currentSelectedItem];
         Item staticItem = StaticValues.GetItemFromStaticData(item.ItemName);
-        if (this._emptyForCountOfItem < item.Count * staticItem.Volume)
+        if (this._emptyForCountOfItem < item.Count)
         {
-            item.Count = (int)(this._emptyForCountOfItem / staticItem.Volume);
+            item.Count = (int)this._emptyForCountOfItem;
         }
 
         ((ItemCountPanelUI)ViewGlobalController.ItemCountView).InitInfoPanel(this.SendItemFromStorageToCargo, item, ItemCountPanelUI.CountPanelState.Default);
