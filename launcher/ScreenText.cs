@@ -2,6 +2,7 @@
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using UnityEngine;
 using UnityEngine.UI;
@@ -11,6 +12,8 @@ namespace Launcher
     /// <summary>What the screen shows, as text: the active views with their widgets, then the clickable objects.</summary>
     public static class ScreenText
     {
+        const BindingFlags Private = BindingFlags.Instance | BindingFlags.NonPublic;
+
         public static string Show(Scene scene)
         {
             var sb = new StringBuilder();
@@ -56,6 +59,16 @@ namespace Launcher
                             break;
                     }
                 }
+            }
+
+            // The station's dock platforms that are in sight: the name plate and the containers standing on it.
+            foreach (var dock in EngineHost.AllObjects.Where(go => go.activeInHierarchy).Select(go => go.GetComponent<DockPlatform>())
+                         .Where(dock => dock != null && dock.PlatformIsVisible))
+            {
+                var plate = (TextMesh)typeof(DockPlatform).GetField("_textDockNumber1Mesh", Private).GetValue(dock);
+                var containers = (List<GameObject>)typeof(DockPlatform).GetField("_containersOnPlatform", Private).GetValue(dock);
+                sb.Append("== dock platform ").Append(dock.name).Append(": ").Append(Quote(plate.text))
+                    .Append(", containers ").Append(containers.Count(c => c.activeSelf)).Append('\n');
             }
 
             var clickable = EngineHost.AllObjects
