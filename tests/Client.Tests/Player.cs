@@ -65,10 +65,12 @@ namespace Client.Tests
             return player;
         }
 
-        /// <summary>A started game, logged in and docked with a new character: on the station screen.</summary>
-        internal static Player Docked(string character = "Kira Nova")
+        /// <summary>A started game, logged in and docked with a new character (first changed by <paramref name="setUp"/>): on the station screen.</summary>
+        internal static Player Docked(string character = "Kira Nova", Action<World, Character> setUp = null)
         {
-            var player = WithAccount(character).Start();
+            var player = WithAccount(character);
+            setUp?.Invoke(player.Server.World, player.Server.World.Character(Email, character));
+            player.Start();
             player.LogIn();
             player.WaitFor("Новое в версии 0.2.15");
             player.Do("click aboutversion Close");
