@@ -1,5 +1,6 @@
 // Stand-in for the game's app server: the station services (storage and cargo, refining, refuel, repair,
 // fitting, the hangar), answered from the World with the state that each request changes.
+using System.Linq;
 using Newtonsoft.Json;
 using SqlAdapter;
 
@@ -62,7 +63,7 @@ namespace GameServer
                     var ship = world.ChangeShip(character, JsonConvert.DeserializeObject<int>(json));
                     if (ship == null)
                         break;
-                    foreach (var player in _server.PlayersAt(character.SystemID, character.InstanceID))
+                    foreach (var player in _server.PlayersAt(character.SystemID, character.InstanceID).Where(p => p.Character.InStation))
                         player.Send(CommandEnum.ShipChange, ship);
                     client.Send(CommandEnum.HangarShipGet, world.Hangar(character));
                     client.Send(CommandEnum.MainShipEquipment, ship.UserShipEquipment);

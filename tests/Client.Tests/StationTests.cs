@@ -24,11 +24,9 @@ namespace Client.Tests
             player.Do("click itemcount Send");
         }
 
-        /// <summary>Equipment screen, slot kind (1 + SlotTypeForView), slot: the item pick for it opens.</summary>
+        /// <summary>On the equipment screen: the slot kind (1 + SlotTypeForView), the slot, its Equip button; the item pick opens.</summary>
         static void PickForSlot(Player player, int slotKind, int slot)
         {
-            player.Do("click fastpanel OpenUIByName Equipment");
-            player.WaitFor("EquipmentUI (EquipmentTab)");
             player.Do("click equipment SelectSlotTypeByIndex " + slotKind);
             player.Do("press equipment _listItemPrefab_" + slot + "/_thisItemButton");
             player.Do("press equipment _listSelectedItemPrefab_" + slot + "/_buttonsList_1");
@@ -48,6 +46,12 @@ namespace Client.Tests
 
                 player.Do("press shipandcargo Трюм");
                 player.WaitFor("Занимаемый объем: 0 / 100");
+                player.Do("press shipandcargo Склад");
+
+                player.Do("click viewglobal CloseCurrentView");
+                player.WaitFor("_stationOnlyDockUI (BaseUIViewLogic)");
+                player.Do("click fastpanel OpenUIByName Storage");
+                player.WaitFor("_itemCountText: \"Предметов: 6\"");
             }
         }
 
@@ -130,6 +134,8 @@ namespace Client.Tests
         {
             using (var player = Player.Docked())
             {
+                player.Do("click fastpanel OpenUIByName Equipment");
+                player.WaitFor("EquipmentUI (EquipmentTab)");
                 PickForSlot(player, 5, 2);
                 player.Do("press seletectitem Basic Tractor Beam");
                 player.Do("click seletectitem Send");
@@ -261,27 +267,41 @@ namespace Client.Tests
         }
 
         [Fact]
-        public void ItemsThatDoNotFit_TheCountStopsAtTheFreeCargoSpace_AndThePickOffersOnlyWhatTheSlotTakes()
+        public void ItemsThatDoNotFit_CountStopsAtTheFreeCargo_PickOffersWhatTheSlotTakes_AndAMissingSkillRefuses()
         {
             using (var player = Player.Docked(setUp: (world, pilot) =>
                    {
-                       World.Put(world.Cargo(pilot.CurrentShip), "Ferrite Ore", 80);
+                       var hull = world.Ships(pilot).Single(s => s.Type == "Prospector");
+                       world.ChangeShip(pilot, hull.Id);
+                       hull.UserShipEquipment.RemoveAll(e => e.SlotId == 4000 || e.SlotId == 4002); // a free slot of size 1 and one of size 2
+                       World.Put(world.Cargo(hull), "Ferrite Ore", 380);
+                       World.Put(world.Storage(pilot), "Iron", 300);
                        World.Put(world.Storage(pilot), "Mining Laser Mk2", 1);
                    }))
             {
                 player.Do("click fastpanel OpenUIByName Storage");
-                player.WaitFor("SlotButton: \"Cupric Ore\"");
-                player.Do("press storage Cupric Ore");
+                player.WaitFor("SlotButton: \"Iron\"");
+                player.Do("press storage Iron");
                 player.Do("click storage ItemToCargo");
-                player.WaitFor("_maxText: \"20\"");
-                SendCount(player, 100);
-                player.WaitFor("_listItemPrefab_1/CountBackground: \"80\"");
-                Assert.Equal(80, Stock(player, "Cupric Ore"));
+                player.WaitFor("_maxText: \"200\""); // 20 free ÷ 0.1 a piece
+                SendCount(player, 300);
+                player.WaitFor("_listItemPrefab_6/CountBackground: \"100\"");
+                Assert.Equal(100, Stock(player, "Iron"));
 
-                PickForSlot(player, 5, 2);
+                player.Do("click fastpanel OpenUIByName Equipment");
+                player.WaitFor("EquipmentUI (EquipmentTab)");
+                PickForSlot(player, 5, 0);
                 string pick = player.WaitFor("_itemCountText: \"Предметов: 1\"");
                 Assert.Contains("SlotButton: \"Basic Tractor Beam\"", pick);
                 Assert.DoesNotContain("SlotButton: \"Mining Laser Mk2\"", pick);
+                player.Do("click seletectitem Close");
+
+                PickForSlot(player, 5, 2);
+                player.WaitFor("_itemCountText: \"Предметов: 2\"");
+                player.Do("press seletectitem Mining Laser Mk2");
+                player.Do("click seletectitem Send");
+                player.WaitFor("Не изучен навык");
+                Assert.Equal(1, Stock(player, "Mining Laser Mk2"));
             }
         }
 
