@@ -220,15 +220,15 @@ namespace Launcher
         }
 
         /// <summary>
-        /// A view by the ViewGlobalController field, the static view name or the class name (case-insensitive);
+        /// A view by the ViewGlobalController field or the static view name, else by the class name (case-insensitive);
         /// else by those names without "_", "UI", "View", "ViewLogic", "Tab"; else by a unique prefix.
         /// Scene objects (MainObject, ViewGlobal ...) are found by name too.
         /// </summary>
         public Component FindView(string name)
         {
-            var candidates = Scene.Views.Select(v => (Names: v.StaticNames.Concat(new[] { v.Name, v.ClassName }).ToList(), (Component)v.Script))
+            var candidates = Scene.Views.Select(v => (Names: v.StaticNames.Concat(new[] { v.Name }).ToList(), Class: v.ClassName, (Component)v.Script))
                 .Concat(new[] { "MainObject", "ViewGlobal", "MainPlayer" }
-                    .Select(n => (Names: new List<string> { n }, Scene.ScriptOf(n))))
+                    .Select(n => (Names: new List<string> { n }, Class: (string)null, Scene.ScriptOf(n))))
                 .ToList();
             foreach (var match in new Func<string, bool>[]
                      {
@@ -236,8 +236,9 @@ namespace Launcher
                          n => Is(Short(n), Short(name)),
                          n => Short(n).StartsWith(Short(name), StringComparison.OrdinalIgnoreCase),
                      })
+            foreach (var byClass in new[] { false, true })
             {
-                var found = candidates.Where(c => c.Names.Any(match)).Select(c => c.Item2).Distinct().ToList();
+                var found = candidates.Where(c => byClass ? c.Class != null && match(c.Class) : c.Names.Any(match)).Select(c => c.Item3).Distinct().ToList();
                 if (found.Count == 1) return found[0];
                 if (found.Count > 1)
                     throw new ArgumentException("view " + name + " is ambiguous: " + string.Join(", ", found.Select(f => f.name)));

@@ -202,7 +202,7 @@ namespace Client.Tests
                 Enter(kira).WaitFor("_stationOnlyDockUI (BaseUIViewLogic)");
 
                 kira.Do("click fastpanel OpenUIByName Contacts"); // the menu's entry asks for the agents and the pilots
-                kira.Do("click fastpanel OpenUIByName Terminal");
+                kira.Do("press agentsandmissions Агенты");
                 kira.WaitFor("Агент Aurora Prime\\nRepublic");
                 kira.Do("press agents _listItemPrefab_0/SlotButton");
                 kira.WaitFor("Имя: Агент Aurora Prime\\nКорпорация: Republic\\nУровень агента: 1");

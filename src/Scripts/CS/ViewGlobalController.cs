@@ -1216,15 +1216,9 @@ public class ViewGlobalController : MonoBehaviour
 
     internal static void CloseCurrentAndOpenNewUI(BaseUIViewLogic currentUI, BaseUIViewLogic newUI)
     {
-        // Вкладка открывается в своем окне: окно открывается и выбирает ее.
-        var window = newUI.transform.parent.GetComponent<TabControllerUI>();
-        if (newUI is TabUI && window != null)
-        {
-            window.OpenedTab = (TabUI)newUI;
-            var windowTab = window.transform.parent.GetComponent<TabUI>();
-            CloseCurrentAndOpenNewUI(currentUI, windowTab != null ? windowTab : window);
-            return;
-        }
+        TabControllerUI.OpenedView = newUI;
+        for (var parent = newUI.transform.parent; parent != null; parent = parent.parent)
+            if (parent.GetComponent<TabControllerUI>() != null) newUI = parent.GetComponent<TabControllerUI>();
         SetMarkerVisibility(newUI);
         currentUI.gameObject.SetActive(false);
       newUI.gameObject.SetActive(true);

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -13,10 +14,8 @@ internal class TabControllerUI : BaseUIViewLogic
 
     internal List<ITab> TabContentList = new List<ITab>();
 
-    /// <summary>
-    /// Вкладка, открытая сама по себе: окно выбирает ее при следующем обновлении.
-    /// </summary>
-    internal ITab OpenedTab;
+    // Вид, открытый последним (ViewGlobalController.CloseCurrentAndOpenNewUI): показывается вкладка, в которой он лежит.
+    internal static BaseUIViewLogic OpenedView;
 
     private void OnEnable()
     {
@@ -41,7 +40,7 @@ internal class TabControllerUI : BaseUIViewLogic
             TabContentList.Add((ITab) _tabsPrefabList[ i ]);
         }
         InitController();
-        UpdateController(0);
+        UpdateController(OpenedTabIndex());
 
         if (TabContentList.Count == 0 || TabContentList.Count != _tabTitleList.Count)
         {
@@ -56,8 +55,7 @@ internal class TabControllerUI : BaseUIViewLogic
         if (NeedUpdate)
         {
             NeedUpdate = false;
-            UpdateDisabledStatusForTabs(OpenedTab == null ? 0 : TabContentList.IndexOf(OpenedTab));
-            OpenedTab = null;
+            UpdateDisabledStatusForTabs(OpenedTabIndex());
         }
     }
 
@@ -105,6 +103,11 @@ internal class TabControllerUI : BaseUIViewLogic
                 activeTab.Active = false;
             TabContentList[ currentSelectedIndex ].Active = true;
         }
+    }
+
+    private int OpenedTabIndex()
+    {
+        return Math.Max(0, _tabsPrefabList.FindIndex(tab => OpenedView != null && OpenedView.transform.IsChildOf(tab.transform)));
     }
 
     internal void SetActiveTabByIndex(int tabIndex)

@@ -304,7 +304,7 @@ internal class EquipmentTab : TabUI
 
     private void Update()
     {
-        if (NeedUpdate)
+        if (NeedUpdate || _equipmentNeedUpdate)
         {
             UpdateTab();
         }
@@ -654,7 +654,7 @@ internal class EquipmentTab : TabUI
     {
         if (newState)
         {
-            IsShipCalculator = !IsShipCalculator;
+            IsShipCalculator = newState;
             if (IsShipCalculator)
             {
                 _newItem = null;
@@ -683,8 +683,8 @@ internal class EquipmentTab : TabUI
                 if (itemEquipment != null)
                 {
                     _blueprintsShip.UserShipEquipment.Add(new ShipEquipment{
-                        SlotId = _currentSelectedSlotId - 1 + _indexDelta,
-                        Item = itemEquipment
+                        Item = itemEquipment,
+                        SlotId = _currentSelectedSlotId - 1 + _indexDelta
                     });
                 }
                 else
@@ -818,7 +818,7 @@ internal class EquipmentTab : TabUI
         MainController.AppServerClient.send(CommandEnum.ItemFromEquipToStorage, new ShipEquipment()
         {
             Item = _itemSlotList[index].Equipment.Item,
-            SlotId = _currentSelectedSlotId
+            SlotId = index + _indexDelta
         });
     }
 
