@@ -82,12 +82,13 @@ namespace GameServer
             {
                 client.Send(CommandEnum.StationGetStock, _server.World.Storage(character));
                 client.Send(CommandEnum.GetHangarAroundShips, new List<Ship>());
+                client.Send(CommandEnum.GetCurrentStationProductionLines, _server.World.ProductionLines(character));
             }
             client.Send(CommandEnum.GetCharacterShipsOnStation, new List<Ship> { ship });
-            client.Send(CommandEnum.GetMySkills, new List<UserSkill>());
-            client.Send(CommandEnum.GetMyLearningSkills, new List<LearningSkill>());
-            client.Send(CommandEnum.GetMyProductionSchemes, new List<UserProductionScheme>());
-            client.Send(CommandEnum.GetUserProductionOnLines, new List<CurrentProduction>());
+            client.Send(CommandEnum.GetMySkills, _server.World.Skills(character));
+            client.Send(CommandEnum.GetMyLearningSkills, _server.World.LearningSkills(character));
+            client.Send(CommandEnum.GetMyProductionSchemes, _server.World.ProductionSchemes(character));
+            client.Send(CommandEnum.GetUserProductionOnLines, _server.World.Production(character));
             client.Send(CommandEnum.MainShipEquipment, ship.UserShipEquipment);
             client.Send(CommandEnum.MainShipValue, new ShipCurrentValues
             {

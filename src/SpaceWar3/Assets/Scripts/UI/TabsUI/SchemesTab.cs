@@ -288,6 +288,7 @@ internal class SchemesTab : TabUI
         if (_currentSelectedScheme != null)
         {
             ((InfoPanelUI)ViewGlobalController.InfoPanelView).InitInfoPanel(InfoPanelType.Item, _currentSelectedScheme.ProductionResultName);
+            ViewGlobalController.InfoPanelView.SetActive(true);
         }
     }
 
@@ -305,6 +306,11 @@ internal class SchemesTab : TabUI
                 int maxCount = SchemeHelper.GetMaxItemForStartProductionByStorageSource(_currentSelectedScheme, MainDataModel.CurrentStationStorage);
                 if (maxCount > 0)
                 {
+                    var tabController = gameObject.GetComponentInParent<TabControllerUI>();
+                    var productionTab = (ProductionTab)tabController.TabContentList.First(tab => tab is ProductionTab);
+                    productionTab.CurrentSelectedScheme = _currentSelectedScheme;
+                    tabController.SetActiveTabByIndex(tabController.TabContentList.IndexOf(productionTab));
+                    productionTab.InitStationLines();
                 }
                 else
                 {
@@ -398,7 +404,7 @@ internal class SchemesTab : TabUI
                     var newItem = Instantiate(_itemPrefab);
                     newItem.transform.SetParent(_hierarchyForm.transform, true);
                     newItem.name = currentNode.NodeItems[i].Name;
-                    newItem.transform.localPosition = new Vector2(-9f, (i > 0 ? _hierarchyItemsUIList[i - 1].transform.localPosition.y - 100f : -50f + _hierarchyFormRect.sizeDelta.y / 2 - (parentButtonActive ? 80 : 0)));
+                    newItem.transform.localPosition = new Vector2(-9f, (_hierarchyItemsUIList.Count > 0 ? _hierarchyItemsUIList[_hierarchyItemsUIList.Count - 1].transform.localPosition.y - 100f : -50f + _hierarchyFormRect.sizeDelta.y / 2 - (parentButtonActive ? 80 : 0)));
                     _hierarchyItemsUIList.Add(newItem);
                     var button = newItem.GetComponentInChildren<Button>();
                     var itemUI = newItem.GetComponent<ItemUI>();

@@ -290,6 +290,7 @@ internal class ProductionTab : TabUI
         {
             this._currentSelectedLineType = this._lineTypes[buttonIndex];
             ViewGlobalController.ProductionAndSchemesView.NeedUpdate = true;
+            this.InitStationLines();
         }
         else
         {
