@@ -76,6 +76,8 @@ namespace GameServer
         private void EnterGame(Connection client, Character character)
         {
             var ship = character.CurrentShip;
+            _server.World.FinishLearning(character); // what ended while away: a poll while loading would overcount the loading steps
+            _server.World.FinishProduction(character);
             client.Send(CommandEnum.CharSelection, character);
             client.Send(CommandEnum.StationGetInformation, character.InStation ? _server.World.StationOf(character) : null);
             if (character.InStation)

@@ -107,14 +107,15 @@ namespace GameServer
                 (scheme.Element3Name, scheme.Element3Count), (scheme.Element4Name, scheme.Element4Count), (scheme.Element5Name, scheme.Element5Count) })
                 if (count > 0)
                     Take(storage, name, count * task.Count);
+            var now = DateTime.Now;
             _production.Add(new CurrentProduction
             {
                 Id = ++_lastProductionId,
                 CharacterName = character.Name,
                 ResultItem = task.ResultItemName,
                 Count = task.Count,
-                StartDateTime = DateTime.Now,
-                FinishDateTime = DateTime.Now.AddSeconds(SchemeHelper.GetCountOfSecForProduction(scheme, task.Count)),
+                StartDateTime = now,
+                FinishDateTime = now.AddSeconds(SchemeHelper.GetCountOfSecForProduction(scheme, task.Count)),
                 SystemId = character.SystemID,
                 InstanceId = character.InstanceID,
                 LineNumber = task.ProductionLineNumber
