@@ -66,11 +66,11 @@ namespace Client.Tests
             return player;
         }
 
-        /// <summary>A started game, logged in and docked with a new character (given to <paramref name="seed"/> first): on the station screen.</summary>
-        internal static Player Docked(string character = "Kira Nova", Action<World, Character> seed = null)
+        /// <summary>A started game, logged in and docked with a new character (first changed by <paramref name="setUp"/>): on the station screen.</summary>
+        internal static Player Docked(string character = "Kira Nova", Action<World, Character> setUp = null)
         {
             var player = WithAccount(character);
-            seed?.Invoke(player.Server.World, player.Server.World.Character(Email, character));
+            setUp?.Invoke(player.Server.World, player.Server.World.Character(Email, character));
             player.Start();
             player.LogIn();
             player.WaitFor("Новое в версии 0.2.15");

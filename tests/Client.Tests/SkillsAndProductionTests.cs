@@ -97,7 +97,7 @@ namespace Client.Tests
         [Fact]
         public void SkillTree_ShowsTheLoadedSkills_FindsOne_AndGoesBackUp()
         {
-            using (var player = Player.Docked(seed: LoadChip))
+            using (var player = Player.Docked(setUp: LoadChip))
             {
                 OpenSkills(player);
                 player.Do("press skills Навыки");
@@ -135,7 +135,7 @@ namespace Client.Tests
         [Fact]
         public void LearningQueue_TakesTheLoadedLevel_AndGivesItBack()
         {
-            using (var player = Player.Docked(seed: LoadChip))
+            using (var player = Player.Docked(setUp: LoadChip))
             {
                 var world = player.Server.World;
                 QueueEngineering(player);
@@ -151,7 +151,7 @@ namespace Client.Tests
         [Fact]
         public void Learning_ShowsTheTimeLeft_AndThePollRaisesTheLevel()
         {
-            using (var player = Player.Docked(seed: LoadChip))
+            using (var player = Player.Docked(setUp: LoadChip))
             {
                 var world = player.Server.World;
                 QueueEngineering(player);
@@ -169,7 +169,7 @@ namespace Client.Tests
         [Fact]
         public void Skills_ShortSearchFindsNothing_AndAChipOfTheWrongLevelIsRefused()
         {
-            using (var player = Player.Docked(seed: (world, pilot) =>
+            using (var player = Player.Docked(setUp: (world, pilot) =>
             {
                 LoadChip(world, pilot);
                 World.Put(world.Storage(pilot), Chip, 1);
@@ -190,7 +190,7 @@ namespace Client.Tests
         [Fact]
         public void Blueprints_FoundByGroup_ShowTheRecipe_AndOpenProductionWithEnoughComponents()
         {
-            using (var player = Player.Docked(seed: (world, pilot) => LoadBlueprintAndComponents(world, pilot)))
+            using (var player = Player.Docked(setUp: (world, pilot) => LoadBlueprintAndComponents(world, pilot)))
             {
                 OpenSchemes(player);
                 Assert.Contains("button _findItemsList_1: \"Шахтерские резаки\"", Find(player, "schemes", "резак"));
@@ -212,7 +212,7 @@ namespace Client.Tests
         [Fact]
         public void LoadBlueprint_TakesItFromStorage_AndListsItUnderItsGroup()
         {
-            using (var player = Player.Docked(seed: (world, pilot) =>
+            using (var player = Player.Docked(setUp: (world, pilot) =>
             {
                 LoadChip(world, pilot);
                 world.ChangeLearning(pilot, "Engineering", true);
@@ -234,7 +234,7 @@ namespace Client.Tests
         [Fact]
         public void Production_StartsOnALine_TakesTheComponents_AndTheLineShowsItsEnd()
         {
-            using (var player = Player.Docked(seed: (world, pilot) => LoadBlueprintAndComponents(world, pilot)))
+            using (var player = Player.Docked(setUp: (world, pilot) => LoadBlueprintAndComponents(world, pilot)))
             {
                 var world = player.Server.World;
                 OpenSchemes(player);
@@ -259,7 +259,7 @@ namespace Client.Tests
         [Fact]
         public void Production_WhenItEnds_ThePollPutsTheProductInStorage_AndFreesTheLine()
         {
-            using (var player = Player.Docked(seed: (world, pilot) =>
+            using (var player = Player.Docked(setUp: (world, pilot) =>
             {
                 LoadBlueprintAndComponents(world, pilot);
                 world.StartProduction(pilot, new ProductionTask { ResultItemName = "Mining Laser Mk2", Count = 1, ProductionLineNumber = 0 });
@@ -284,7 +284,7 @@ namespace Client.Tests
         [Fact]
         public void Production_RefusedWithoutComponents_WithoutALineOfTheType_AndWithoutABlueprint()
         {
-            using (var player = Player.Docked(seed: (world, pilot) =>
+            using (var player = Player.Docked(setUp: (world, pilot) =>
             {
                 LoadBlueprintAndComponents(world, pilot, iron: 9);
                 World.Put(world.Storage(pilot), "Large Cargo Hold#Scheme", 1);
