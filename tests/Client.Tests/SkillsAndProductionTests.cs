@@ -24,9 +24,7 @@ namespace Client.Tests
         /// <summary>The terminal's blueprints and production: the production tab first, then the blueprints tab.</summary>
         static void OpenSchemes(Player player)
         {
-            player.Do("click fastpanel OpenUIByName Terminal");
-            player.WaitFor("\"Чертежи и производство\"");
-            player.Do("press terminalTabController Чертежи и производство");
+            player.Do("click fastpanel OpenUIByName Production");
             player.WaitFor("== Production (ProductionTab)");
             player.Do("press productionandschemes _tabTitleList_1/TitleButton");
             player.WaitFor("== Schemes (SchemesTab)");
