@@ -76,18 +76,21 @@ namespace GameServer
         private void EnterGame(Connection client, Character character)
         {
             var ship = character.CurrentShip;
+            _server.World.FinishLearning(character); // what ended while away: a poll while loading would overcount the loading steps
+            _server.World.FinishProduction(character);
             client.Send(CommandEnum.CharSelection, character);
             client.Send(CommandEnum.StationGetInformation, character.InStation ? _server.World.StationOf(character) : null);
             if (character.InStation)
             {
                 client.Send(CommandEnum.StationGetStock, _server.World.Storage(character));
                 client.Send(CommandEnum.GetHangarAroundShips, new List<Ship>());
+                client.Send(CommandEnum.GetCurrentStationProductionLines, _server.World.ProductionLines(character));
             }
             client.Send(CommandEnum.GetCharacterShipsOnStation, new List<Ship> { ship });
-            client.Send(CommandEnum.GetMySkills, new List<UserSkill>());
-            client.Send(CommandEnum.GetMyLearningSkills, new List<LearningSkill>());
-            client.Send(CommandEnum.GetMyProductionSchemes, new List<UserProductionScheme>());
-            client.Send(CommandEnum.GetUserProductionOnLines, new List<CurrentProduction>());
+            client.Send(CommandEnum.GetMySkills, _server.World.Skills(character));
+            client.Send(CommandEnum.GetMyLearningSkills, _server.World.LearningSkills(character));
+            client.Send(CommandEnum.GetMyProductionSchemes, _server.World.ProductionSchemes(character));
+            client.Send(CommandEnum.GetUserProductionOnLines, _server.World.Production(character));
             client.Send(CommandEnum.MainShipEquipment, ship.UserShipEquipment);
             client.Send(CommandEnum.MainShipValue, ValuesOf(character));
             client.Send(CommandEnum.GetCargo, _server.World.Cargo(ship));
