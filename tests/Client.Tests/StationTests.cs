@@ -235,9 +235,9 @@ namespace Client.Tests
                 player.Do("press storage Ferrite Ore");
                 player.Do("click storage OpenInfoPanel");
                 player.WaitFor("Железистая руда. При переработке даёт железо и кремний.");
-                player.Do("press storage Piloting");
+                player.Do("press storage Engineering");
                 player.Do("click storage OpenInfoPanel");
-                player.WaitFor("_titleNameText: \"Piloting. Уровень 1\"");
+                player.WaitFor("_titleNameText: \"Engineering. Уровень 1\"");
 
                 player.Do("click fastpanel OpenUIByName Hangar");
                 player.WaitFor("_shipCountText: \"Количество кораблей: 2\"");
