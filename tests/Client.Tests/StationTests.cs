@@ -8,9 +8,9 @@ namespace Client.Tests
     /// <summary>Station services, docked at Aurora Prime: storage and cargo, refining, refuel, repair, fitting, the calculator, the hangar, the info panel, the dock platform.</summary>
     public class StationTests
     {
-        static Character Pilot(Player player) => player.Server.World.Character(Player.Email, "Kira Nova");
+        internal static Character Pilot(Player player) => player.Server.World.Character(Player.Email, "Kira Nova");
 
-        static int Stock(Player player, string itemName)
+        internal static int Stock(Player player, string itemName)
         {
             lock (player.Server.World)
                 return player.Server.World.Storage(Pilot(player)).FirstOrDefault(i => i.ItemName == itemName)?.Count ?? 0;

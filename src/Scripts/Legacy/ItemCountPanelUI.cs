@@ -134,6 +134,7 @@ internal class ItemCountPanelUI : BaseUIViewLogic, IAlertUI
                 break;
         }
             
+        _readOnlyPriceField = !(countPanelState == CountPanelState.ToMarket || countPanelState == CountPanelState.CreateNewOrder);
         if (_readOnlyPriceField && _marketForSend != null)
         {
             _priceForOneItem = ((countPanelState == CountPanelState.FromStorageForOrder || 

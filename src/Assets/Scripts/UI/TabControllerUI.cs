@@ -14,7 +14,7 @@ internal class TabControllerUI : BaseUIViewLogic
 
     internal List<ITab> TabContentList = new List<ITab>();
 
-    // Вид, открытый последним (ViewGlobalController.CloseCurrentAndOpenNewUI): показывается вкладка, в которой он лежит.
+    // Вид, открытый последним (ViewGlobalController.CloseCurrentAndOpenNewUI): показывается вкладка, в которой он лежит, иначе открытая.
     internal static BaseUIViewLogic OpenedView;
 
     private void OnEnable()
@@ -107,7 +107,8 @@ internal class TabControllerUI : BaseUIViewLogic
 
     private int OpenedTabIndex()
     {
-        return Math.Max(0, _tabsPrefabList.FindIndex(tab => OpenedView != null && OpenedView.transform.IsChildOf(tab.transform)));
+        int opened = _tabsPrefabList.FindIndex(tab => OpenedView != null && OpenedView.transform.IsChildOf(tab.transform));
+        return opened != -1 ? opened : Math.Max(0, TabContentList.FindIndex(tab => tab.Active));
     }
 
     internal void SetActiveTabByIndex(int tabIndex)

@@ -80,7 +80,8 @@ internal class MarketMyGoodsOrMyOrdersTab : TabUI
     /// </summary>
     public void CreateNewOrderButtonClick()
     {
-        Debug.LogError("ДОБАВИТЬ ОТКРЫТИЕ");
+        var marketTabs = (TabControllerUI)ViewGlobalController.MarketTabControllerView;
+        marketTabs.SetActiveTabByIndex(marketTabs.TabContentList.FindIndex(tab => tab is MarketCreateOrderTab));
     }
 
     /// <summary>
@@ -202,6 +203,7 @@ internal class MarketMyGoodsOrMyOrdersTab : TabUI
 
     private void SelectItem(int index)
     {
+        this.ItemOrderSelected(index);
     }
 
     private void ItemOrderSelected(int index)
