@@ -51,6 +51,9 @@ namespace Launcher
                             Line(sb, "slider", slider, script, slider.value.ToString(CultureInfo.InvariantCulture) + " / " +
                                                                slider.maxValue.ToString(CultureInfo.InvariantCulture));
                             break;
+                        case Image image when image.fillAmount > 0f && image.fillAmount < 1f: // a progress (lock, cooldown) under way
+                            Line(sb, "image", image, script, (image.fillAmount * 100f).ToString("0", CultureInfo.InvariantCulture) + " %");
+                            break;
                         case Text text when !consumed.Contains(text) && text.text.Length > 0:
                             Line(sb, "text", text, script, Quote(text.text));
                             break;

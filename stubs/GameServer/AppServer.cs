@@ -72,11 +72,15 @@ namespace GameServer
         partial void HandleSpace(Connection client, Character character, CommandEnum cmd, string json);
         partial void HandleTravel(Connection client, Character character, CommandEnum cmd, string json);
 
-        /// <summary>The character first, then what the loading screen counts (eight steps), then the ship's state.</summary>
-        private void EnterGame(Connection client, Character character)
+        /// <summary>
+        /// The character first, then what the loading screen counts (eight steps), then the ship's state.
+        /// After DockOk (<paramref name="docked"/>) the docking loading screen counts six more steps and the character is known.
+        /// </summary>
+        private void EnterGame(Connection client, Character character, bool docked = false)
         {
             var ship = character.CurrentShip;
-            client.Send(CommandEnum.CharSelection, character);
+            if (!docked)
+                client.Send(CommandEnum.CharSelection, character);
             client.Send(CommandEnum.StationGetInformation, character.InStation ? _server.World.StationOf(character) : null);
             if (character.InStation)
             {
@@ -86,8 +90,11 @@ namespace GameServer
             client.Send(CommandEnum.GetCharacterShipsOnStation, new List<Ship> { ship });
             client.Send(CommandEnum.GetMySkills, new List<UserSkill>());
             client.Send(CommandEnum.GetMyLearningSkills, new List<LearningSkill>());
-            client.Send(CommandEnum.GetMyProductionSchemes, new List<UserProductionScheme>());
-            client.Send(CommandEnum.GetUserProductionOnLines, new List<CurrentProduction>());
+            if (!docked)
+            {
+                client.Send(CommandEnum.GetMyProductionSchemes, new List<UserProductionScheme>());
+                client.Send(CommandEnum.GetUserProductionOnLines, new List<CurrentProduction>());
+            }
             client.Send(CommandEnum.MainShipEquipment, ship.UserShipEquipment);
             client.Send(CommandEnum.MainShipValue, new ShipCurrentValues
             {

@@ -20,7 +20,26 @@ internal class ShipBasic
     internal bool InStation;
     internal bool IsBot;
 
-    internal ShipCurrentValues ShipCurrentValues = new ShipCurrentValues();
+    private ShipCurrentValues _shipCurrentValues = new ShipCurrentValues();
+
+    /// <summary>
+    /// Текущие значения корабля. Новые значения с сервера запоминают изменение для показа (UpdateCurrentValues).
+    /// </summary>
+    internal ShipCurrentValues ShipCurrentValues
+    {
+        get { return _shipCurrentValues; }
+        set
+        {
+            UpdateCurrentValues = new ShipCurrentValues
+            {
+                CurrentArmor = value.CurrentArmor - _shipCurrentValues.CurrentArmor,
+                CurrentShield = value.CurrentShield - _shipCurrentValues.CurrentShield,
+                CurrentEnergy = value.CurrentEnergy - _shipCurrentValues.CurrentEnergy,
+                CurrentFuel = value.CurrentFuel - _shipCurrentValues.CurrentFuel
+            };
+            _shipCurrentValues = value;
+        }
+    }
 
     /// <summary>
     /// Изменения значений (попадания, лечение), которые нужно показать над кораблем.
@@ -111,7 +130,7 @@ internal class ShipBasic
         HangarNumber = ship.HangarNumber;
         UserShipEquipment = ship.UserShipEquipment ?? new List<ShipEquipment>();
 
-        ShipCurrentValues = new ShipCurrentValues
+        _shipCurrentValues = new ShipCurrentValues
         {
             CharacterName = CharacterName,
             ShipName = ShipName,

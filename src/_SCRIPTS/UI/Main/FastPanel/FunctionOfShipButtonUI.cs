@@ -166,7 +166,6 @@ public class FunctionOfShipButtonUI : MonoBehaviour {
 	}
 
 	internal static void ModuleOnOff(int equipmentSlotNumber) {
-		equipmentSlotNumber += FunctionOfShipPanelUI.FunctionCountOnSet*(FunctionOfShipPanelUI.CurrentSetNumber -1);
 	    ShipEquipment curEquipment = EquipmentForActive[equipmentSlotNumber];
 		if (MainDataModel.PlayerShip.ShipCurrentValues.CurrentEnergy >= curEquipment.Item.ItemEquipment.EnergyNeed
 		    && FunctionIsAvailable(FunctionTypeEnum.ModuleStartWork, equipmentSlotNumber)) {

@@ -86,7 +86,17 @@ class FunctionOfShipPanelUI : BaseUIViewLogic {
 		}
 	}
 
+	public void NavigationToLeft() {
+		CurrentSetNumber = CurrentSetNumber > 1 ? CurrentSetNumber - 1 : CircularNavigation ? _maxSetNumber : 1;
+		NeedUpdate = true;
+	}
+
+	public void NavigationToRight() {
+		CurrentSetNumber = CurrentSetNumber < _maxSetNumber ? CurrentSetNumber + 1 : CircularNavigation ? 1 : _maxSetNumber;
+		NeedUpdate = true;
+	}
+
 	private int GetCount() {
-		return ((FunctionList.Count + _userShipEquipment.Count - 1) / (FunctionCountOnSet-1)) + 1;
+		return ((FunctionList.Count + _userShipEquipment.Count - 1) / FunctionCountOnSet) + 1;
 	}
 }
