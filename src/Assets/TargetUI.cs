@@ -326,6 +326,8 @@ public class TargetUI : MonoBehaviour  {
             case SpaceObjectType.Station:
                 return newTarget.StationName == currentTarget.StationName;
             case SpaceObjectType.Wreck:
+            case SpaceObjectType.Asteroid:
+            case SpaceObjectType.Container:
                 return newTarget.ObjectId == currentTarget.ObjectId;
             default:
                 return false;

@@ -14,6 +14,7 @@ namespace GameServer
     internal sealed partial class AppServer
     {
         private Timer _spaceClock;
+        private DateTime _nextRecharge;
 
         /// <summary>What each connection's client has been sent and not told to drop: ships, asteroids, wrecks, containers.</summary>
         private readonly ConditionalWeakTable<Connection, HashSet<string>> _shown = new ConditionalWeakTable<Connection, HashSet<string>>();
@@ -248,7 +249,7 @@ namespace GameServer
 
         /// <summary>
         /// The server's clock, each second: the computer-flown ships come back and fly their rounds about the station (a stop at each point),
-        /// active modules run their next cycle, rescue capsules reach the station.
+        /// active modules run their next cycle, the reactors recharge (once a module cycle), rescue capsules reach the station.
         /// </summary>
         private void SpaceClock()
         {
@@ -257,6 +258,9 @@ namespace GameServer
             {
                 try
                 {
+                    bool recharge = DateTime.Now >= _nextRecharge;
+                    if (recharge)
+                        _nextRecharge = DateTime.Now.AddTicks(StaticValues.GetModuleOnFinishTime(0));
                     foreach (var place in world.Places.ToList())
                     {
                         if (place.Bot == null && DateTime.Now >= place.BotReturn)
@@ -276,6 +280,9 @@ namespace GameServer
                             foreach (var module in pilot.CurrentShip.UserShipEquipment.Where(m => m.IsActiveNow).ToList())
                                 if (world.InSpace(pilot) && StaticValues.GetModuleOnFinishTime(module.LastUpdate) <= DateTime.Now.Ticks)
                                     ModuleCycle(place, pilot, module);
+                        if (recharge)
+                            foreach (var pilot in world.ShipsAt(place).Where(world.Recharge))
+                                Connection(pilot)?.Send(CommandEnum.MainShipValue, ShipValues(pilot));
                     }
                     foreach (var rescue in world.Rescues.Where(r => r.Value <= DateTime.Now.Ticks).ToList())
                     {

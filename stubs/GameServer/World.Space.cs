@@ -146,6 +146,17 @@ namespace GameServer
             }
         }
 
+        /// <summary>The reactor's passive energy, up to the ship's maximum; true when the energy rose.</summary>
+        internal bool Recharge(Character character)
+        {
+            var ship = character.CurrentShip;
+            int energy = Math.Min(StaticValues.GetMaxEnergy(ship.UserShipEquipment), ship.CurrentEnergy + StaticValues.GetPassiveEnergyCount(ship.Type));
+            if (energy <= ship.CurrentEnergy)
+                return false;
+            ship.CurrentEnergy = energy;
+            return true;
+        }
+
         /// <summary>Damage from a module: the shield takes it first, the armor the rest. True when the armor is gone.</summary>
         internal static bool Damage(Ship ship, int damage)
         {

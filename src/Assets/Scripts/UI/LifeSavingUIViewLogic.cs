@@ -58,6 +58,6 @@ class LifeSavingUIViewLogic : BaseUIViewLogic
         _infoText.text = string.Empty;
         MainController.GameState = GameStateEnum.LifeSavingOnStation;
         Debug.Log(">>открываем станцию");
-        ViewGlobalController.FastPanelView.GetComponent<FastPanelUIViewLogic>().OpenUI(-1);
+        ViewGlobalController.FastPanelView.GetComponent<FastPanelUIViewLogic>().OpenUI((int)UiList.None);
     }
 }

@@ -616,6 +616,7 @@ namespace netAPP
                             MainDataModel.CurrentCargo.Add(dataGetCargo[i]);
                         }
                         ViewGlobalController.CargoView.NeedUpdate = true;
+                        ViewGlobalController.CargoAndWreckView.NeedUpdate = true;
                         #endregion
                         break;
                     case CommandEnum.GetCurrentShip:

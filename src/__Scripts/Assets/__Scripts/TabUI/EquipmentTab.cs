@@ -646,7 +646,7 @@ internal class EquipmentTab : TabUI
         SelfDestructUIViewLogic.SelfDestructTimerPlus = Time.time + 1;
         SelfDestructUIViewLogic.SelfDestructTimer = 5f;
         MainController.GameState = GameStateEnum.SelfDestruct;
-        ViewGlobalController.InSpaceView.NeedUpdate = true;
+        ViewGlobalController.CloseCurrentAndOpenNewUI(ViewGlobalController.CurrentView, ViewGlobalController.InSpaceView);
         SelfDestructUIViewLogic.InitTimer = true;
     }
 

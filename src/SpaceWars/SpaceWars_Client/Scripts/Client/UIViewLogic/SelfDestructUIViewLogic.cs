@@ -57,6 +57,7 @@ internal class SelfDestructUIViewLogic : BaseUIViewLogic
 			MainDataModel.PlayerTargets = new System.Collections.Generic.List<Target>();
 			MainController.AppServerClient.send(CommandEnum.SelfDestruct, string.Empty);
 	        MainController.GameState = GameStateEnum.SelfDestructFade;
+	        ViewGlobalController.InSpaceView.NeedUpdate = true;
 		}
     }
 
