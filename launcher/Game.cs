@@ -176,6 +176,12 @@ namespace Launcher
                 dropdown.value = option;
                 return "";
             }
+            // A toggle (check box) takes "on" or "off", as the player's click on it.
+            if (input == null && FieldsOf<Toggle>(view).FirstOrDefault(f => Is(f.Key, fieldName)).Value is Toggle toggle)
+            {
+                toggle.isOn = Is(text, "on");
+                return "";
+            }
             if (input == null) return "no input field " + fieldName + " on " + view.GetType().Name;
             input.text = text;
             return "";

@@ -1099,7 +1099,7 @@ public class MainObjectScript : MonoBehaviour
             if (!script.ThisShip.ShipName.Contains(BackgroundMiniScenes.SCENE_SHIP_NAME))
             {
                 script.TargetPointer = TargetPointersController.GetNewPointer(thisObject, PointerType.Ship);
-                script.TargetPointer.StandingColor = ColorHelper.GetColorByStanding(ShipLogic.GetStandingByCorporation(MainDataModel.CurrentCharacter.CorporationName, script.ThisShip.CharacterName, script.ThisShip.StandingForPlayer));
+                script.TargetPointer.StandingColor = ColorHelper.GetColorByStanding(ShipLogic.GetStandingByCorporation(MainDataModel.CurrentCharacter.CorporationName, script.ThisShip.CorporationName, script.ThisShip.StandingForPlayer));
             }
 
             #region Активная работа скрипта

@@ -66,10 +66,12 @@ namespace Client.Tests
             return player;
         }
 
-        /// <summary>A started game, logged in and docked with a new character: on the station screen.</summary>
-        internal static Player Docked(string character = "Kira Nova")
+        /// <summary>A started game, logged in and docked with a new character: on the station screen. <paramref name="setup"/> changes the world first.</summary>
+        internal static Player Docked(string character = "Kira Nova", Action<World> setup = null)
         {
-            var player = WithAccount(character).Start();
+            var player = WithAccount(character);
+            setup?.Invoke(player.Server.World);
+            player.Start();
             player.LogIn();
             player.WaitFor("Новое в версии 0.2.15");
             player.Do("click aboutversion Close");
