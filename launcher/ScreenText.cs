@@ -2,6 +2,7 @@
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using UnityEngine;
 using UnityEngine.UI;
@@ -11,6 +12,8 @@ namespace Launcher
     /// <summary>What the screen shows, as text: the active views with their widgets, then the clickable objects.</summary>
     public static class ScreenText
     {
+        const BindingFlags Private = BindingFlags.Instance | BindingFlags.NonPublic;
+
         public static string Show(Scene scene)
         {
             var sb = new StringBuilder();
@@ -51,14 +54,28 @@ namespace Launcher
                             Line(sb, "slider", slider, script, slider.value.ToString(CultureInfo.InvariantCulture) + " / " +
                                                                slider.maxValue.ToString(CultureInfo.InvariantCulture));
                             break;
-                        case Image image when image.fillAmount > 0f && image.fillAmount < 1f: // a progress (lock, cooldown) under way
-                            Line(sb, "image", image, script, (image.fillAmount * 100f).ToString("0", CultureInfo.InvariantCulture) + " %");
+                        // An image with an icon or a colour; a fill under way (a lock, a cooldown) as a percentage.
+                        case Image image when image.sprite != null || !image.color.Equals(Color.white) || image.fillAmount > 0f && image.fillAmount < 1f:
+                            bool filling = image.fillAmount > 0f && image.fillAmount < 1f;
+                            Line(sb, "image", image, script, ((image.sprite != null ? image.sprite.name : "") + " " +
+                                                              (image.color.Equals(Color.white) ? "" : ((Color32)image.color).ToString()) + " " +
+                                                              (filling ? (image.fillAmount * 100f).ToString("0", CultureInfo.InvariantCulture) + " %" : "")).Trim());
                             break;
                         case Text text when !consumed.Contains(text) && text.text.Length > 0:
                             Line(sb, "text", text, script, Quote(text.text));
                             break;
                     }
                 }
+            }
+
+            // The station's dock platforms that are in sight: the name plate and the containers standing on it.
+            foreach (var dock in EngineHost.AllObjects.Where(go => go.activeInHierarchy).Select(go => go.GetComponent<DockPlatform>())
+                         .Where(dock => dock != null && dock.PlatformIsVisible))
+            {
+                var plate = (TextMesh)typeof(DockPlatform).GetField("_textDockNumber1Mesh", Private).GetValue(dock);
+                var containers = (List<GameObject>)typeof(DockPlatform).GetField("_containersOnPlatform", Private).GetValue(dock);
+                sb.Append("== dock platform ").Append(dock.name).Append(": ").Append(Quote(plate.text))
+                    .Append(", containers ").Append(containers.Count(c => c.activeSelf)).Append('\n');
             }
 
             var clickable = EngineHost.AllObjects

@@ -36,7 +36,7 @@ namespace GameServer
                     ToViewers(character, CommandEnum.Move, world.SetCourse(character, JsonConvert.DeserializeObject<Vector>(json)));
                     break;
                 case CommandEnum.MainShipValue:
-                    client.Send(CommandEnum.MainShipValue, ShipValues(character));
+                    client.Send(CommandEnum.MainShipValue, ValuesOf(character));
                     break;
                 case CommandEnum.Dock:
                     Dock(client, character);
@@ -120,12 +120,11 @@ namespace GameServer
             var world = _server.World;
             var ship = character.CurrentShip;
             var checks = UndockCheck.InitUndockCheckList(true);
-            UndockCheck.CheckShipSystems(ref checks, ship.UserShipEquipment, ship.Type, ShipValues(character),
-                world.CargoFree(ship) < StaticValues.GetMaxCargoSpace(ship.UserShipEquipment) / 10);
             checks.First(c => c.CheckType == UndockCheck.UndockCheckType.CheckByDockAdmin).CheckIsOk = character.InStation && !world.Rescues.ContainsKey(character.Name);
+            UndockCheck.CheckShipSystems(ref checks, ship.UserShipEquipment, ship.Type, ValuesOf(character),
+                world.CargoFree(ship) < StaticValues.GetMaxCargoSpace(ship.UserShipEquipment) / 10);
             if (checks.Any(c => !c.CheckIsOk))
             {
-                checks.First(c => c.CheckType == UndockCheck.UndockCheckType.Summary).CheckIsOk = false;
                 client.Send(CommandEnum.UnDockBad, checks);
                 return;
             }
@@ -136,7 +135,7 @@ namespace GameServer
             ToPlace(place, CommandEnum.UnDockOk, Seen(character), shown => shown.Add("ship:" + character.Name), client);
             client.Send(CommandEnum.UnDockOk, character);
             client.Send(CommandEnum.MainShipEquipment, ship.UserShipEquipment);
-            client.Send(CommandEnum.MainShipValue, ShipValues(character));
+            client.Send(CommandEnum.MainShipValue, ValuesOf(character));
             client.Send(CommandEnum.GetCargo, world.Cargo(ship));
             ShowPlace(client, place);
         }
@@ -178,10 +177,10 @@ namespace GameServer
         {
             var world = _server.World;
             var wreck = world.Destroy(place, character);
-            ToViewers(character, CommandEnum.ОtherShipValue, ShipValues(character), shown => shown.Remove("ship:" + character.Name), false);
+            ToViewers(character, CommandEnum.ОtherShipValue, ValuesOf(character), shown => shown.Remove("ship:" + character.Name), false);
             ToPlace(place, CommandEnum.AddWreck, wreck, shown => shown.Add("wreck:" + wreck.Id));
             var pilot = Connection(character);
-            pilot?.Send(CommandEnum.MainShipValue, ShipValues(character));
+            pilot?.Send(CommandEnum.MainShipValue, ValuesOf(character));
             if (world.Rescues.TryGetValue(character.Name, out var rescueTime))
                 pilot?.Send(CommandEnum.Resurrection, rescueTime);
         }
@@ -213,8 +212,8 @@ namespace GameServer
             if (targetShip != null && StaticValues.GetTargetingTypeByEquipmentName(module.Item.Group) == ModuleTargetingTypeEnum.DamageToTarget)
             {
                 bool destroyed = World.Damage(targetShip.CurrentShip, equipment.Value);
-                ToViewers(targetShip, CommandEnum.ОtherShipValue, ShipValues(targetShip));
-                Connection(targetShip)?.Send(CommandEnum.MainShipValue, ShipValues(targetShip));
+                ToViewers(targetShip, CommandEnum.ОtherShipValue, ValuesOf(targetShip));
+                Connection(targetShip)?.Send(CommandEnum.MainShipValue, ValuesOf(targetShip));
                 if (destroyed)
                     Destroyed(place, targetShip);
             }
@@ -242,7 +241,7 @@ namespace GameServer
         {
             var ship = character.CurrentShip;
             Connection(character)?.Send(CommandEnum.MainShipEquipment, ship.UserShipEquipment);
-            Connection(character)?.Send(CommandEnum.MainShipValue, ShipValues(character));
+            Connection(character)?.Send(CommandEnum.MainShipValue, ValuesOf(character));
             ToViewers(character, CommandEnum.ОtherShipEquipment,
                 new ModulesWithTarget { CharacterName = character.Name, ShipName = ship.Name, SlotsForUpdate = ship.UserShipEquipment }, null, false);
         }
@@ -282,7 +281,7 @@ namespace GameServer
                                     ModuleCycle(place, pilot, module);
                         if (recharge)
                             foreach (var pilot in world.ShipsAt(place).Where(world.Recharge))
-                                Connection(pilot)?.Send(CommandEnum.MainShipValue, ShipValues(pilot));
+                                Connection(pilot)?.Send(CommandEnum.MainShipValue, ValuesOf(pilot));
                     }
                     foreach (var rescue in world.Rescues.Where(r => r.Value <= DateTime.Now.Ticks).ToList())
                     {
@@ -339,16 +338,6 @@ namespace GameServer
             {
                 Name = character.Name, CorporationName = character.CorporationName, AvatarId = character.AvatarId, InStation = character.InStation,
                 SystemID = character.SystemID, InstanceID = character.InstanceID, X = character.X, Y = character.Y, CurrentShip = character.CurrentShip
-            };
-        }
-
-        private static ShipCurrentValues ShipValues(Character character)
-        {
-            var ship = character.CurrentShip;
-            return new ShipCurrentValues
-            {
-                CharacterName = character.Name, ShipName = ship.Name, CurrentArmor = ship.Armor, CurrentShield = ship.Shield,
-                CurrentEnergy = ship.CurrentEnergy, CurrentFuel = ship.CurrentFuel
             };
         }
 

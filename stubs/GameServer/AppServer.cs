@@ -29,7 +29,7 @@ namespace GameServer
             switch (cmd)
             {
                 case CommandEnum.Version:
-                    client.Send(CommandEnum.Version, World.Version);
+                    client.Send(CommandEnum.Version, _server.Version);
                     break;
                 case CommandEnum.Time:
                     client.Send(CommandEnum.Time, DateTime.Now.Ticks);
@@ -47,9 +47,7 @@ namespace GameServer
                     }
                     client.Character = character;
                     EnterGame(client, character);
-                    break;
-                case CommandEnum.CheckStationEventsAfterDocking:
-                    client.Send(CommandEnum.GetDialog, null);
+                    HandleSocial(client, character, cmd, json); // the pilot's contacts and missions
                     break;
                 default:
                     if (client.Character == null)
@@ -60,6 +58,7 @@ namespace GameServer
                     HandleSocial(client, client.Character, cmd, json);
                     HandleSpace(client, client.Character, cmd, json);
                     HandleTravel(client, client.Character, cmd, json);
+                    HandleNotifications(client, client.Character, cmd, json);
                     break;
             }
         }
@@ -71,6 +70,7 @@ namespace GameServer
         partial void HandleSocial(Connection client, Character character, CommandEnum cmd, string json);
         partial void HandleSpace(Connection client, Character character, CommandEnum cmd, string json);
         partial void HandleTravel(Connection client, Character character, CommandEnum cmd, string json);
+        partial void HandleNotifications(Connection client, Character character, CommandEnum cmd, string json);
 
         /// <summary>
         /// The character first, then what the loading screen counts (eight steps), then the ship's state.
@@ -79,6 +79,8 @@ namespace GameServer
         private void EnterGame(Connection client, Character character, bool docked = false)
         {
             var ship = character.CurrentShip;
+            _server.World.FinishLearning(character); // what ended while away: a poll while loading would overcount the loading steps
+            _server.World.FinishProduction(character);
             if (!docked)
                 client.Send(CommandEnum.CharSelection, character);
             client.Send(CommandEnum.StationGetInformation, character.InStation ? _server.World.StationOf(character) : null);
@@ -86,25 +88,18 @@ namespace GameServer
             {
                 client.Send(CommandEnum.StationGetStock, _server.World.Storage(character));
                 client.Send(CommandEnum.GetHangarAroundShips, new List<Ship>());
+                client.Send(CommandEnum.GetCurrentStationProductionLines, _server.World.ProductionLines(character));
             }
             client.Send(CommandEnum.GetCharacterShipsOnStation, new List<Ship> { ship });
-            client.Send(CommandEnum.GetMySkills, new List<UserSkill>());
-            client.Send(CommandEnum.GetMyLearningSkills, new List<LearningSkill>());
+            client.Send(CommandEnum.GetMySkills, _server.World.Skills(character));
+            client.Send(CommandEnum.GetMyLearningSkills, _server.World.LearningSkills(character));
             if (!docked)
             {
-                client.Send(CommandEnum.GetMyProductionSchemes, new List<UserProductionScheme>());
-                client.Send(CommandEnum.GetUserProductionOnLines, new List<CurrentProduction>());
+                client.Send(CommandEnum.GetMyProductionSchemes, _server.World.ProductionSchemes(character));
+                client.Send(CommandEnum.GetUserProductionOnLines, _server.World.Production(character));
             }
             client.Send(CommandEnum.MainShipEquipment, ship.UserShipEquipment);
-            client.Send(CommandEnum.MainShipValue, new ShipCurrentValues
-            {
-                CharacterName = character.Name,
-                ShipName = ship.Name,
-                CurrentArmor = ship.Armor,
-                CurrentShield = ship.Shield,
-                CurrentEnergy = ship.CurrentEnergy,
-                CurrentFuel = ship.CurrentFuel
-            });
+            client.Send(CommandEnum.MainShipValue, ValuesOf(character));
             client.Send(CommandEnum.GetCargo, _server.World.Cargo(ship));
             client.Send(CommandEnum.Credits, character.Wallet);
         }

@@ -66,11 +66,11 @@ namespace Client.Tests
             return player;
         }
 
-        /// <summary>A started game, logged in and docked with a new character: on the station screen. <paramref name="setup"/> changes the world first.</summary>
-        internal static Player Docked(string character = "Kira Nova", Action<World> setup = null)
+        /// <summary>A started game, logged in and docked with a new character (first changed by <paramref name="setUp"/>): on the station screen.</summary>
+        internal static Player Docked(string character = "Kira Nova", Action<World, Character> setUp = null)
         {
             var player = WithAccount(character);
-            setup?.Invoke(player.Server.World);
+            setUp?.Invoke(player.Server.World, player.Server.World.Character(Email, character));
             player.Start();
             player.LogIn();
             player.WaitFor("Новое в версии 0.2.15");
@@ -93,6 +93,12 @@ namespace Client.Tests
         internal string Screen
         {
             get { lock (_screen) return _screen.ToString(); }
+        }
+
+        /// <summary>The game's log (its standard error).</summary>
+        internal string Log
+        {
+            get { lock (_log) return _log.ToString(); }
         }
 
         /// <summary>Looks at the screen (`show`) until it shows <paramref name="text"/>; returns that screen.</summary>
@@ -130,7 +136,7 @@ namespace Client.Tests
             _game.WaitForExit();
         }
 
-        static int ClosedPort()
+        internal static int ClosedPort()
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();

@@ -84,7 +84,7 @@ namespace Client.Tests
         [Fact]
         public void Undock_APreflightWarningWaitsForTheLaunch_ThenTheShipFliesOutOfTheStation()
         {
-            using (var player = Player.Docked(setup: w => w.Character(Player.Email, "Kira Nova").CurrentShip.CurrentFuel = 500))
+            using (var player = Player.Docked(setUp: (w, kira) => kira.CurrentShip.CurrentFuel = 500))
             {
                 player.Do("click fastpanel OpenUIByName UndockCheck");
                 player.WaitFor("Топливный бак неполный.");
@@ -159,7 +159,9 @@ namespace Client.Tests
             {
                 Tap(player, "#asteroid_#1");
                 player.Do("press functionpanel _functionSlotUIList_2");
-                player.WaitFor("_targetUIList_0/FadeImage: "); // the lock under way
+                var end = DateTime.Now.AddSeconds(20); // the lock under way: the target's icon fills
+                while (!Regex.IsMatch(player.WaitFor("_targetUIList_0/NameText"), @"_targetUIList_0/FadeImage: [^\n]*\d+ %"))
+                    Assert.True(DateTime.Now < end, "no lock progress");
                 Lock(player);
                 foreach (var (asteroid, count) in new[] { ("#asteroid_#2", 2), ("#asteroid_#3", 3) })
                 {
@@ -269,9 +271,9 @@ namespace Client.Tests
         [Fact]
         public void Loot_AWreckOutOfRangeShowsTheLootRadius_OneInRangeGivesItsItemsToTheCargo()
         {
-            using (var player = Player.Docked(setup: w =>
+            using (var player = Player.Docked(setUp: (w, kira) =>
                    {
-                       var place = w.PlaceOf(w.Character(Player.Email, "Kira Nova"));
+                       var place = w.PlaceOf(kira);
                        place.Wrecks.Add(new Wreck { Id = 90, CharacterName = "Old", ShipName = "Far", X = 4, Y = 0, ViewType = 1, ItemsForLoot = new() { new CommonItem { ItemName = "Food", Count = 3 } } });
                        place.Wrecks.Add(new Wreck { Id = 91, CharacterName = "Old", ShipName = "Near", X = 0.5, Y = 0, ViewType = 1, ItemsForLoot = new() { new CommonItem { ItemName = "Medications", Count = 5 } } });
                    }))
@@ -299,7 +301,7 @@ namespace Client.Tests
         [Fact]
         public void Jettison_ItemsFromTheCargoFloatInAContainer_WhichIsLootedBackAndGoes()
         {
-            using (var player = InSpace(Player.Docked(setup: w => World.Put(w.Cargo(w.Character(Player.Email, "Kira Nova").CurrentShip), "Food", 6))))
+            using (var player = InSpace(Player.Docked(setUp: (w, kira) => World.Put(w.Cargo(kira.CurrentShip), "Food", 6))))
             {
                 player.Do("click fastpanel OpenUIByName Cargo");
                 player.WaitFor("SlotButton: \"Food\"");
