@@ -92,9 +92,7 @@ namespace Client.Tests
 
                 player.Do("click undockcheck Undock");
                 player.WaitFor("Стыковочные операции...");
-                var screen = player.WaitFor("== FunctionPanelView");
-                Assert.Contains("Select Station\\n0 m", screen);
-                Assert.Contains("[Player] at 400 300", screen);
+                Assert.Contains("[Player] at 400 300", player.WaitFor("Select Station\\n0 m"));
                 Assert.False(Pilot(player).InStation);
             }
         }
