@@ -54,9 +54,12 @@ namespace Launcher
                             Line(sb, "slider", slider, script, slider.value.ToString(CultureInfo.InvariantCulture) + " / " +
                                                                slider.maxValue.ToString(CultureInfo.InvariantCulture));
                             break;
-                        case Image image when image.sprite != null || !image.color.Equals(Color.white):
+                        // An image with an icon or a colour; a fill under way (a lock, a cooldown) as a percentage.
+                        case Image image when image.sprite != null || !image.color.Equals(Color.white) || image.fillAmount > 0f && image.fillAmount < 1f:
+                            bool filling = image.fillAmount > 0f && image.fillAmount < 1f;
                             Line(sb, "image", image, script, ((image.sprite != null ? image.sprite.name : "") + " " +
-                                                              (image.color.Equals(Color.white) ? "" : ((Color32)image.color).ToString())).Trim());
+                                                              (image.color.Equals(Color.white) ? "" : ((Color32)image.color).ToString()) + " " +
+                                                              (filling ? (image.fillAmount * 100f).ToString("0", CultureInfo.InvariantCulture) + " %" : "")).Trim());
                             break;
                         case Text text when !consumed.Contains(text) && text.text.Length > 0:
                             Line(sb, "text", text, script, Quote(text.text));

@@ -72,13 +72,17 @@ namespace GameServer
         partial void HandleTravel(Connection client, Character character, CommandEnum cmd, string json);
         partial void HandleNotifications(Connection client, Character character, CommandEnum cmd, string json);
 
-        /// <summary>The character first, then what the loading screen counts (eight steps), then the ship's state.</summary>
-        private void EnterGame(Connection client, Character character)
+        /// <summary>
+        /// The character first, then what the loading screen counts (eight steps), then the ship's state.
+        /// After DockOk (<paramref name="docked"/>) the docking loading screen counts six more steps and the character is known.
+        /// </summary>
+        private void EnterGame(Connection client, Character character, bool docked = false)
         {
             var ship = character.CurrentShip;
             _server.World.FinishLearning(character); // what ended while away: a poll while loading would overcount the loading steps
             _server.World.FinishProduction(character);
-            client.Send(CommandEnum.CharSelection, character);
+            if (!docked)
+                client.Send(CommandEnum.CharSelection, character);
             client.Send(CommandEnum.StationGetInformation, character.InStation ? _server.World.StationOf(character) : null);
             if (character.InStation)
             {
@@ -89,8 +93,11 @@ namespace GameServer
             client.Send(CommandEnum.GetCharacterShipsOnStation, new List<Ship> { ship });
             client.Send(CommandEnum.GetMySkills, _server.World.Skills(character));
             client.Send(CommandEnum.GetMyLearningSkills, _server.World.LearningSkills(character));
-            client.Send(CommandEnum.GetMyProductionSchemes, _server.World.ProductionSchemes(character));
-            client.Send(CommandEnum.GetUserProductionOnLines, _server.World.Production(character));
+            if (!docked)
+            {
+                client.Send(CommandEnum.GetMyProductionSchemes, _server.World.ProductionSchemes(character));
+                client.Send(CommandEnum.GetUserProductionOnLines, _server.World.Production(character));
+            }
             client.Send(CommandEnum.MainShipEquipment, ship.UserShipEquipment);
             client.Send(CommandEnum.MainShipValue, ValuesOf(character));
             client.Send(CommandEnum.GetCargo, _server.World.Cargo(ship));
