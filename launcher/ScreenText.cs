@@ -97,8 +97,23 @@ namespace Launcher
                     sb.Append('\n');
                 }
             }
+            // The lines drawn on the open star map (the route, the jump's course and radius, the orbits): their ends, or a circle.
+            var lines = MainController.MapState == MapStateEnum.Empty || MainObjectScript.IsEditMode ? new List<LineRenderer>()
+                : EngineHost.AllObjects.Where(go => go.activeInHierarchy).Select(go => go.GetComponent<LineRenderer>()).Where(line => line != null).ToList();
+            foreach (var line in lines)
+            {
+                var points = ((Vector3[])typeof(LineRenderer).GetField("_positions", Private).GetValue(line)).Where(p => !p.Equals(Vector3.zero))
+                    .Select(p => scene.MapCamera.WorldToScreenPoint(p)).ToList();
+                if (points.Count == 0) continue;
+                float left = points.Min(p => p.x), right = points.Max(p => p.x), bottom = points.Min(p => p.y), top = points.Max(p => p.y);
+                sb.Append("  line ").Append(line.name).Append(": ").Append(points.Count <= 4
+                    ? string.Join(" -> ", points.Select(p => Point(p.x, p.y)))
+                    : "circle around " + Point((left + right) / 2, (bottom + top) / 2) + " radius " + ((right - left) / 2).ToString("0", CultureInfo.InvariantCulture)).Append('\n');
+            }
             return sb.ToString().TrimEnd('\n');
         }
+
+        static string Point(float x, float y) => x.ToString("0", CultureInfo.InvariantCulture) + " " + y.ToString("0", CultureInfo.InvariantCulture);
 
         static void Line(StringBuilder sb, string kind, Component c, Component view, string value) =>
             sb.Append("  ").Append(kind).Append(' ').Append(PathOf(c, view.gameObject)).Append(": ").Append(value).Append('\n');

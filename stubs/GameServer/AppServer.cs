@@ -48,6 +48,7 @@ namespace GameServer
                     client.Character = character;
                     EnterGame(client, character);
                     HandleSocial(client, character, cmd, json); // the pilot's contacts and missions
+                    HandleTravel(client, character, cmd, json); // in space: the ship arrives in warp
                     break;
                 default:
                     if (client.Character == null)

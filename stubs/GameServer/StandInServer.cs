@@ -38,7 +38,7 @@ namespace GameServer
         public void Start(int loginPort, int appPort)
         {
             LoginPort = Listen(loginPort, _loginConnections, _login.Handle, _login.Closed);
-            AppPort = Listen(appPort, _appConnections, _app.Handle, null);
+            AppPort = Listen(appPort, _appConnections, _app.Handle, _app.Closed);
             // The client counts itself online while the login server pings it at least every 5 s.
             _pingTimer = new Timer(_ => Broadcast(_loginConnections, CommandEnum.Ping, string.Empty), null, 0, 1000);
         }

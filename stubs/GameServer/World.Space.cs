@@ -84,10 +84,10 @@ namespace GameServer
             return Stations.FirstOrDefault(s => s.SystemsID == place.SystemId && s.InstanceID == place.InstanceId);
         }
 
-        /// <summary>The ships flying at the place: the pilots in space (not in a capsule) and the computer-flown ship.</summary>
+        /// <summary>The ships flying at the place: the pilots in space (in the game, not in a capsule) and the computer-flown ship.</summary>
         internal List<Character> ShipsAt(Place place)
         {
-            var ships = _characters.Where(c => !c.InStation && !Rescues.ContainsKey(c.Name)
+            var ships = _characters.Where(c => !c.InStation && !Rescues.ContainsKey(c.Name) && !Away.Contains(c.Name)
                                                && c.SystemID == place.SystemId && c.InstanceID == place.InstanceId).ToList();
             if (place.Bot != null)
                 ships.Add(place.Bot);
@@ -114,14 +114,14 @@ namespace GameServer
             return move;
         }
 
-        /// <summary>A new course from where the ship is now; the client flies it from the same start at the same time.</summary>
-        internal SetNewDest SetCourse(Character character, Vector destination)
+        /// <summary>A new course from where the ship is now (in warp if <paramref name="warp"/>); the client flies it from the same start at the same time.</summary>
+        internal SetNewDest SetCourse(Character character, Vector destination, bool warp = false)
         {
             var move = Flight(character);
             var course = new SetNewDest
             {
                 Start = move.CurrentParameter.CurrentPosition.Clone(), DestPosition = destination, startAngle = move.CurrentParameter.CurrentAngle,
-                StartTime = ServerTime.ToServerTime(DateTime.Now.Ticks), Character = character.Name, ShipName = character.CurrentShip.Name
+                StartTime = ServerTime.ToServerTime(DateTime.Now.Ticks), Character = character.Name, ShipName = character.CurrentShip.Name, IsWarping = warp
             };
             move.NewDest = course.Clone();
             return course;
@@ -131,7 +131,7 @@ namespace GameServer
         internal SetNewDest CourseLeft(Character character)
         {
             var move = Flight(character);
-            return move.IsFinishPoint() ? null : SetCourse(character, move.CurrentParameter.DestPosition);
+            return move.IsFinishPoint() ? null : SetCourse(character, move.CurrentParameter.DestPosition, move.IsWarping);
         }
 
         internal void Land(Character character)

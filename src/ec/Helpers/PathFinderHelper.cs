@@ -136,6 +136,10 @@ internal class PathFinderHelper
                 }
             }
 
+            if (distanceMatrix[start, end] == 0)
+            {
+                return new List<int>();
+            }
             pathAB = pathesMatrix[start, end];
             List<int> newPath = new List<int>();
             pathAB = pathAB.Remove(0, 1);

@@ -33,10 +33,20 @@ internal static class MainController
 
     internal static bool AlertViewState;
 
+    private static List<int> _route = new List<int>();
+
     /// <summary>
-    /// Маршрут: номера звездных систем.
+    /// Маршрут: номера звездных систем. Новый маршрут сохраняется в настройках пользователя (NeedSaveRoute).
     /// </summary>
-    internal static List<int> Route = new List<int>();
+    internal static List<int> Route
+    {
+        get { return _route; }
+        set
+        {
+            _route = value;
+            NeedSaveRoute = true;
+        }
+    }
 
     internal static bool NeedSaveRoute;
 
