@@ -1,7 +1,6 @@
 using System;
 using System.IO;
-using System.Linq;
-using System.Threading;
+using System.Text.RegularExpressions;
 using SqlAdapter;
 using Xunit;
 
@@ -38,6 +37,15 @@ namespace Client.Tests
             return player.WaitFor("Выбрана система " + name);
         }
 
+        /// <summary>Turns to the system's own map and taps a location (its object "system_location" is where its orbit has taken it).</summary>
+        static string TapLocation(Player player, string mapObject, string name)
+        {
+            player.Do("press map Система");
+            var screen = player.WaitFor(mapObject + " [MapInstance]");
+            player.Do("tap " + Regex.Match(screen, mapObject + @" \[MapInstance\] at (\d+ \d+)").Groups[1].Value);
+            return player.WaitFor("Выбрана локация " + name);
+        }
+
         [Fact]
         public void Map_ShowsTheSystemsAndTheJumpRadius_ATapSelectsASystemOrALocation_WithTheFuelAJumpNeeds()
         {
@@ -54,17 +62,124 @@ namespace Client.Tests
                 Assert.DoesNotContain("_jumpButton", screen); // docked
                 Assert.Contains("line _systemsMapObjects: 400 240 -> 496 272", screen);
 
-                player.Do("press map Система");
-                screen = player.WaitFor("1_3 [MapInstance]");
+                screen = TapLocation(player, "1_3", "Aurora Belt");
                 Assert.Contains("1_2 [MapInstance] at ", screen);
                 Assert.Contains("\"Aurora I\\nAurora Prime\"", screen);
-                var belt = System.Text.RegularExpressions.Regex.Match(screen, @"1_3 \[MapInstance\] at (\d+ \d+)").Groups[1].Value;
-                player.Do("tap " + belt);
-                screen = player.WaitFor("Выбрана локация Aurora Belt");
                 Assert.Contains("Топлива необходимо для прыжка: 1", screen);
 
                 player.Do("click mapsolar CloseMap");
                 player.WaitFor("_stationOnlyDockUI (BaseUIViewLogic), FastPanelUI");
+            }
+        }
+
+        [Fact]
+        public void Route_ThroughTheSystemsInJumpRange_IsSavedForThePilot_ComesBackAtTheNextEntry_AndIsCleared()
+        {
+            using (var player = Player.Docked())
+            {
+                TapSystem(player, "576 208", "Cygnus"); // 11.2 units away: via Borealis
+                player.Do("click mapsystems GetPath");
+                Assert.Contains("_clearRouteButton", player.WaitFor("line _routeMapObjects: 400 240 -> 496 272 -> 576 208"));
+                player.Do("click fastpanel OpenUIByName OpenMenu");
+                player.WaitFor("_fastUIItemList_0/_countBlock: \"2\""); // two jumps
+                string settings = Path.Combine(player.DataFolder, "UserSettingsData.json");
+                Assert.Contains("{\"CharacterName\":\"Kira Nova\",\"Route\":[1,2,3]}", File.ReadAllText(settings));
+
+                player.Stop();
+                player.Start();
+                player.WaitFor("SelectCharacterUI (SelectCharacterUIViewLogic)"); // the saved login logs in
+                player.Do("click selectcharacter SelectCharacter 0");
+                player.WaitFor("_stationOnlyDockUI (BaseUIViewLogic)");
+                player.Do("click fastpanel OpenUIByName Maps");
+                player.WaitFor("line _routeMapObjects: 400 240 -> 496 272 -> 576 208");
+
+                player.Do("click mapsystems ClearRoute");
+                var end = DateTime.Now.AddSeconds(20);
+                while (player.WaitFor("System4 [MapSystem]").Contains("line _routeMapObjects"))
+                    Assert.True(DateTime.Now < end, "the route is still drawn");
+                Assert.Contains("{\"CharacterName\":\"Kira Nova\",\"Route\":[]}", File.ReadAllText(settings));
+            }
+        }
+
+        [Fact]
+        public void JumpErrors_NoRouteToASystemBeyondEveryJump_NoJumpOfferedWithoutTheFuelItNeeds()
+        {
+            using (var player = Player.Docked(setUp: (w, kira) => kira.CurrentShip.CurrentFuel = 500))
+            {
+                player.Do("click fastpanel OpenUIByName UndockCheck");
+                player.WaitFor("Топливный бак неполный.");
+                player.Do("click undockcheck Undock");
+                player.WaitFor("== FunctionPanelView");
+
+                var screen = TapSystem(player, "208 400", "Draco"); // 15.6 units from Aurora, 19.7 from Borealis
+                Assert.DoesNotContain("Топлива необходимо", screen);
+                player.Do("click mapsystems GetPath");
+                screen = player.WaitFor("Выделите пункт назначения для возможности построения маршрута");
+                Assert.DoesNotContain("line _routeMapObjects", screen);
+
+                player.Do("tap 496 272");
+                screen = player.WaitFor("Выбрана система Borealis");
+                Assert.Contains("Топлива необходимо для прыжка: 632", screen);
+                Assert.DoesNotContain("_jumpButton", screen); // offered in space with the fuel (JumpAndWarp)
+            }
+        }
+
+        [Fact]
+        public void JumpAndWarp_ToTheRoutesNextSystem_ThenToALocationOfIt_TheShipLeavesAndArrivesInWarp_WithTheFuelSpent()
+        {
+            using (var player = InSpace(Player.Docked()))
+            {
+                TapSystem(player, "576 208", "Cygnus");
+                player.Do("click mapsystems GetPath");
+                player.WaitFor("line _routeMapObjects: 400 240 -> 496 272 -> 576 208");
+                player.Do("tap 496 272");
+                Assert.Contains("_jumpButton", player.WaitFor("Выбрана система Borealis"));
+                player.Do("click mapsystems Jump");
+                player.WaitFor("\"Прыжок: Aurora Prime -> Borealis Hub\"");
+                var screen = player.WaitFor("== InSpaceView", 60); // the client reconnected; the ship arrived
+                Assert.Contains("PlayerShipFuelProgressBar/LabelValue: \"1368 / 2000\"", screen); // 632 spent
+                Assert.Contains("SelectStationCollider [Station]", screen);
+                Assert.Contains("#player_#Drone 2-2_Sprite [Ship]", screen);
+                Assert.Equal((2, 2, 1368), InWorld(player, kira => (kira.SystemID, kira.InstanceID, kira.CurrentShip.CurrentFuel)));
+                player.Do("click fastpanel OpenUIByName Maps");
+                player.WaitFor("line _routeMapObjects: 496 272 -> 576 208"); // planned again from Borealis
+
+                Assert.Contains("_jumpButton", TapLocation(player, "2_3", "Borealis Belt"));
+                player.Do("click mapsolar Jump");
+                player.WaitFor("\"Прыжок: Borealis Hub -> Borealis Belt\"");
+                screen = player.WaitFor("== InSpaceView", 60);
+                Assert.Contains("#player_#Drone 2-3_Sprite [Ship]", screen);
+                Assert.DoesNotContain("[Station]", screen);
+                Assert.Equal((2, 3, 1367), InWorld(player, kira => (kira.SystemID, kira.InstanceID, kira.CurrentShip.CurrentFuel)));
+            }
+        }
+
+        [Fact]
+        public void Quit_OnTheStationAtOnce_InSpaceAfterTheWarpOut_AndTheNextEntryArrivesInWarpWhereTheShipLeft()
+        {
+            using (var player = Player.Docked())
+            {
+                player.Do("click fastpanel Quit");
+                Assert.True(player.Quits());
+
+                player.Start();
+                player.WaitFor("SelectCharacterUI (SelectCharacterUIViewLogic)"); // the saved login logs in
+                player.Do("click selectcharacter SelectCharacter 0");
+                player.WaitFor("_stationOnlyDockUI (BaseUIViewLogic)");
+                InSpace(player);
+                player.Do("click fastpanel Quit");
+                player.WaitFor("== WarpInfoView");
+                Assert.True(player.Quits(30));
+                lock (player.Server.World)
+                    Assert.DoesNotContain(Pilot(player), player.Server.World.ShipsAt(player.Server.World.PlaceOf(Pilot(player))));
+
+                player.Start();
+                player.WaitFor("SelectCharacterUI (SelectCharacterUIViewLogic)");
+                player.Do("click selectcharacter SelectCharacter 0");
+                player.WaitFor("== WarpInfoView", 60);
+                Assert.Contains("SelectStationCollider [Station]", player.WaitFor("== InSpaceView", 60));
+                lock (player.Server.World)
+                    Assert.Contains(Pilot(player), player.Server.World.ShipsAt(player.Server.World.PlaceOf(Pilot(player))));
             }
         }
     }
