@@ -42,6 +42,7 @@ namespace Client.Tests
             ore = StaticValues.OtherItemsStatic.First(i => i.Group == ItemGroupEnum.BaseResource).Name;
             World.Put(player.Server.World.Cargo(pilot.CurrentShip), ore, 1);
             Enter(player.Start(), "InSpaceUI (InSpaceUIViewLogic)");
+            WaitWithout(player, "== InSpaceView", "== WarpInfoView"); // the ship arrives in warp
             return player;
         }
 
