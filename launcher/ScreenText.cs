@@ -89,9 +89,7 @@ namespace Launcher
                     // Space is seen through the main camera, the star map through the map camera (the editor's through the main one).
                     var camera = go.tag.StartsWith("Map") && !MainObjectScript.IsEditMode ? scene.MapCamera : Camera.main;
                     var p = camera.WorldToScreenPoint(go.transform.position);
-                    sb.Append("  ").Append(go.name).Append(" [").Append(go.tag).Append("] at ")
-                        .Append(p.x.ToString("0", CultureInfo.InvariantCulture)).Append(' ')
-                        .Append(p.y.ToString("0", CultureInfo.InvariantCulture));
+                    sb.Append("  ").Append(go.name).Append(" [").Append(go.tag).Append("] at ").Append(Point(p.x, p.y));
                     // The name written on the object (a system's or a ship's).
                     if (go.GetComponentInChildren<TextMesh>() is TextMesh label && label.text.Length > 0) sb.Append(' ').Append(Quote(label.text));
                     sb.Append('\n');

@@ -140,13 +140,13 @@ namespace GameServer
             ShowPlace(client, place);
         }
 
-        /// <summary>Docking within the station's range (1.07, as the client checks it); DockOk and the station data as entering the game sends them.</summary>
+        /// <summary>Docking within the station's range (StationZone, as the client checks it); DockOk and the station data as entering the game sends them.</summary>
         private void Dock(Connection client, Character character)
         {
             var world = _server.World;
             var station = world.StationOf(character);
             world.Flight(character);
-            if (station == null || !MathHelper.CheckPointOnCircle(station.X, station.Y, character.X, character.Y, 1.07))
+            if (station == null || !MathHelper.CheckPointOnCircle(station.X, station.Y, character.X, character.Y, StationZone))
             {
                 client.Send(CommandEnum.DockBad, MessageEnum.WrongEmpty);
                 return;

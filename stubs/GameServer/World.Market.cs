@@ -68,7 +68,7 @@ namespace GameServer
             if (cost > character.Wallet)
                 return "Недостаточно кредитов.";
             character.Wallet -= cost;
-            var seller = _characters.FirstOrDefault(c => c.Name == offer.CharacterName);
+            var seller = Pilot(offer.CharacterName);
             if (seller != null)
                 seller.Wallet += cost;
             Put(Storage(character.Name, offer.SystemID, offer.InstanceID), offer.ItemName, request.Count);

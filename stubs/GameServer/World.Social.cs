@@ -121,7 +121,7 @@ namespace GameServer
 
         internal List<Contact> MyContactList(string characterName, Func<string, bool> isOnline) =>
             _myContacts.Where(c => c.CharacterName == characterName)
-                .Select(c => ContactOf(_characters.First(p => p.Name == c.ContactName), ContactType.MyContacts, isOnline)).ToList();
+                .Select(c => ContactOf(Pilot(c.ContactName), ContactType.MyContacts, isOnline)).ToList();
 
         /// <summary>The other pilots of the world.</summary>
         internal List<Contact> Pilots(Character character, Func<string, bool> isOnline) =>

@@ -17,8 +17,7 @@ namespace GameServer
             var data = StaticValues.GetItemFromStaticData(item.ItemName);
             if (!character.InStation || data == null)
                 return false;
-            if (toCargo && StaticValues.GetEmptyCargoSpace(character.CurrentShip.UserShipEquipment, cargo.Select(i => i.Count).ToList(),
-                    cargo.Select(i => StaticValues.GetItemFromStaticData(i.ItemName).Volume).ToList()) < item.Count * data.Volume)
+            if (toCargo && CargoFree(character.CurrentShip) < item.Count * data.Volume)
                 return false;
             if (!Take(toCargo ? storage : cargo, item.ItemName, item.Count))
                 return false;

@@ -1,6 +1,5 @@
 // Stand-in for the game's servers: warps and jumps between places (a location of a star system) with the rules
 // of the client's StaticValues and MathHelper, and the pilots who left the game in space.
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using SqlAdapter;
@@ -52,8 +51,11 @@ namespace GameServer
         internal static double WarpDistance(Ship ship) =>
             2 * Move.WarpingSpeed * StaticValues.GetMaxSpeed(ship.UserShipEquipment) * StaticValues.GetInertia(ship.Type);
 
-        /// <summary>The point <paramref name="distance"/> units ahead of <paramref name="from"/> on a heading (behind, when negative).</summary>
+        /// <summary>
+        /// The point <paramref name="distance"/> units ahead of <paramref name="from"/> on a heading (behind, when negative):
+        /// a heading of 0 points up, where the orbit's angle is 90.
+        /// </summary>
         internal static Vector Ahead(Vector from, double angle, double distance) =>
-            new Vector(from.x - Math.Sin(angle * Math.PI / 180) * distance, from.y + Math.Cos(angle * Math.PI / 180) * distance);
+            MathHelper.GetPointOnOrbit(distance, from.x, from.y, angle + 90);
     }
 }
