@@ -249,8 +249,15 @@ namespace Client.Tests
                 var production = world.Production(Pilot(player))[0];
                 Assert.Equal((2, 0, 120.0), (production.Count, production.LineNumber, (production.FinishDateTime - production.StartDateTime).TotalSeconds));
                 Assert.Equal(10, world.Storage(Pilot(player)).Single(i => i.ItemName == "Iron").Count);
-                player.Do("click production SelectLineType 0");
-                player.WaitFor("button 0/SlotButton: \"Линия будет освобождена");
+                // The tab draws the lines from the client's copy, which the reply renews without a redraw: choose the type again until it came.
+                string screen;
+                var end = DateTime.Now.AddSeconds(20);
+                do
+                {
+                    player.Do("click production SelectLineType 0");
+                    screen = player.WaitFor("== Production");
+                } while (!screen.Contains("button 0/SlotButton: \"Линия будет освобождена") && DateTime.Now < end);
+                Assert.Contains("button 0/SlotButton: \"Линия будет освобождена", screen);
             }
         }
 
