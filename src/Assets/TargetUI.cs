@@ -176,7 +176,7 @@ public class TargetUI : MonoBehaviour  {
         if (NeedIsUpdate)
         {
             NeedIsUpdate = false;
-            if (TargetImage.gameObject.activeSelf != NeedSetActive)
+            if (TargetImage.gameObject.activeSelf != NeedSetActive || NeedSetActive)
             {
                 SetActive(NeedSetActive);
             }

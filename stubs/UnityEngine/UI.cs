@@ -171,11 +171,19 @@ namespace UnityEngine.UI
             }
         }
 
+        // Raised when the value changes, as Unity's slider does; the scene wires its listeners.
+        public Events.UnityEvent onValueChanged { get; } = new Events.UnityEvent();
+
         // Kept between 0 and maxValue, as Unity's slider does.
         public float value
         {
             get => _value;
-            set => _value = Mathf.Clamp(value, 0f, _maxValue);
+            set
+            {
+                float old = _value;
+                _value = Mathf.Clamp(value, 0f, _maxValue);
+                if (_value != old) onValueChanged.Invoke();
+            }
         }
     }
 

@@ -47,7 +47,7 @@ namespace Client.Tests
         }
 
         [Fact]
-        public void Navigation_FastPanelMenuTabsAndClosing_OnStation()
+        public void Navigation_FastPanelMenuTabsAndClosing_OnStation_ThenTheTerminalInSpaceOpensNoDisabledTab()
         {
             using (var player = Player.WithAccount("Kira Nova"))
             {
@@ -80,6 +80,12 @@ namespace Client.Tests
                 player.WaitFor("MenuPanelUI (MenuPanelUIViewLogic)");
                 player.Do("click fastpanel OpenUIByName CloseMenu");
                 WaitWithout(player, "== StationOnlyDockView", "== MenuPanelView");
+
+                // In space the terminal's production tab, the one last open, is disabled: the terminal opens its first tab.
+                player.Do("click fastpanel OpenUIByName UndockCheck");
+                player.WaitFor("== FunctionPanelView");
+                player.Do("click fastpanel OpenUI 4");
+                Assert.DoesNotContain("ProductionAndSchemesTab", player.WaitFor("_agentsAndMissionsUI (AgentsAndMissionsTab)"));
             }
         }
 

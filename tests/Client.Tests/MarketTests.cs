@@ -74,7 +74,10 @@ namespace Client.Tests
                 player.WaitFor("_costText: \"20 кр.\"");
                 player.Do("press marketgoods _listItemPrefab_0/_thisItemButton");
                 Assert.Contains("_priceText: \"20\"", player.WaitFor("Продавец: Торговый агент"));
-                SendCount(player, 10);
+                player.Do("type itemcount _countInputField 10");
+                player.Do("click itemcount CountTextUpdate");
+                player.WaitFor("_summaryPriceText: \"200\""); // the total follows the typed count (the slider's value-changed event)
+                player.Do("click itemcount Send");
 
                 player.WaitFor("_walletText: \"4800\"");
                 Assert.Equal(10, StationTests.Stock(player, "Iron"));

@@ -76,6 +76,7 @@ namespace Client.Tests
             player.Do("press skills Навыки");
             player.WaitFor("button 1/SlotButton: \"Engineering\"");
             player.Do("press skills Engineering");
+            player.WaitFor("_descriptionText: \"Engineering\\nИнженерное дело"); // the panel's tabs find the skill by its full name
             player.WaitFor("\"Добавить навык в очередь изучения\"");
             player.Do("click infopanel ActionForButton1Click");
         }

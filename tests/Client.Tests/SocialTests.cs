@@ -202,16 +202,15 @@ namespace Client.Tests
                 Enter(kira).WaitFor("_stationOnlyDockUI (BaseUIViewLogic)");
 
                 kira.Do("click fastpanel OpenUIByName Contacts"); // the menu's entry asks for the agents and the pilots
+                kira.WaitFor("_listItemPrefab_0/SlotButton: \"Zed Orion\\nRepublic\""); // the pilots' list, filled when the reply comes
+                kira.Do("press ContactsUI _listItemPrefab_0/SlotButton");
+                kira.WaitFor("Имя: Zed Orion\\nКорпорация: Republic\\nКорабль: Zed Orion\\nДок A-2");
+
                 kira.Do("press agentsandmissions Агенты");
                 kira.WaitFor("Агент Aurora Prime\\nRepublic");
                 kira.Do("press agents _listItemPrefab_0/SlotButton");
                 kira.WaitFor("Имя: Агент Aurora Prime\\nКорпорация: Republic\\nУровень агента: 1");
                 Assert.Contains("button _button2: \"Начать разговор\"", kira.Screen);
-
-                kira.Do("press agentsandmissions Контакты");
-                kira.WaitFor("_listItemPrefab_0/SlotButton: \"Zed Orion\\nRepublic\"");
-                kira.Do("press ContactsUI _listItemPrefab_0/SlotButton");
-                kira.WaitFor("Имя: Zed Orion\\nКорпорация: Republic\\nКорабль: Zed Orion\\nДок A-2");
 
                 kira.Do("press agentsandmissions Каюты");
                 kira.WaitFor("button _listItemPrefab_0/SlotButton: \"Пустая каюта\"");

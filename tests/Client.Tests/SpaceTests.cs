@@ -151,11 +151,11 @@ namespace Client.Tests
         }
 
         [Fact]
-        public void Targets_TheLockRunsUntilTheServersTime_AFourthIsRefused_AndAnUnlockFreesTheSlot()
+        public void Targets_TheLockRunsUntilTheServersTime_AFourthIsRefused_AndAnUnlockMovesTheOthersUp()
         {
             using (var player = InSpace(Player.Docked()))
             {
-                Tap(player, "#asteroid_#1");
+                SelectInOverview(player, "Корабль " + Drone);
                 player.Do("press functionpanel _functionSlotUIList_2");
                 var end = DateTime.Now.AddSeconds(20); // the lock under way: the target's icon fills
                 while (!Regex.IsMatch(player.WaitFor("_targetUIList_0/NameText"), @"_targetUIList_0/FadeImage: [^\n]*\d+ %"))
@@ -169,16 +169,17 @@ namespace Client.Tests
                 }
                 player.WaitFor("_targetUIList_2/NameText: \"Asteroid\"");
 
-                SelectInOverview(player, "Корабль " + Drone);
+                Tap(player, "#asteroid_#1");
+                player.WaitFor("_functionSlotUIList_1: \"Unselect\"");
                 player.Do("press functionpanel _functionSlotUIList_2");
                 Thread.Sleep(1000);
                 Assert.Equal(3, InWorld(player, w => w.Targets["Kira Nova"].Count));
 
-                Tap(player, "#asteroid_#1");
-                player.WaitFor("_functionSlotUIList_1: \"Unselect\"");
+                SelectInOverview(player, "Корабль " + Drone); // the drone's lock off: the asteroids move up a slot
                 player.Do("press functionpanel _functionSlotUIList_2");
                 Until(player, w => w.Targets["Kira Nova"].Count == 2);
-                Assert.DoesNotContain("_targetUIList_2/NameText", player.WaitFor("_targetUIList_1/NameText"));
+                WaitUntilGone(player, "_targetUIList_2/NameText");
+                Assert.Contains("_targetUIList_0/NameText: \"Asteroid\"", player.WaitFor("_targetUIList_1/NameText"));
             }
         }
 
@@ -258,6 +259,11 @@ namespace Client.Tests
                 Assert.Contains("SlotButton: \"Cupric Ore\"", screen);
                 Assert.Contains("CountBackground: \"100\"", screen);
                 Assert.Equal(2, Regex.Matches(screen, "SlotButton: \"\\?\"").Count); // the two not scanned
+
+                player.Do("press scanner ?"); // another asteroid: only its contents
+                screen = player.WaitFor("Астероид\\nСканирование не производилось.");
+                Assert.Contains("SlotButton: \"Ferrite Ore\"", screen);
+                Assert.DoesNotContain("Cupric Ore", screen);
 
                 player.Do("type scanner _onlyScannedObjects on");
                 player.Do("click scanner UpdateCheckBox");

@@ -130,7 +130,7 @@ namespace Client.Tests
         }
 
         [Fact]
-        public void Equipment_FitsTheSpareIntoTheFreeSlot_AndUnfitsAModule_TheBarsFollow()
+        public void Equipment_FitsTheSpareIntoTheFreeSlot_AndUnfitsModules_TheBarsFollow()
         {
             using (var player = Player.Docked())
             {
@@ -148,6 +148,11 @@ namespace Client.Tests
                 Assert.Contains("_playerShipCPUProgressBar/LabelValue: \"59\"", unfitted);
                 Assert.Equal(1, Stock(player, "Light Laser"));
                 Assert.Equal(0, Stock(player, "Basic Tractor Beam"));
+
+                player.Do("click equipment SelectEquipmentSlotByNumber 3"); // the slot's own action takes the tractor beam off
+                player.Do("click equipment EquipOrUnequipFromSlot");
+                player.WaitFor("_listItemPrefab_2/_slotText: \"Пустой слот\"");
+                Assert.Equal(1, Stock(player, "Basic Tractor Beam"));
             }
         }
 
@@ -173,6 +178,15 @@ namespace Client.Tests
                 player.Do("click seletectitem Send");
                 string design = player.WaitFor("_listItemPrefab_2/_slotText: \"Mining Laser Mk2\"");
                 Assert.Contains("_playerShipCPUProgressBar/LabelValue: \"15\"", design);
+
+                player.Do("click equipment SelectSlotTypeByIndex 6"); // another slot kind and back: the design stays
+                player.WaitFor("Тип слота: Оборудование внутреннего типа.");
+                player.Do("click equipment SelectSlotTypeByIndex 5");
+                design = player.WaitFor("_listItemPrefab_2/_slotText: \"Mining Laser Mk2\"");
+                Assert.Contains("_playerShipPowerGridProgressBar/_maxValueText: \" / 200\"", design);
+                player.Do("click equipment SelectEquipmentSlotByNumber 3"); // taken out of the design: shown at once
+                player.Do("click equipment EquipOrUnequipFromSlot");
+                player.WaitFor("_listItemPrefab_2/_slotText: \"Пустой слот\"");
                 Assert.Equal("RookieShip", Pilot(player).CurrentShip.Type);
                 Assert.DoesNotContain(Pilot(player).CurrentShip.UserShipEquipment, e => e.ItemName == "Mining Laser Mk2");
             }

@@ -177,6 +177,7 @@ internal static class MainDataModel
         set
         {
             _contacts = value;
+            ViewGlobalController.ContactsView.NeedUpdate = true;
         }
     }
 

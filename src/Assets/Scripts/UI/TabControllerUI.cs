@@ -108,7 +108,7 @@ internal class TabControllerUI : BaseUIViewLogic
     private int OpenedTabIndex()
     {
         int opened = _tabsPrefabList.FindIndex(tab => OpenedView != null && OpenedView.transform.IsChildOf(tab.transform));
-        return opened != -1 ? opened : Math.Max(0, TabContentList.FindIndex(tab => tab.Active));
+        return opened != -1 ? opened : Math.Max(0, TabContentList.FindIndex(tab => tab.Active && !tab.IsDisabled));
     }
 
     internal void SetActiveTabByIndex(int tabIndex)

@@ -541,7 +541,11 @@ internal class EquipmentTab : TabUI
             _isSlotTypeSelectingList[indexOfSelected] = false;
             _isSlotTypeSelectingList[slotTypeIndex] = true;
             _selectedSlotTypePanel.gameObject.SetActive(slotTypeIndex != 0);
-            NeedUpdate = true;
+            // В калькуляторе проект (корпус и оборудование) сохраняется при смене типа слота.
+            if (IsShipCalculator)
+                SetCalculatorState(false);
+            else
+                NeedUpdate = true;
             _equipmentNeedUpdate = true;
         }
     }
@@ -560,6 +564,7 @@ internal class EquipmentTab : TabUI
                     if (currentSlotEquipment != null && currentSlotEquipment.Item != null)
                     {
                         _blueprintsShip.UserShipEquipment.Remove(currentSlotEquipment);
+                        _equipmentNeedUpdate = true;
                     }
                 }
                 else
@@ -568,7 +573,7 @@ internal class EquipmentTab : TabUI
                         new ShipEquipment()
                         {
                             Item = currentItemSlot.Equipment.Item,
-                            SlotId = _currentSelectedSlotId
+                            SlotId = _currentSelectedSlotId - 1 + _indexDelta
                         });
                 }
             }

@@ -56,9 +56,9 @@ internal class InfoPanelUI : BaseUIViewLogic, IAlertUI
         }
 
         ViewGlobalController.InfoDescriptionTabView.NeedUpdate = true;
-        ((DescriptionTabUI)ViewGlobalController.InfoDescriptionTabView).ObjectName = _objectName;
-        ((ParametersTabUI)ViewGlobalController.InfoParametersTabView).ObjectName = _objectName;
-        ((NeedSkillsTabUI)ViewGlobalController.InfoNeedSkillsTabView).ObjectName = _objectName;
+        ((DescriptionTabUI)ViewGlobalController.InfoDescriptionTabView).ObjectName = objectName;
+        ((ParametersTabUI)ViewGlobalController.InfoParametersTabView).ObjectName = objectName;
+        ((NeedSkillsTabUI)ViewGlobalController.InfoNeedSkillsTabView).ObjectName = objectName;
 
         _actionButton1.gameObject.SetActive(needActionButton1);
         if (needActionButton1)

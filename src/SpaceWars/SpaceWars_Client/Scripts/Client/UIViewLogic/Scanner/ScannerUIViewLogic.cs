@@ -266,6 +266,8 @@ internal class ScannerUIViewLogic : BaseUIViewLogic
 
 	private void InitDetailsList(SpaceObjectType listType)
 	{
+		this._itemsUIList.ForEach(Object.Destroy);
+		this._itemsUIList.Clear();
 		if (this._itemsOnSelectedObjects == null || !this._itemsOnSelectedObjects.Any())
 		{
 			return;
