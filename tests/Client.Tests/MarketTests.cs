@@ -30,7 +30,8 @@ namespace Client.Tests
             player.WaitFor("SlotButton: \"Материалы\"");
         }
 
-        static void SendCount(Player player, int count, int price = 0)
+        /// <summary>The count panel: the price (if given), the count, then the total it must show (if given), sent.</summary>
+        static void SendCount(Player player, int count, int price = 0, string total = null)
         {
             player.WaitFor("ItemCountUI (ItemCountPanelUI)");
             if (price > 0)
@@ -40,6 +41,8 @@ namespace Client.Tests
             }
             player.Do("type itemcount _countInputField " + count);
             player.Do("click itemcount CountTextUpdate");
+            if (total != null)
+                player.WaitFor("_summaryPriceText: \"" + total + "\""); // the total follows the typed count (the slider's value-changed event)
             player.Do("click itemcount Send");
         }
 
@@ -74,10 +77,7 @@ namespace Client.Tests
                 player.WaitFor("_costText: \"20 кр.\"");
                 player.Do("press marketgoods _listItemPrefab_0/_thisItemButton");
                 Assert.Contains("_priceText: \"20\"", player.WaitFor("Продавец: Торговый агент"));
-                player.Do("type itemcount _countInputField 10");
-                player.Do("click itemcount CountTextUpdate");
-                player.WaitFor("_summaryPriceText: \"200\""); // the total follows the typed count (the slider's value-changed event)
-                player.Do("click itemcount Send");
+                SendCount(player, 10, total: "200");
 
                 player.WaitFor("_walletText: \"4800\"");
                 Assert.Equal(10, StationTests.Stock(player, "Iron"));

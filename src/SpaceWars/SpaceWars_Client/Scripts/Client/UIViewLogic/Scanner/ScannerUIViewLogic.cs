@@ -181,6 +181,11 @@ internal class ScannerUIViewLogic : BaseUIViewLogic
 			Object.Destroy(this._hierarchyItemsUIList[0]);
 			this._hierarchyItemsUIList.Remove(this._hierarchyItemsUIList[0]);
 		}
+		ClearDetailsList();
+	}
+
+	private void ClearDetailsList()
+	{
 		while (this._itemsUIList.Count > 0)
 		{
 			Object.Destroy(this._itemsUIList[0]);
@@ -266,8 +271,7 @@ internal class ScannerUIViewLogic : BaseUIViewLogic
 
 	private void InitDetailsList(SpaceObjectType listType)
 	{
-		this._itemsUIList.ForEach(Object.Destroy);
-		this._itemsUIList.Clear();
+		ClearDetailsList();
 		if (this._itemsOnSelectedObjects == null || !this._itemsOnSelectedObjects.Any())
 		{
 			return;
