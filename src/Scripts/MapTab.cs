@@ -110,7 +110,7 @@ internal class MapTab : TabUI
                 {
                     if (_selectedSystem.SystemsID != MainController.Route[0])
                     {
-                        GetPath();
+                        MainController.Route = PathFinderHelper.GetNewRoute(MainController.Route[MainController.Route.Count - 1]);
                     }
                 }
             }
@@ -258,7 +258,7 @@ internal class MapTab : TabUI
                 }
 
                 _infoText.text = "Карта системы. Система " + _selectedSystem.Name + " (Вы в системе " + MainDataModel.StarSystems.FirstOrDefault(item => item.SystemsID == MainDataModel.CurrentCharacter.SystemID).Name + ")" +
-                 "\n" + "Выбрана локация " + _selectedInstance.InstanceName;
+                 "\n" + "Выбрана локация " + _selectedInstance?.InstanceName;
                 _neededFuelCount = 1;
                 _jumpButton.gameObject.SetActive(!MainDataModel.CurrentCharacter.InStation && SelectedSystemId == MainDataModel.CurrentCharacter.SystemID && SelectedInstanceId != MainDataModel.CurrentCharacter.InstanceID && !(MainDataModel.PlayerShip.ShipCurrentValues.CurrentFuel < _neededFuelCount));
                 _neededFuelText.gameObject.SetActive(SelectedSystemId == MainDataModel.CurrentCharacter.SystemID && !(SelectedInstanceId == MainDataModel.CurrentCharacter.InstanceID));
@@ -319,7 +319,7 @@ internal class MapTab : TabUI
                 }
             }
         }
-        if (MainController.MapState == MapStateEnum.SolarMap)
+        if (MainController.MapState == MapStateEnum.SolarMap && _selectedSystem.Instance != null && _selectedInstance != null)
         {
             _courseOfJumpToInstance.startColor = UnityEngine.Color.red;
             _courseOfJumpToInstance.endColor = UnityEngine.Color.red;
@@ -388,7 +388,7 @@ internal class MapTab : TabUI
 
     public void SelectOtherMapType()
     {
-        MainController.MapState = (MainController.MapState == MapStateEnum.SolarMap) ? MapStateEnum.SystemsMap : MapStateEnum.SolarMap;
+        _isSystemsNotSolarMap = !_isSystemsNotSolarMap;
         NeedUpdate = true;
     }
 

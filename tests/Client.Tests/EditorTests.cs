@@ -113,8 +113,9 @@ namespace Client.Tests
                 string bot = Written(player, "ShipBot_Raider.cs");
                 Assert.Contains("Type = \"RookieShip\"", bot);
                 Assert.Contains("ItemName = \"Light Laser\"", bot);
-                // Fitted once: one entry in the equipment (the cargo lists it as well).
+                // Fitted once: one entry in the equipment, none in the empty cargo.
                 Assert.Single(Regex.Matches(bot, "ItemName = \"Basic Drive\"\\s+}"));
+                Assert.Matches("Cargo = new List<Cargo>\\s+{\\s+}", bot);
             }
         }
 

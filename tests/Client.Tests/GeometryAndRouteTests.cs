@@ -47,6 +47,15 @@ namespace Client.Tests
             var after = MapHelper.GetSpaceMapObjectPosition(ref planet);
             double turned = (Math.Atan2(after.y, after.x) - Math.Atan2(before.y, before.x)) * 180 / Math.PI;
             Assert.Equal(3d, (turned + 720) % 360, 1);
+
+            // 1.5° an hour on the second orbit, also across a multiple of 360 hours of server time.
+            double hours = DataSource.Source.GetCurrentServerTime().Ticks / (double)TimeSpan.TicksPerHour;
+            ServerTime.Offset += (long)((Math.Ceiling(hours / 360) * 360 - hours - 0.5) * 3_600_000);
+            before = MapHelper.GetSpaceMapObjectPosition(ref belt);
+            ServerTime.Offset += 3_600_000;
+            after = MapHelper.GetSpaceMapObjectPosition(ref belt);
+            turned = (Math.Atan2(after.y, after.x) - Math.Atan2(before.y, before.x)) * 180 / Math.PI;
+            Assert.Equal(1.5d, (turned + 720) % 360, 1);
         }
 
         [Fact]
@@ -110,6 +119,18 @@ namespace Client.Tests
 
             GameData.SetPlayer(new Character { Name = "Kira", SystemID = 1, InstanceID = 2 }, GameData.Ship("Prospector", "Improved Drive"));
             Assert.Equal(new[] { 1, 3 }, PathFinderHelper.GetNewRoute(3));
+
+            // The same from a star map that lists its systems in another order.
+            GameData.SetPlayer(new Character { Name = "Kira", SystemID = 1, InstanceID = 2 }, GameData.Ship("RookieShip", "Basic Drive"));
+            MainDataModel.StarSystems.Reverse();
+            try
+            {
+                Assert.Equal(new[] { 1, 2, 3 }, PathFinderHelper.GetNewRoute(3));
+            }
+            finally
+            {
+                MainDataModel.StarSystems.Reverse();
+            }
         }
 
         [Fact]

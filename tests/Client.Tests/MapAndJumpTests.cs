@@ -62,6 +62,11 @@ namespace Client.Tests
                 Assert.DoesNotContain("_jumpButton", screen); // docked
                 Assert.Contains("line _systemsMapObjects: 400 240 -> 496 272", screen);
 
+                player.Do("click mapsystems SelectOtherMapType"); // the tab turns to the system's map, and back
+                Assert.Contains("Карта системы. Система Aurora", player.WaitFor("1_3 [MapInstance] at "));
+                player.Do("click mapsystems SelectOtherMapType");
+                player.WaitFor("Звездная карта.");
+
                 screen = TapLocation(player, "1_3", "Aurora Belt");
                 Assert.Contains("1_2 [MapInstance] at ", screen);
                 Assert.Contains("\"Aurora I\\nAurora Prime\"", screen);

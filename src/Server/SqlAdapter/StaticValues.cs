@@ -89,7 +89,7 @@ namespace SqlAdapter
             }
             if (valueNumber == 2)
             {
-                 return equipment.ItemEquipment.Value;
+                 return equipment.ItemEquipment.Value2;
             }
             return 0;
         }
@@ -817,7 +817,7 @@ namespace SqlAdapter
 
         public static double GetMaxJumpRange(List<ShipEquipment> shipEquipment)
         {
-            var drive = shipEquipment.FirstOrDefault(eq => eq.Item.Group == ItemGroupEnum.Drive);
+            var drive = shipEquipment.FirstOrDefault(eq => eq.Item != null && eq.Item.Group == ItemGroupEnum.Drive);
             if (drive == null)
             {
                 return 0;
@@ -1112,7 +1112,7 @@ namespace SqlAdapter
         public static float GetMaxSpeed(List<ShipEquipment> shipEquipment)
         {
             var drive = shipEquipment.FirstOrDefault(item => item.Item != null && item.Item.Group == ItemGroupEnum.Drive);
-            if (drive != null) return drive.Item.ItemEquipment.Value / 100;
+            if (drive != null) return drive.Item.ItemEquipment.Value / 100f;
             return 0;
         }
         #endregion

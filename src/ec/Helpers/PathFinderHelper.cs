@@ -145,7 +145,7 @@ internal class PathFinderHelper
             pathAB = pathAB.Remove(0, 1);
             pathAB = pathAB.Remove(pathAB.Length - 1, 1);
             bool breaker = false;
-            int currentNodeOfPath = start + 1;
+            int currentNodeOfPath = aId;
             var pathABList = pathAB.Split('#').ToList();
             newPath.Add(currentNodeOfPath);
             while (!breaker && pathABList.Count > 0)

@@ -371,9 +371,9 @@ internal class EditorUI : BaseUIViewLogic
                             _currentSelectedSystem = _newStarSystems.FirstOrDefault(i => i.X == _currentSelectedSystemPosition.x && i.Y == _currentSelectedSystemPosition.y);
                             _currentSystemLocations = _currentSelectedSystem.Instance.ToList();
                             _instanceCountLabel.text = "Кол-во инстансов: " + _currentSystemLocations.Count;
-                            _planetCount = _currentSystemLocations.Count(i => i.InstanceName.Contains("planet"));
-                            _asteroidBeltCount = _currentSystemLocations.Count(i => i.InstanceName.Contains("asteroidbelt"));
-                            _signalCount = _currentSystemLocations.Count(i => i.InstanceName.Contains("combat"));
+                            _planetCount = _currentSystemLocations.Count(i => i.InstanceName.StartsWith(_currentSelectedSystem.Name + "-"));
+                            _asteroidBeltCount = _currentSystemLocations.Count(i => i.InstanceName.StartsWith("Belt-"));
+                            _signalCount = _currentSystemLocations.Count(i => i.InstanceName.StartsWith("Signal-"));
                             _systemNameTextField.text = _currentSelectedSystem.Name;
                             _systemTypeDropdown.value = _systemTypeDropdown.options.FindIndex(i => i.text == _currentSelectedSystem.Type);
 
@@ -445,6 +445,7 @@ internal class EditorUI : BaseUIViewLogic
         _currentSystemLocations = new List<Instance>();
         _state = EditorState.MapEditor;
         _systemView.SetActive(false);
+        NeedUpdate = true;
     }
 
     public void AddLocation()
@@ -521,9 +522,9 @@ internal class EditorUI : BaseUIViewLogic
         ShipForEditor.UserShipEquipment = _equipmentUI._blueprintsShip.UserShipEquipment;
 
         string cargo = string.Empty;
-        foreach (var equipment in ShipForEditor.UserShipEquipment)
+        foreach (var cargoItem in ShipForEditor.Cargo)
         {
-            cargo += string.Format(this._cargoTemplate, equipment.Item.Name, 1);
+            cargo += string.Format(this._cargoTemplate, cargoItem.ItemName, cargoItem.Count);
         }
 
         string userShipEquipment = string.Empty;

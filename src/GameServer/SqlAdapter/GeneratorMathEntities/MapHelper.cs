@@ -41,7 +41,7 @@ namespace SqlAdapter
             DateTime beginTime = DateTime.MinValue;
             TimeSpan spaceTime = currentServerTime - beginTime;
             double spaceHours = spaceTime.TotalHours;
-            return startAngle + (spaceHours % 360) * MIN_ANGLE/orbitNumber;
+            return startAngle + (spaceHours * MIN_ANGLE / orbitNumber) % 360;
         }
     }
 }
