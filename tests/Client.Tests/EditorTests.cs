@@ -56,6 +56,12 @@ namespace Client.Tests
                 player.Do("click editor AddOrUpdateSystem false");
                 player.Do("click editor SetNewState MapEditor");
                 player.WaitFor("NewSystem [MapSystem] at 300 300 \"Vega Prime\"");
+                player.Do("tap 600 600");
+                player.WaitFor("Добавить новую систему");
+                player.Do("click alert YesResultAlert");
+                player.Do("type editor _systemNameTextField Lyra");
+                player.Do("click editor AddOrUpdateSystem true");
+                player.WaitFor("NewSystem [MapSystem] at 600 600 \"Lyra\"");
 
                 player.Do("tap 300 300");
                 player.WaitFor("Открыть для редактирования систему");
@@ -63,7 +69,16 @@ namespace Client.Tests
                 player.Do("click editor DeleteSystem");
                 player.Do("click editor SetNewState MapEditor");
                 player.Do("tap 300 300");
-                Assert.DoesNotContain("NewSystem", player.WaitFor("Добавить новую систему"));
+                Assert.DoesNotContain("Vega Prime", player.WaitFor("Добавить новую систему"));
+
+                // A system added after the delete takes the next free ID: each is written to its own file.
+                player.Do("click alert YesResultAlert");
+                player.Do("type editor _systemNameTextField Orion");
+                player.Do("click editor AddOrUpdateSystem true");
+                player.Do("click editor NewSaveToFile");
+                player.WaitFor("NewSystem [MapSystem] at 300 300 \"Orion\"");
+                Assert.Contains("Name = \"Lyra\"", Written(player, "newSystemsCode6.cs"));
+                Assert.Contains("Name = \"Orion\"", Written(player, "newSystemsCode7.cs"));
             }
         }
 

@@ -346,7 +346,7 @@ internal class EditorUI : BaseUIViewLogic
                                 new Instance()
                                 {
                                     InstanceID = 1,
-                                    SystemsID = MainObjectScript.SystemsMapObjectList.Count + 1,
+                                    SystemsID = MainDataModel.StarSystems.Concat(_newStarSystems).Max(s => s.SystemsID) + 1,
                                     StartX = 0,
                                     StartY = 0
                                 }
@@ -403,7 +403,7 @@ internal class EditorUI : BaseUIViewLogic
 
             _newStarSystems.Add(new StarSystem
             {
-                SystemsID = MainObjectScript.SystemsMapObjectList.Count + 1,
+                SystemsID = MainDataModel.StarSystems.Concat(_newStarSystems).Max(s => s.SystemsID) + 1,
                 Name = _systemNameTextField.text,
                 X = _currentSelectedSystemPosition.x,
                 Y = _currentSelectedSystemPosition.y,
@@ -460,7 +460,7 @@ internal class EditorUI : BaseUIViewLogic
         _currentSystemLocations.Add(new Instance
         {
             InstanceID = currentCount,
-            SystemsID = _isAddNewSystem ? MainObjectScript.SystemsMapObjectList.Count + 1 : _currentSelectedSystem.SystemsID,
+            SystemsID = _isAddNewSystem ? MainDataModel.StarSystems.Concat(_newStarSystems).Max(s => s.SystemsID) + 1 : _currentSelectedSystem.SystemsID,
             InstanceName = instanceName,
             StartX = x,
             StartY = y
