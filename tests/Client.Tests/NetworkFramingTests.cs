@@ -41,7 +41,7 @@ namespace Client.Tests
                 var login = Accept(_listener);
                 Assert.Equal((CommandEnum.Version, "\"v. 0.2.15\""), ReadFrame(login));
 
-                WriteFrame(login, CommandEnum.GetOnlineCount, 7);
+                WriteFrame(login, CommandEnum.GetOnlineCount, 7, split: true);
                 Assert.True(WaitUntil(() => MainDataModel.NewOnlineCount == 7));
 
                 // The login server names the game server: the client connects there and introduces itself.
@@ -68,14 +68,23 @@ namespace Client.Tests
             Assert.Equal((CommandEnum.Time, "\"\""), ReadFrame(server));
 
             WriteFrame(server, CommandEnum.Version, "v. 0.2.15");
-            WriteFrame(server, CommandEnum.Time, DateTime.Now.AddHours(1).Ticks);
-            Assert.True(WaitUntil(() => Math.Abs(ServerTime.Offset - 3_600_000) < 2000), "offset " + ServerTime.Offset);
+            // The server's clock is read halfway through a round trip of a second; its frame's length comes in two parts.
+            Thread.Sleep(500);
+            long serverTicks = DateTime.Now.AddHours(1).Ticks;
+            Thread.Sleep(500);
+            WriteFrame(server, CommandEnum.Time, serverTicks, split: true);
+            Assert.True(WaitUntil(() => Math.Abs(ServerTime.Offset - 3_600_000) < 300), "offset " + ServerTime.Offset);
             Assert.True(MainController.IsValidVersion);
             Assert.True((DataSource.Source.GetCurrentServerTime() - DateTime.Now.AddHours(1)).Duration() < TimeSpan.FromSeconds(2));
 
             var loginFrame = ReadFrame(server);
             Assert.Equal(CommandEnum.Login, loginFrame.cmd);
             Assert.Equal("pilot", JsonConvert.DeserializeObject<Login>(loginFrame.json).Name);
+
+            // The server goes away in the middle of a message: the client drops the connection.
+            server.Write(new byte[] { (byte)CommandEnum.Credits, 100, 0, 0, 0, (byte)'1', 0 });
+            server.Close();
+            Assert.True(WaitUntil(() => !MainController.AppServerClient.Connected), "still connected");
         }
 
         [Fact]
@@ -139,14 +148,22 @@ namespace Client.Tests
             return ((CommandEnum)header[0], Encoding.Unicode.GetString(payload));
         }
 
-        static void WriteFrame(Stream stream, CommandEnum cmd, object data)
+        // With split, the length arrives in two parts, as TCP may deliver it.
+        static void WriteFrame(Stream stream, CommandEnum cmd, object data, bool split = false)
         {
             byte[] payload = Encoding.Unicode.GetBytes(JsonConvert.SerializeObject(data));
             var frame = new byte[5 + payload.Length];
             frame[0] = (byte)cmd;
             BitConverter.GetBytes(payload.Length).CopyTo(frame, 1);
             payload.CopyTo(frame, 5);
-            stream.Write(frame);
+            if (split)
+            {
+                stream.Write(frame, 0, 3);
+                stream.Flush();
+                Thread.Sleep(100);
+                stream.Write(frame, 3, frame.Length - 3);
+            }
+            else stream.Write(frame);
         }
 
         static bool WaitUntil(Func<bool> condition, int milliseconds = 5000)

@@ -18,7 +18,7 @@ public static class ServerTime {
     {
         long end = DateTime.Now.Ticks;
         long computerLatestion = (end - _start) / 2;
-        Offset = ( t - computerLatestion - DateTime.Now.Ticks ) / TicsToMilisekond;
+        Offset = ( t + computerLatestion - DateTime.Now.Ticks ) / TicsToMilisekond;
 
     }
 

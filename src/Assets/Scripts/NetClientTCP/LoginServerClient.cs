@@ -89,6 +89,7 @@ namespace netAPP
             }
             catch (Exception ex)
             {
+                Thread.Sleep(1000);
             }
         }
 
@@ -122,9 +123,14 @@ namespace netAPP
                     input.Read(StreamReader, 0, 1);
                     var cmd = (CommandEnum)StreamReader[0];
                     var size1 = input.Read(StreamReader, 0, 4);//length
-                    if (size1 != 4)
+                    while (size1 != 4)
                     {
-                        input.Read(StreamReader, 1, 1);
+                        var headerCount = input.Read(StreamReader, size1, 4 - size1);
+                        if (headerCount <= 0)
+                        {
+                            throw new EndOfStreamException();
+                        }
+                        size1 = size1 + headerCount;
                     }
                     Int32 origsize = StreamReader[0] + (StreamReader[1] << 8) + (StreamReader[2] << 16) + (StreamReader[3] << 24);
                     if (origsize < 0 || origsize > StreamReader.Length)
@@ -212,7 +218,7 @@ namespace netAPP
             {
                 send(CommandEnum.Login, MainDataModel.Login);
             }
-            if (MainDataModel.CurrentCharacter.Name != string.Empty)
+            if (MainDataModel.CurrentCharacter != null && MainDataModel.CurrentCharacter.Name != string.Empty)
             {
                 send(CommandEnum.CharSelection, MainDataModel.CurrentCharacter.Name);
             }

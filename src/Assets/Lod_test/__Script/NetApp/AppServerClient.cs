@@ -31,7 +31,7 @@ namespace netAPP
             {
                 work = false;
                 tcp.Close();
-                System.Threading.Thread.Sleep(100);
+                ThreadRead.Join();
             }
             _ip = ip;
             tcp = new TcpClient();
@@ -62,8 +62,10 @@ namespace netAPP
                 output = tcp.GetStream();
                 autorisation();
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                Debug.LogError("Client.connect.error: " + e.Message);
+                Thread.Sleep(1000);
             }
         }
 
@@ -83,16 +85,21 @@ namespace netAPP
             {
                 while (work)
                 {
-                    while (!tcp.Connected)
+                    while (work && !tcp.Connected)
                     {
                         connect();
                     }
                     input.Read(StreamReader, 0, 1);
                     CommandEnum cmd = (CommandEnum)StreamReader[0];
                     int mustread = input.Read(StreamReader, 0, 4);
-                    if (mustread != 4)
+                    while (mustread != 4)
                     {
-                        input.Read(StreamReader, 1, 1);
+                        int headerread = input.Read(StreamReader, mustread, 4 - mustread);
+                        if (headerread <= 0)
+                        {
+                            throw new EndOfStreamException();
+                        }
+                        mustread = mustread + headerread;
                     }
                     int size = BitConverter.ToInt32(StreamReader, 0);
 
@@ -101,7 +108,12 @@ namespace netAPP
                     while (totalread != size)
                     {
                         currentread = size - totalread;
-                        totalread = totalread + input.Read(StreamReader, totalread, currentread);
+                        int bodyread = input.Read(StreamReader, totalread, currentread);
+                        if (bodyread <= 0)
+                        {
+                            throw new EndOfStreamException();
+                        }
+                        totalread = totalread + bodyread;
                         if (totalread != size)
                         {
                             Thread.Sleep(10);
@@ -112,8 +124,13 @@ namespace netAPP
                     update(cmd, data);
                 }
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                if (work)
+                {
+                    Debug.LogError("Client.read.error: " + e.Message);
+                    tcp.Close();
+                }
             }
         }
         #endregion
@@ -397,7 +414,7 @@ namespace netAPP
                                 break;
                             }
                         }
-                        var Bships = MainDataModel.Ships.FirstOrDefault(item => item.CharacterName == newDest.Character && item.ShipName == newDest.ShipName);
+                        var Bships = newDest == null ? null : MainDataModel.Ships.FirstOrDefault(item => item.CharacterName == newDest.Character && item.ShipName == newDest.ShipName);
                         if (Bships != null)
                         {
                             Bships.Move.NewDest = newDest;
@@ -429,7 +446,10 @@ namespace netAPP
                         else
                         {
                             var BShips = MainDataModel.Ships.FirstOrDefault(item => item.CharacterName == t5[0] && item.ShipName == t5[1]);
-                            BShips.Move.IsWarping = true;
+                            if (BShips != null)
+                            {
+                                BShips.Move.IsWarping = true;
+                            }
                         }
                         if (MainController.Route.Count > 0)
                         {
@@ -448,7 +468,10 @@ namespace netAPP
                         else
                         {
                             var BShips = MainDataModel.Ships.FirstOrDefault(item => item.CharacterName == t6[0] && item.ShipName == t6[1]);
-                            BShips.Move.IsWarping = true;
+                            if (BShips != null)
+                            {
+                                BShips.Move.IsWarping = true;
+                            }
                         }
                         #endregion
                         break;
@@ -463,7 +486,10 @@ namespace netAPP
                         else
                         {
                             var BShips = MainDataModel.Ships.FirstOrDefault(item => item.CharacterName == t7[0] && item.ShipName == t7[1]);
-                            BShips.Move.IsWarping = true;
+                            if (BShips != null)
+                            {
+                                BShips.Move.IsWarping = true;
+                            }
                         }
                         #endregion
                         break;
