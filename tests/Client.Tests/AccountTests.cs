@@ -117,11 +117,14 @@ namespace Client.Tests
                 player.CloseAlert();
 
                 player.Do("click createcharacter GetRandomName");
-                foreach (var step in new[] { "NextStoryStep", "NextClass true", "NextStoryStep", "NextStoryStep", "NextAvatar true", "NextStoryStep", "NextStoryStep", "CreateCharacter" })
+                foreach (var step in new[] { "NextStoryStep", "NextClass true", "NextStoryStep", "NextStoryStep", "NextAvatar true", "NextStoryStep", "NextStoryStep" })
                     player.Do("click createcharacter " + step);
+                player.Do("type createcharacter _nameInputField Kira Nova"); // the name changed on the result panel
+                player.Do("click createcharacter CreateCharacter");
 
                 player.WaitFor("SelectCharacterUI (SelectCharacterUIViewLogic)");
                 var created = Assert.Single(player.Server.World.CharactersOf(Email));
+                Assert.Equal("Kira Nova", created.Name);
                 Assert.Equal("RookieShip", created.CurrentShip.Type);
                 Assert.Equal(1, created.StartClass);
                 player.WaitFor(created.Name + "\\nНа станции Aurora Prime");

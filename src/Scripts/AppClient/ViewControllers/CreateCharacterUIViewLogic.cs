@@ -238,7 +238,10 @@ internal class CreateCharacterUIViewLogic : BaseUIViewLogic
 
     private bool Validation()
     {
-        _nameInputField.text = _nameInputFieldStory.text;
+        if (_panelState == CreateCharacterState.StartStory)
+        {
+            _nameInputField.text = _nameInputFieldStory.text;
+        }
         if (String.IsNullOrEmpty(_nameInputField.text))
         {
             MainController.AlertList.Add(new AlertData() { Title = _panelState == CreateCharacterState.ResultPanel ? "Ошибка создания персонажа." : String.Empty, Text = "Введите имя персонажа." });
