@@ -139,6 +139,7 @@ internal class LoginUIViewLogic : BaseUIViewLogic
             {
                 MainController.AlertList.Add(new AlertData { Title = "Ошибка!", Text = "Неизвестная ошибка подключения." });
                 Debug.LogError(ex);
+                _connectButton.gameObject.SetActive(true);
             }
         }
         else

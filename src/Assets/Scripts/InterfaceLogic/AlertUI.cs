@@ -162,7 +162,11 @@ internal class AlertUI : BaseUIViewLogic, IAlertUI
         if (_alertData.SecondButtonAction != null)
         {
             _alertData.SecondButtonAction();
-        }        
+        }
+        else if (_alertData.AlertType == AlertType.AlertTextYesCancel && _alertData.ActionWithTextForSecondButton != null)
+        {
+            _alertData.ActionWithTextForSecondButton(_textInputField.text);
+        }
     }
 }
 

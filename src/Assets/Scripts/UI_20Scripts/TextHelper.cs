@@ -446,7 +446,7 @@ internal class TextHelper
     internal static string GetNewName()
     {
         string secondName = " ";
-        switch (UnityEngine.Random.Range(1, SecondNameCount+1))
+        switch (UnityEngine.Random.Range(0, SecondNameCount+1))
         {
             case 0:
                 secondName += "Иванов";
@@ -495,7 +495,7 @@ internal class TextHelper
                 break;
         }
 
-        string name = _nameList[UnityEngine.Random.Range(0, _nameList.Count - 1)] + secondName;
+        string name = _nameList[UnityEngine.Random.Range(0, _nameList.Count)] + secondName;
 
         return name;
     }
