@@ -704,7 +704,7 @@ public class MainObjectScript : MonoBehaviour
                     {
                         lr.material = new Material(Shader.Find("Scifi/Additive Glow"));
                         lr.SetPosition(0, new Vector3(thisObject.transform.position.x, thisObject.transform.position.y, 12f));
-                        lr.SetPosition(1, new Vector3(SystemsMapObjectList[systemWithLine.SystemB - 1].transform.position.x, SystemsMapObjectList[systemWithLine.SystemB - 1].transform.position.y, 12f));
+                        lr.SetPosition(1, new Vector3((float)MainDataModel.StarSystems[systemWithLine.SystemB - 1].X, (float)MainDataModel.StarSystems[systemWithLine.SystemB - 1].Y, 12f));
                     }
                 }
 
@@ -1621,7 +1621,7 @@ public class MainObjectScript : MonoBehaviour
 
         for (int i = objectsForRemove.Count - 1; i >= 0; i--)
         {
-            var serverObject = AsteroidObjectList.FirstOrDefault(item => item.name == "#asteroid_#" + objectsForRemove[i].Id && item.ThisObject.CharacterName.Contains("#remove_#"));
+            var serverObject = AsteroidObjectList.FirstOrDefault(item => item.name == (objectsForRemove[i].IsPartOfAsteroid ? "#partofasteroid_#" : "#asteroid_#") + objectsForRemove[i].Id && item.ThisObject.CharacterName.Contains("#remove_#"));
             if (serverObject != null)
             {
                 TargetPointersController.FindAndDeletePointer(serverObject.TargetPointer);

@@ -127,8 +127,15 @@ namespace Client.Tests
         [Fact]
         public void JumpAndWarp_ToTheRoutesNextSystem_ThenToALocationOfIt_TheShipLeavesAndArrivesInWarp_WithTheFuelSpent()
         {
-            using (var player = InSpace(Player.Docked()))
+            using (var player = InSpace(Player.Docked(setUp: (w, kira) =>
+                   {
+                       var place = w.PlaceOf(kira); // a part of an asteroid floats there, as a miner laser leaves it beside a full cargo
+                       var part = place.Asteroids[0].CreatePartOfAsteroid(10);
+                       part.Id = 90;
+                       place.Asteroids.Add(part);
+                   })))
             {
+                player.WaitFor("#partofasteroid_#90 [Wreck]");
                 TapSystem(player, "576 208", "Cygnus");
                 player.Do("click mapsystems GetPath");
                 player.WaitFor("line _routeMapObjects: 400 240 -> 496 272 -> 576 208");
@@ -140,6 +147,7 @@ namespace Client.Tests
                 Assert.Contains("PlayerShipFuelProgressBar/LabelValue: \"1368 / 2000\"", screen); // 632 spent
                 Assert.Contains("SelectStationCollider [Station]", screen);
                 Assert.Contains("#player_#Drone 2-2_Sprite [Ship]", screen);
+                Assert.DoesNotContain("#partofasteroid_#", screen); // left behind with the old place's objects
                 Assert.Equal((2, 2, 1368), InWorld(player, kira => (kira.SystemID, kira.InstanceID, kira.CurrentShip.CurrentFuel)));
                 player.Do("click fastpanel OpenUIByName Maps");
                 player.WaitFor("line _routeMapObjects: 496 272 -> 576 208"); // planned again from Borealis

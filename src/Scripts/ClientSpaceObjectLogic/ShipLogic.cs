@@ -139,12 +139,14 @@ internal class ShipLogic : BasicSpaceObject
                 transform.position = new Vector3((float)ThisShip.CurrentX, (float)ThisShip.CurrentY, 3);
             if (ShipSprite.GetComponent<ShipLogic>() != null)
             {
+                ModulesLineRendererList = new List<LineRenderer>();
                 foreach (var se in ShipSprite.GetComponent<ShipLogic>().ExternalEquipments)
                 {
-                    ModulesLineRendererList = se.GetComponentsInChildren<LineRenderer>().ToList();
-                    if (ModulesLineRendererList != null)
+                    var equipmentLineRenderers = se.GetComponentsInChildren<LineRenderer>().ToList();
+                    if (equipmentLineRenderers != null)
                     {
-                        foreach (var mlr in ModulesLineRendererList)
+                        ModulesLineRendererList.AddRange(equipmentLineRenderers);
+                        foreach (var mlr in equipmentLineRenderers)
                         {
                             mlr.material = new Material(Shader.Find("Scifi/Additive Glow"));
                         }
@@ -392,6 +394,8 @@ internal class ShipLogic : BasicSpaceObject
 
     private static  Vector3 SetTargetObjectForModule(ref ShipLogic targetShip, ref  AsteroidLogic targetAsteroid, List<ShipEquipment> slotsOfEquipment, int i)
     {
+        targetShip = null;
+        targetAsteroid = null;
         if (SqlAdapter.StaticValues.GetTargetingTypeByEquipmentName(slotsOfEquipment[i].Item.Group) != 0 && slotsOfEquipment[i].Target != null)
         {
             switch (slotsOfEquipment[i].Target.TargetType)

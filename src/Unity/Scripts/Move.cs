@@ -97,101 +97,126 @@ public class Move
 
     private void _UpDate(CurrentParameter CurrentParameter, long CurrentTime)
     {
-        if (CurrentParameter.LastUpTime + _upTime > CurrentTime)
+        while (CurrentParameter.LastUpTime + _upTime <= CurrentTime)
         {
-            return;
-        }
-
-        // остановка
-        if (CurrentParameter.CurrentSpeed <= 0)
-        {
-            CurrentParameter.CurrentSpeed = 0;
-            CurrentParameter.LastUpTime += _upTime;
-            IntervalType = IntervalType.stop;
-            return;
-        }
-
-        double distance = Math.Sqrt(Math.Pow(CurrentParameter.CurrentPosition.x - CurrentParameter.DestPosition.x, 2) +
-                Math.Pow(CurrentParameter.CurrentPosition.y - CurrentParameter.DestPosition.y, 2));
-        //если достигли точки назначения - остановка
-        if (distance < _delta)
-        {
-            CurrentParameter.CurrentSpeed = 0;
-            CurrentParameter.LastUpTime += _upTime;
-            IntervalType = IntervalType.stop;
-            return;
-        }
-
-        Vector dest = CurrentParameter.DestPosition - CurrentParameter.CurrentPosition;
-        double destAngle = Math.Atan2(-dest.x, dest.y) * 180 / Math.PI;
-
-        //поворот
-        if (CurrentParameter.CurrentAngle != destAngle)
-        {
-            float rotationDelta = _upTime * _angleVelocity;
-
-            if (CurrentParameter.CurrentAngle - destAngle >= 180)
+            // остановка
+            if (CurrentParameter.CurrentSpeed <= 0)
             {
-                destAngle += 360;
+                CurrentParameter.CurrentSpeed = 0;
+                CurrentParameter.LastUpTime += _upTime;
+                IntervalType = IntervalType.stop;
+                return;
             }
 
-            if (CurrentParameter.CurrentAngle > 360)
+            double distance = Math.Sqrt(Math.Pow(CurrentParameter.CurrentPosition.x - CurrentParameter.DestPosition.x, 2) +
+                    Math.Pow(CurrentParameter.CurrentPosition.y - CurrentParameter.DestPosition.y, 2));
+            //если достигли точки назначения - остановка
+            if (distance < _delta)
             {
-                CurrentParameter.CurrentAngle -= 360;
+                CurrentParameter.CurrentSpeed = 0;
+                CurrentParameter.LastUpTime += _upTime;
+                IntervalType = IntervalType.stop;
+                return;
             }
 
-            if (destAngle != CurrentParameter.CurrentAngle)
+            Vector dest = CurrentParameter.DestPosition - CurrentParameter.CurrentPosition;
+            double destAngle = Math.Atan2(-dest.x, dest.y) * 180 / Math.PI;
+
+            //поворот
+            if (CurrentParameter.CurrentAngle != destAngle)
             {
-                if (Math.Abs(CurrentParameter.CurrentAngle - destAngle) > rotationDelta)
+                float rotationDelta = _upTime * _angleVelocity;
+
+                if (CurrentParameter.CurrentAngle - destAngle >= 180)
                 {
-                    if (CurrentParameter.CurrentAngle > destAngle)
+                    destAngle += 360;
+                }
+                else if (destAngle - CurrentParameter.CurrentAngle >= 180)
+                {
+                    destAngle -= 360;
+                }
+
+                if (CurrentParameter.CurrentAngle > 360)
+                {
+                    CurrentParameter.CurrentAngle -= 360;
+                }
+                else if (CurrentParameter.CurrentAngle < -360)
+                {
+                    CurrentParameter.CurrentAngle += 360;
+                }
+
+                if (destAngle != CurrentParameter.CurrentAngle)
+                {
+                    if (Math.Abs(CurrentParameter.CurrentAngle - destAngle) > rotationDelta)
                     {
-                        CurrentParameter.CurrentAngle -= rotationDelta;
+                        if (CurrentParameter.CurrentAngle > destAngle)
+                        {
+                            CurrentParameter.CurrentAngle -= rotationDelta;
+                        }
+                        else
+                        {
+                            CurrentParameter.CurrentAngle += rotationDelta;
+                        }
                     }
                     else
                     {
-                        CurrentParameter.CurrentAngle += rotationDelta;
+                        CurrentParameter.CurrentAngle = destAngle;
                     }
                 }
-                else
-                {
-                    CurrentParameter.CurrentAngle = destAngle;
-                }
             }
-        }
 
-        // full speed
-        if (CurrentParameter.CurrentAngle > destAngle - _erroDelta && CurrentParameter.CurrentAngle < destAngle + _erroDelta)
-        {
-            if (IsWarping)
+            // full speed
+            if (CurrentParameter.CurrentAngle > destAngle - _erroDelta && CurrentParameter.CurrentAngle < destAngle + _erroDelta)
             {
-                if (distance > MaxSpeed * WarpingSpeed * (Inertia + _upTime) / 2)
+                if (IsWarping)
                 {
-                    IntervalType = IntervalType.speedup;
-                    CurrentParameter.CurrentSpeed += (MaxSpeed / Inertia) * _upTime;
-                    if (CurrentParameter.CurrentSpeed > MaxSpeed)
+                    if (distance > MaxSpeed * WarpingSpeed * (Inertia + _upTime) / 2)
                     {
-                        IntervalType = IntervalType.fullSpeed;
-                        CurrentParameter.CurrentSpeed = MaxSpeed;
+                        IntervalType = IntervalType.speedup;
+                        CurrentParameter.CurrentSpeed += (MaxSpeed / Inertia) * _upTime;
+                        if (CurrentParameter.CurrentSpeed > MaxSpeed)
+                        {
+                            IntervalType = IntervalType.fullSpeed;
+                            CurrentParameter.CurrentSpeed = MaxSpeed;
+                        }
+                    }
+                    else
+                    {
+                        CurrentParameter.CurrentSpeed -= (MaxSpeed / Inertia) * _upTime * _lowBreaking;
+                        IntervalType = IntervalType.breakingdown;
                     }
                 }
                 else
                 {
-                    CurrentParameter.CurrentSpeed -= (MaxSpeed / Inertia) * _upTime * _lowBreaking;
-                    IntervalType = IntervalType.breakingdown;
+                    // СКОРОСТЬ НАБОРОТ ПРИБЛИЖЕНИЕ
+                    if (distance > MaxSpeed * (Inertia + _upTime) / 2)
+                    {
+                        IntervalType = IntervalType.speedup;
+                        CurrentParameter.CurrentSpeed += (MaxSpeed / Inertia) * _upTime;
+                        if (CurrentParameter.CurrentSpeed > MaxSpeed)
+                        {
+                            IntervalType = IntervalType.fullSpeed;
+                            CurrentParameter.CurrentSpeed = MaxSpeed;
+                        }
+                    }
+                    else
+                    {
+                        CurrentParameter.CurrentSpeed -= (MaxSpeed / Inertia) * _upTime * _lowBreaking;
+                        IntervalType = IntervalType.breakingdown;
+                    }
                 }
             }
+            // м-е ускорения
             else
             {
-                // СКОРОСТЬ НАБОРОТ ПРИБЛИЖЕНИЕ
                 if (distance > MaxSpeed * (Inertia + _upTime) / 2)
                 {
                     IntervalType = IntervalType.speedup;
                     CurrentParameter.CurrentSpeed += (MaxSpeed / Inertia) * _upTime;
-                    if (CurrentParameter.CurrentSpeed > MaxSpeed)
+                    if (CurrentParameter.CurrentSpeed > MaxSpeed * 0.75f)
                     {
+                        CurrentParameter.CurrentSpeed = MaxSpeed * 0.75f;
                         IntervalType = IntervalType.fullSpeed;
-                        CurrentParameter.CurrentSpeed = MaxSpeed;
                     }
                 }
                 else
@@ -199,50 +224,30 @@ public class Move
                     CurrentParameter.CurrentSpeed -= (MaxSpeed / Inertia) * _upTime * _lowBreaking;
                     IntervalType = IntervalType.breakingdown;
                 }
+
+
             }
-        }
-        // м-е ускорения
-        else
-        {
-            if (distance > MaxSpeed * (Inertia + _upTime) / 2)
+
+            Vector direction = new Vector(
+              -Math.Sin(CurrentParameter.CurrentAngle * Math.PI / 180), //x
+              Math.Cos(CurrentParameter.CurrentAngle * Math.PI / 180) // y
+              );
+
+            Vector currentSpeed;
+            if (CurrentParameter.CurrentAngle > destAngle - _erroDelta &&
+                CurrentParameter.CurrentAngle < destAngle + _erroDelta &&
+                IsWarping)
             {
-                IntervalType = IntervalType.speedup;
-                CurrentParameter.CurrentSpeed += (MaxSpeed / Inertia) * _upTime;
-                if (CurrentParameter.CurrentSpeed > MaxSpeed * 0.75f)
-                {
-                    CurrentParameter.CurrentSpeed = MaxSpeed * 0.75f;
-                    IntervalType = IntervalType.fullSpeed;
-                }
+                currentSpeed = direction * CurrentParameter.CurrentSpeed * _upTime * WarpingSpeed;
             }
             else
             {
-                CurrentParameter.CurrentSpeed -= (MaxSpeed / Inertia) * _upTime * _lowBreaking;
-                IntervalType = IntervalType.breakingdown;
+                currentSpeed = direction * CurrentParameter.CurrentSpeed * _upTime;
             }
 
-
+            CurrentParameter.CurrentPosition = CurrentParameter.CurrentPosition + currentSpeed;
+            CurrentParameter.LastUpTime += _upTime;
         }
-
-        Vector direction = new Vector(
-          -Math.Sin(CurrentParameter.CurrentAngle * Math.PI / 180), //x
-          Math.Cos(CurrentParameter.CurrentAngle * Math.PI / 180) // y
-          );
-
-        Vector currentSpeed;
-        if (CurrentParameter.CurrentAngle > destAngle - _erroDelta &&
-            CurrentParameter.CurrentAngle < destAngle + _erroDelta &&
-            IsWarping)
-        {
-            currentSpeed = direction * CurrentParameter.CurrentSpeed * _upTime * WarpingSpeed;
-        }
-        else
-        {
-            currentSpeed = direction * CurrentParameter.CurrentSpeed * _upTime;
-        }
-
-        CurrentParameter.CurrentPosition = CurrentParameter.CurrentPosition + currentSpeed;
-        CurrentParameter.LastUpTime += _upTime;
-        _UpDate(CurrentParameter, CurrentTime);
     }
 
     public IntervalType GetIntervalType()

@@ -251,7 +251,8 @@ public class MainPlayerController : MonoBehaviour
                                                 {
                                                     if (MainController.GameState == GameStateEnum.GameOnSpace && MainDataModel.PlayerShip.ShipScriptState == ShipScriptStateEnum.Empty)
                                                     {
-                                                        if (!InSpaceUIViewLogic.ObjectIsSelected || !overlapPoint || (overlapPoint && overlapPoint.gameObject.tag == "Station"))
+                                                        if ((!InSpaceUIViewLogic.ObjectIsSelected || !overlapPoint || (overlapPoint && overlapPoint.gameObject.tag == "Station")) &&
+                                                            (MainObjectScript.OfflineTest || lastMoveSendTime + 10000000 < DateTime.Now.Ticks))
                                                         {
                                                             ray = Camera.main.ScreenPointToRay(Input.mousePosition);
 
@@ -274,11 +275,8 @@ public class MainPlayerController : MonoBehaviour
 
                                                             if (!MainObjectScript.OfflineTest)
                                                             {
-                                                                if (lastMoveSendTime + 10000000 < DateTime.Now.Ticks)
-                                                                {
-                                                                    lastMoveSendTime = DateTime.Now.Ticks;
-                                                                    MainController.AppServerClient.send(CommandEnum.Move, MainDataModel.PlayerShip.DestinationPoint);
-                                                                }
+                                                                lastMoveSendTime = DateTime.Now.Ticks;
+                                                                MainController.AppServerClient.send(CommandEnum.Move, MainDataModel.PlayerShip.DestinationPoint);
                                                             }
 
                                                             IsMoving = true;
