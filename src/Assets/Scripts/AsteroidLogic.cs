@@ -14,6 +14,7 @@ internal class AsteroidLogic : BasicSpaceObject
     private float _startY;
     private float _startZ;
     private bool _initFinished;
+    private bool _isClockwiseRotation;
 
     #endregion
 
@@ -24,6 +25,7 @@ internal class AsteroidLogic : BasicSpaceObject
         _startX = x;
         _startY = y;
         _startZ = z;
+        _isClockwiseRotation = isClocwiseRotation;
         _initFinished = true;
     }
 
@@ -57,7 +59,7 @@ internal class AsteroidLogic : BasicSpaceObject
                 if (_initFinished)
                 {
                     //step by step
-                    _timeCounter += Time.deltaTime * _speed;
+                    _timeCounter += Time.deltaTime * (_isClockwiseRotation ? -_speed : _speed);
                     //X (t) = r * cos(t)
                     var rotatedX = _startX + (_radious * Mathf.Cos(_timeCounter));
                     //Y (t) = r * sin(t)

@@ -193,7 +193,7 @@ public class DockPlatform : MonoBehaviour
                     CurrentState = HangarState.Empty;
                     break;
                 case HangarState.InstRotatePlatformToN:
-                    _platformPartForRotation.transform.localRotation = new Quaternion(0, 0, 0, 0);
+                    _platformPartForRotation.transform.localRotation = new Quaternion(0, 0, 0, 1);
                     CurrentState = HangarState.Empty;
                     break;
                 case HangarState.InstRotatePlatformToS:

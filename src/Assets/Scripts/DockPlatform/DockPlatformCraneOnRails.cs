@@ -45,7 +45,7 @@ public class СargoСraneOnRails : MonoBehaviour
         }
         if (_moving)
         {
-            if (!_isLeftPosition)
+            if (_isLeftPosition)
             {
                 if (transform.localPosition.x > _leftCranePosition)
                 {
@@ -56,7 +56,7 @@ public class СargoСraneOnRails : MonoBehaviour
                     _moving = false;
                 }
             }
-            else if (_isLeftPosition)
+            else if (!_isLeftPosition)
             {
                 if (transform.localPosition.x < _rightCranePosition)
                 {
