@@ -152,7 +152,7 @@ internal class FastPanelUIViewLogic : BaseUIViewLogic
         {
             this.nextTime = Time.time + this.pauseTime;
             this._currentTime = SqlAdapter.DataSource.Source.GetServerTime(DateTime.Now);
-            this._timerText.text = this._currentTime.ToString("hh:mm:ss");
+            this._timerText.text = this._currentTime.ToString("HH:mm:ss");
         }
     }
 
@@ -366,6 +366,10 @@ internal class FastPanelUIViewLogic : BaseUIViewLogic
                 }
             }
             MainDataModel.PlayerTargets.Remove(existTarget);
+            for (int i = 0; i < MainDataModel.PlayerTargets.Count; i++)
+            {
+                MainDataModel.PlayerTargets[i].TargetNumber = i + 1;
+            }
             MainController.AppServerClient.send(CommandEnum.TargetOff, existTarget);
             TargetUI.NeedUpdateTargetNumber = existTarget.TargetNumber;
             existTarget = null;

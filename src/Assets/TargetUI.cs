@@ -94,6 +94,7 @@ public class TargetUI : MonoBehaviour  {
             {
                 NeedUpdateTarget = false;
                 Target = MainDataModel.PlayerTargets[CurrentTargetNumber - 1];
+                _targetShip = null;
                 if (Target != null)
                 {
                     switch (Target.TargetType)

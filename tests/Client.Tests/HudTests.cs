@@ -232,7 +232,7 @@ namespace Client.Tests
             {
                 player.Do("click mainobject Ping"); // the scene's call: another Time exchange
                 var shown = TimeSpan.Parse(Regex.Match(player.WaitFor("_timerText"), "_timerText: \"(\\d\\d:\\d\\d:\\d\\d)\"").Groups[1].Value);
-                double apart = Math.Abs((DateTime.Now.TimeOfDay - shown).TotalSeconds) % (12 * 3600); // a 12-hour clock
+                double apart = Math.Abs((DateTime.Now.TimeOfDay - shown).TotalSeconds) % (12 * 3600); // compared on a 12-hour dial
                 Assert.True(Math.Min(apart, 12 * 3600 - apart) < 5, "the clock shows " + shown);
             }
         }

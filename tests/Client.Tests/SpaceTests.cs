@@ -179,7 +179,16 @@ namespace Client.Tests
                 player.Do("press functionpanel _functionSlotUIList_2");
                 Until(player, w => w.Targets["Kira Nova"].Count == 2);
                 WaitUntilGone(player, "_targetUIList_2/NameText");
-                Assert.Contains("_targetUIList_0/NameText: \"Asteroid\"", player.WaitFor("_targetUIList_1/NameText"));
+                var screen = player.WaitFor("_targetUIList_1/NameText");
+                Assert.Contains("_targetUIList_0/NameText: \"Asteroid\"", screen);
+                Assert.DoesNotContain("text ShieldProgressBar/", screen); // no bars of the drone for an asteroid
+
+                Tap(player, "#asteroid_#1"); // a new lock takes the third slot and fills it as the server answers
+                player.WaitFor("_functionSlotUIList_1: \"Unselect\"");
+                player.Do("press functionpanel _functionSlotUIList_2");
+                end = DateTime.Now.AddSeconds(20);
+                while (!Regex.IsMatch(player.WaitFor("_targetUIList_2/NameText"), @"_targetUIList_2/FadeImage: [^\n]*\d+ %"))
+                    Assert.True(DateTime.Now < end, "no lock progress in the third slot");
             }
         }
 
@@ -249,7 +258,8 @@ namespace Client.Tests
         [Fact]
         public void Scan_TheScannerOnALockedAsteroidShowsWhatItHolds_OnlyScannedOnesOnRequest()
         {
-            using (var player = InSpace(Player.Docked()))
+            using (var player = InSpace(Player.Docked(setUp: (w, kira) =>
+                       w.PlaceOf(kira).Asteroids.First(a => a.Id == 2).ItemsForLoot.Add(new CommonItem { ItemName = "Ferrite Ore", Count = 40, CurrentHP = 100 }))))
             {
                 Tap(player, "#asteroid_#2");
                 player.WaitFor("_functionSlotUIList_1: \"Unselect\"");
@@ -269,6 +279,7 @@ namespace Client.Tests
                 player.Do("click scanner UpdateCheckBox");
                 player.WaitFor("toggle _onlyScannedObjects: on");
                 Assert.DoesNotContain("SlotButton: \"?\"", player.WaitFor("Asteroid 500m"));
+                player.WaitFor("CountBackground: \"40\""); // the scanned one's both ores, more than the one asteroid listed
             }
         }
 
@@ -279,7 +290,7 @@ namespace Client.Tests
                    {
                        var place = w.PlaceOf(kira);
                        place.Wrecks.Add(new Wreck { Id = 90, CharacterName = "Old", ShipName = "Far", X = 4, Y = 0, ViewType = 1, ItemsForLoot = new() { new CommonItem { ItemName = "Food", Count = 3 } } });
-                       place.Wrecks.Add(new Wreck { Id = 91, CharacterName = "Old", ShipName = "Near", X = 0.5, Y = 0, ViewType = 1, ItemsForLoot = new() { new CommonItem { ItemName = "Medications", Count = 5 } } });
+                       place.Wrecks.Add(new Wreck { Id = 91, CharacterName = "Old", ShipName = "Near", X = 0.5, Y = 0, ViewType = 1, ItemsForLoot = new() { new CommonItem { ItemName = "Medications", Count = 5 }, new CommonItem { ItemName = "Food", Count = 1000 } } });
                    }))
             {
                 InSpace(player);
@@ -299,6 +310,21 @@ namespace Client.Tests
                 player.Do("click itemcount Send");
                 player.WaitFor("CountBackground: \"3\"");
                 Until(player, w => w.Cargo(Pilot(player).CurrentShip).Any(i => i.ItemName == "Medications" && i.Count == 2));
+
+                player.Do("press containerandwreck Food"); // more than the hold takes: the panel offers what fits, the wreck keeps its count
+                player.Do("click containerandwreck ItemTo");
+                player.WaitFor("ItemCountUI");
+                player.Do("click itemcount Close");
+                player.Do("click viewglobal CloseCurrentView");
+                Tap(player, "#asteroid_#1"); // the miner's ore redraws the wreck's list from what the client holds
+                player.WaitFor("_functionSlotUIList_1: \"Unselect\"");
+                Lock(player);
+                player.Do("press functionpanel _navigationToRightButton");
+                player.WaitFor("_navigationLabelText: \"2 / 2\"");
+                player.Do("press functionpanel _functionSlotUIList_0");
+                Until(player, w => w.Cargo(Pilot(player).CurrentShip).Any(i => i.ItemName == "Ferrite Ore"));
+                player.Do("click fastpanel OpenUIByName Wreck");
+                Assert.Contains("CountBackground: \"1000\"", player.WaitFor("_titleText: \"Остов корабля\""));
             }
         }
 

@@ -520,7 +520,7 @@ internal class OverviewUIViewLogic : BaseUIViewLogic
 
             InSpaceUIViewLogic.ObjectIsSelected = true;
 
-            if (MainPlayerController.LastSelectedSpaceObjectTag != MainPlayerController.CurrentSelectedSpaceObject.tag)
+            if (MainPlayerController.CurrentSelectedSpaceObject != null && MainPlayerController.LastSelectedSpaceObjectTag != MainPlayerController.CurrentSelectedSpaceObject.tag)
             {
                 ViewGlobalController.FunctionPanelView.NeedUpdate = true;
                 TargetUI.NeedUpdateTarget = true;

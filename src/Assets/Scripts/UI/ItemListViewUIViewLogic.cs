@@ -408,9 +408,11 @@ class ItemListViewUIViewLogic : BaseUIViewLogic
                 if (_emptyForCountOfItem > 0)
                 {
                     _pickUpButton.gameObject.SetActive(true);
+                    _warningText.gameObject.SetActive(false);
                 }
                 else
                 {
+                    _pickUpButton.gameObject.SetActive(false);
                     _warningText.gameObject.SetActive(true);
                     _warningText.text = "Нет места в трюме";
                 }
@@ -464,7 +466,7 @@ class ItemListViewUIViewLogic : BaseUIViewLogic
                 {
                     if (_emptyForCountOfItem < itemSendForCount.Count)
                     {
-                        itemSendForCount.Count = (int) _emptyForCountOfItem;
+                        itemSendForCount = new CommonItem { ItemName = itemSendForCount.ItemName, Count = (int) _emptyForCountOfItem, CurrentHP = itemSendForCount.CurrentHP };
                     }
                     ((ItemCountPanelUI)ViewGlobalController.ItemCountView).InitInfoPanel(SendItemFromWreckToCargo,
                         itemSendForCount, ItemCountPanelUI.CountPanelState.Default);
@@ -484,7 +486,7 @@ class ItemListViewUIViewLogic : BaseUIViewLogic
                 {
                     if (_emptyForCountOfItem < itemSendForCount.Count)
                     {
-                        itemSendForCount.Count = (int) _emptyForCountOfItem;
+                        itemSendForCount = new CommonItem { ItemName = itemSendForCount.ItemName, Count = (int) _emptyForCountOfItem, CurrentHP = itemSendForCount.CurrentHP };
                     }
                     ((ItemCountPanelUI)ViewGlobalController.ItemCountView).InitInfoPanel(SendItemFromContainerToCargo, itemSendForCount,
                         ItemCountPanelUI.CountPanelState.Default);

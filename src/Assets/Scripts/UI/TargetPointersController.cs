@@ -81,7 +81,7 @@ public class TargetPointersController : MonoBehaviour
     internal static TargetPointerUILogic GetNewPointer(GameObject targetForPointer, PointerType pointerType)
     {
         var folder = GameObject.Instantiate(_pointerPrefab.gameObject);
-        folder.name = ("pointer.#" + System.DateTime.Now.ToString("mm_dd_yyyy_tt"));
+        folder.name = ("pointer.#" + System.DateTime.Now.ToString("MM_dd_yyyy_tt"));
         folder.transform.SetParent(PointerFolder.transform);
         var newPointer = folder.GetComponent<TargetPointerUILogic>();
         if (newPointer == null)

@@ -52,7 +52,11 @@ public class Hits  {
                     break;
                 }
             }
-            if (counter == -1 || IsBehind(CurrentNewHitsList[0].Position)) {
+            if (IsBehind(CurrentNewHitsList[0].Position)) {
+                CurrentNewHitsList.RemoveAt(0);
+                return;
+            }
+            if (counter == -1) {
                 return;
             }
             Color a = CurrentNewHitsList[0].Color;

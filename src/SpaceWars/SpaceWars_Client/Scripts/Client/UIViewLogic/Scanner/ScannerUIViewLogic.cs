@@ -258,7 +258,8 @@ internal class ScannerUIViewLogic : BaseUIViewLogic
 		                this._itemsOnSelectedObjects = asteroid.ItemsForLoot;
 		            }
 		            InitDetailsList(listType);
-			   _selectedObjectText.text = asteroid.ScanTime == DateTime.MinValue ? "Астероид\nСканирование не производилось." : "Астероид\nСканирование производилось: " + asteroid.ScanTime;
+			   if (asteroid != null)
+			       _selectedObjectText.text = asteroid.ScanTime == DateTime.MinValue ? "Астероид\nСканирование не производилось." : "Астероид\nСканирование производилось: " + asteroid.ScanTime;
 			   break;
 		        }
 		   default:
@@ -280,7 +281,7 @@ internal class ScannerUIViewLogic : BaseUIViewLogic
 		{
 			GameObject gameObject = UnityEngine.Object.Instantiate(this._itemPrefab);
 			gameObject.transform.SetParent(this._itemsFormRect.transform, true);
-            gameObject.name = _itemsForList[i].Title;
+            gameObject.name = _itemsOnSelectedObjects[i].ItemName;
 			gameObject.transform.localPosition = new Vector2(-9f, (i > 0 ? (this._itemsUIList[i - 1].transform.localPosition.y - 100f) : (-50f + this._itemsFormRect.sizeDelta.y / 2f)));
 			this._itemsUIList.Add(gameObject);
 
@@ -293,9 +294,9 @@ internal class ScannerUIViewLogic : BaseUIViewLogic
 
 			itemUI_script.CountText.text = _itemsOnSelectedObjects[i].Count.ToString();
 			ib.GetComponentInChildren<UnityEngine.UI.Text>().text = _itemsOnSelectedObjects[i].ItemName;
-			TargetUI.SetImageByTypeTarget(listType, ib.image, _itemsForList[i].ViewType);
+			SpriteHelper.SetItemIconForItem(ItemGroupEnum.BaseResource, _itemsOnSelectedObjects[i].ItemName, ib.image);
 		}
-		_itemsFormRect.sizeDelta = new Vector2(_itemsFormRect.sizeDelta.x, _itemsForList.Count*60 + 60);
+		_itemsFormRect.sizeDelta = new Vector2(_itemsFormRect.sizeDelta.x, _itemsOnSelectedObjects.Count*60 + 60);
 		_itemsFormScroll.value = 1f;
 		_detailsOfSelectedObjectPanel.SetActive(true);
 	}
