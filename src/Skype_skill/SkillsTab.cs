@@ -136,11 +136,13 @@ internal class SkillsTab : TabUI
             {
                 _findItemsList[1].gameObject.SetActive(true);
                 _findItemsList[1].GetComponentInChildren<Text>().text = founded[0].NodeName;
+                _findItemsList[1].GetComponentInChildren<Button>().onClick.RemoveAllListeners();
                 _findItemsList[1].GetComponentInChildren<Button>().onClick.AddListener(() => FindItemButtonClick(founded[0].Id, founded[0].ParentId));
                 if (founded.Count > 1)
                 {
                     _findItemsList[2].gameObject.SetActive(true);
                     _findItemsList[2].GetComponentInChildren<Text>().text = founded[1].NodeName;
+                    _findItemsList[2].GetComponentInChildren<Button>().onClick.RemoveAllListeners();
                     _findItemsList[2].GetComponentInChildren<Button>().onClick.AddListener(() => FindItemButtonClick(founded[1].Id, founded[1].ParentId));
                 }
                 else
@@ -151,6 +153,7 @@ internal class SkillsTab : TabUI
                 {
                     _findItemsList[3].gameObject.SetActive(true);
                     _findItemsList[3].GetComponentInChildren<Text>().text = founded[2].NodeName;
+                    _findItemsList[3].GetComponentInChildren<Button>().onClick.RemoveAllListeners();
                     _findItemsList[3].GetComponentInChildren<Button>().onClick.AddListener(() => FindItemButtonClick(founded[2].Id, founded[2].ParentId));
                 }
                 else

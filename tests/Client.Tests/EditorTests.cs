@@ -115,6 +115,15 @@ namespace Client.Tests
                 Assert.Contains("ItemName = \"Light Laser\"", bot);
                 // Fitted once: one entry in the equipment (the cargo lists it as well).
                 Assert.Single(Regex.Matches(bot, "ItemName = \"Basic Drive\"\\s+}"));
+
+                player.Do("click editorequipment SelectEquipmentSlotByNumber 0"); // another hull: the design takes its type
+                player.Do("click editorequipment EquipOrUnequipFromSlot");
+                player.Do("press selectitem Prospector");
+                player.Do("click selectitem Send");
+                player.Do("type editor _botShipNameInputField Miner");
+                player.Do("click editor SaveShipEquipment");
+                player.WaitFor("_botShipNameInputField: \"Miner\"");
+                Assert.Contains("Type = \"Prospector\"", Written(player, "ShipBot_Miner.cs"));
             }
         }
 

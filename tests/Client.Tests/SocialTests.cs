@@ -108,7 +108,11 @@ namespace Client.Tests
             using (var player = Player.Docked())
             {
                 lock (player.Server.World)
+                {
+                    // a row that is not "text#icon type#icon" is left out; the options after it are still shown
+                    player.Server.World.Feedbacks.Insert(0, new Feedback { CharacterName = "BOT", Text = "#VOTE#Без значка", NewsDate = DateTime.Now });
                     player.Server.World.VoteFor("Zed Orion", "Новые корабли");
+                }
                 player.Do("click fastpanel OpenUIByName CharacterTabController");
                 player.Do("press charactertabcontroller Голосование");
                 string votes = player.WaitFor("_listItemPrefab_2/CurrentText: \"Исследование систем\"");

@@ -66,6 +66,13 @@ namespace Client.Tests
                 player.Do("click storage ItemToCargo");
                 SendCount(player, 30);
                 player.WaitFor("_listItemPrefab_0/CountBackground: \"70\"");
+                player.Do("press storage Cupric Ore"); // 100, more than the cargo takes: the panel offers 70, the storage keeps its 100
+                player.Do("click storage ItemToCargo");
+                player.WaitFor("slider _countSlider: 70 / 70");
+                player.Do("click itemcount Close");
+                player.Do("click storage RefineOre");
+                player.WaitFor("slider _countSlider: 100 / 100");
+                player.Do("click itemcount Close");
 
                 player.Do("click fastpanel OpenUIByName Cargo");
                 player.WaitFor("Занимаемый объем: 30 / 100");
@@ -153,6 +160,20 @@ namespace Client.Tests
                 player.Do("click equipment EquipOrUnequipFromSlot");
                 player.WaitFor("_listItemPrefab_2/_slotText: \"Пустой слот\"");
                 Assert.Equal(1, Stock(player, "Basic Tractor Beam"));
+
+                player.Do("click equipment EquipOrUnequipFromSlot"); // the free slot's own action fits it again
+                player.WaitFor("Выбор оборудования для установки со склада.");
+                player.Do("press seletectitem Basic Tractor Beam");
+                player.Do("click seletectitem Send");
+                player.WaitFor("_listItemPrefab_2/_slotText: \"Basic Tractor Beam\"");
+                player.Do("click equipment SelectEquipmentSlotByNumber 4"); // a slot the hull lacks, then an empty one: nothing to fit or show
+                player.Do("click equipment EquipOrUnequipFromSlot");
+                player.Do("click equipment SelectEquipmentSlotByNumber 1");
+                player.Do("click equipment OpenItemInfoPanel");
+                player.Do("click equipment SelectSlotTypeByIndex 6");
+                player.WaitFor("Тип слота: Оборудование внутреннего типа.");
+                Assert.DoesNotContain("error:", player.Screen);
+                Assert.Equal(0, Stock(player, "Basic Tractor Beam"));
             }
         }
 

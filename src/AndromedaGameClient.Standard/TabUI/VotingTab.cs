@@ -65,7 +65,7 @@ internal class VotingTab : TabUI
                 if(splitedText.Count() != 3)
                 {
                     Debug.LogError("wrong voting text");
-                    break;
+                    continue;
                 }
 
                 var spriteType = SpriteTypeEnum.FastIcon;
@@ -77,7 +77,7 @@ internal class VotingTab : TabUI
                 catch
                 {
                     Debug.LogError("not found icon for voting");
-                    break;
+                    continue;
                 }
 
 

@@ -128,7 +128,7 @@ class ContactsTab : TabUI
                         {
                             Debug.LogError("ошибка ниже passenger.Corporation == null");
                         }
-                        Contacts.Add(new Contact() { AvatarId = passenger.AvatarId, ContactType = ContactType.Agents, CharacterName = passenger.PassengerName, CorporationName = passenger.Corporation != null ? passenger.Corporation.Name : string.Empty, HangarNumber = 1 });
+                        Contacts.Add(new Contact() { AvatarId = passenger.AvatarId, ContactType = ContactType.Passengers, CharacterName = passenger.PassengerName, CorporationName = passenger.Corporation != null ? passenger.Corporation.Name : string.Empty, HangarNumber = 1 });
                     }
 
                     for (int i = 0; i < StaticValues.GetCountOfFreeCabin(MainDataModel.PlayerShip.UserShipEquipment, MainDataModel.PassengersOnCabin.Count); i++)

@@ -260,7 +260,7 @@ internal class ItemCountPanelUI : BaseUIViewLogic, IAlertUI
 
     public void CountTextUpdate()
     {
-        if (!int.TryParse(_countInputField.text, out _currentCountValue))
+        if (!int.TryParse(_countInputField.text, out _currentCountValue) || _currentCountValue < 1)
         {
             if (_currentCountValue < 1 || _currentCountValue > _countSlider.maxValue)
             {

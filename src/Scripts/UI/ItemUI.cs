@@ -134,7 +134,7 @@ public class ItemUI : MonoBehaviour
         if (isCurrentSelected)
         {
             BackgroundImage.color = _selectedColor;
-            if (BackgroundImage != _mainBackgroundImage)
+            if (_mainBackgroundImage != null && BackgroundImage != _mainBackgroundImage)
             {
                 _mainBackgroundImage.color = _selectedColor;
             }
@@ -142,7 +142,7 @@ public class ItemUI : MonoBehaviour
         else
         {
             BackgroundImage.color = _unselectedColor;
-            if (BackgroundImage != _mainBackgroundImage)
+            if (_mainBackgroundImage != null && BackgroundImage != _mainBackgroundImage)
             {
                 _mainBackgroundImage.color = _unselectedColor;
             }

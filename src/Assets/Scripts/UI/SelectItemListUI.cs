@@ -192,7 +192,7 @@ internal class SelectItemListUI : BaseUIViewLogic, IAlertUI
                     {
                         SpriteHelper.LoadPicture(_spriteType,
                             SpriteHelper.ItemSpriteName(itemOnDisplay.Group == ItemGroupEnum.Ships
-                                    ? "Ship" + StaticValues.ShipStatic[ itemCounter ].ItemShipValue.ViewType
+                                    ? "Ship" + itemOnDisplay.ItemShipValue.ViewType
                                     : _currentItemList[ itemCounter ].ItemName,
                                 itemOnDisplay.Group.ToString()), itemUI.SlotButtonImage);
                         

@@ -31,6 +31,7 @@ internal abstract class TabUI : BaseUIViewLogic, ITab
     {
         if (_active && disabled)
         {
+            _active = false;
             SetActive(false);
         }
     }

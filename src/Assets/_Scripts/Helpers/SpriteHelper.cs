@@ -10,12 +10,19 @@ public static class SpriteHelper
 
     public static void LoadPicture(SpriteTypeEnum imageType, int imageCode, Image imageBox)
     {
-        imageBox.sprite = GetSprite(imageType, imageCode.ToString(), imageBox.sprite);
+        LoadPicture(imageType, imageCode.ToString(), imageBox);
     }
     
     public static Sprite LoadSprite(SpriteTypeEnum imageType, int imageCode, Sprite sprite)
     {
-        return GetSprite(imageType, imageCode.ToString(), sprite);
+        try
+        {
+            return GetSprite(imageType, imageCode.ToString(), sprite);
+        }
+        catch
+        {
+            return GetSprite(SpriteTypeEnum.Equipment, "EquipmentIconNotFound", sprite);
+        }
     }
 
 

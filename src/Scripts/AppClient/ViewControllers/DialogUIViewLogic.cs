@@ -173,6 +173,11 @@ internal class DialogUIViewLogic : BaseUIViewLogic
                 }
                 else
                 {
+                    if (i > 0)
+                    {
+                        _npcPhraseText.text += "\n";
+                    }
+
                     _npcPhraseText.text += TextHelper.GetDialogTextById(phrase);
                 }
             }

@@ -577,9 +577,10 @@ internal class EquipmentTab : TabUI
                         });
                 }
             }
-            else
+            else if (currentItemSlot != null)
             {
                 _itemSelecting = true;
+                _currentSelectedSlot = _currentSelectedSlotId - 1;
                 _selectedSlotType = currentItemSlot.Type;
                 _selectedSlotSize = currentItemSlot.Size;
                 if (!IsShipCalculator)
@@ -680,7 +681,7 @@ internal class EquipmentTab : TabUI
         {
             if (_newShipType)
             {
-                _blueprintsShip = new ShipBasic();
+                _blueprintsShip = new ShipBasic { ShipType = _shipType };
             }
             else if (_newItem != null)
             {
@@ -689,7 +690,7 @@ internal class EquipmentTab : TabUI
                 {
                     _blueprintsShip.UserShipEquipment.Add(new ShipEquipment{
                         Item = itemEquipment,
-                        SlotId = _currentSelectedSlotId - 1 + _indexDelta
+                        SlotId = _currentSelectedSlot + _indexDelta
                     });
                 }
                 else
@@ -848,13 +849,17 @@ internal class EquipmentTab : TabUI
         }
         else
         {
-            if (_currentSelectedSlotId != 0)
+            if (_itemSlotList.ElementAtOrDefault(_currentSelectedSlotId - 1)?.Equipment != null)
             {
                 ((InfoPanelUI)ViewGlobalController.InfoPanelView).InitInfoPanel(InfoPanelType.Item, _itemSlotList[_currentSelectedSlotId - 1].Equipment.ItemName);
             }
             else if (_currentSelectedSlotId == 0)
             {
                 ((InfoPanelUI)ViewGlobalController.InfoPanelView).InitInfoPanel(InfoPanelType.Ship, _shipType);
+            }
+            else
+            {
+                return;
             }
         }
         ViewGlobalController.InfoPanelView.SetActive(true);
@@ -875,8 +880,8 @@ internal class EquipmentTab : TabUI
                 var shipEquipment = new EquipmentSlot
                 {
                     SlotId = _currentSelectedSlot + _indexDelta,
-                    SlotType = _itemSlotList[_scrollView.CurrentSelectedItem].Type,
-                    SlotSize = _itemSlotList[_scrollView.CurrentSelectedItem].Size,
+                    SlotType = _selectedSlotType,
+                    SlotSize = _selectedSlotSize,
                     Item = new Item()
                     {
                         Name = currentSelectedSlot.ItemName

@@ -215,6 +215,7 @@ internal class SchemesTab : TabUI
             {
                 _findItemsList[1].gameObject.SetActive(true);
                 _findItemsList[1].GetComponentInChildren<Text>().text = founded[0].NodeName;
+                _findItemsList[1].GetComponentInChildren<Button>().onClick.RemoveAllListeners();
                 _findItemsList[1].GetComponentInChildren<Button>().onClick.AddListener(() =>
                 {
                     FindItemButtonClick(founded[0].Id, founded[0].ParentId);
@@ -224,6 +225,7 @@ internal class SchemesTab : TabUI
                 {
                     _findItemsList[2].gameObject.SetActive(true);
                     _findItemsList[2].GetComponentInChildren<Text>().text = founded[1].NodeName;
+                    _findItemsList[2].GetComponentInChildren<Button>().onClick.RemoveAllListeners();
                     _findItemsList[2].GetComponentInChildren<Button>().onClick.AddListener(() =>
                     {
                         FindItemButtonClick(founded[1].Id, founded[1].ParentId);
@@ -238,6 +240,7 @@ internal class SchemesTab : TabUI
                 {
                     _findItemsList[3].gameObject.SetActive(true);
                     _findItemsList[3].GetComponentInChildren<Text>().text = founded[2].NodeName;
+                    _findItemsList[3].GetComponentInChildren<Button>().onClick.RemoveAllListeners();
                     _findItemsList[3].GetComponentInChildren<Button>().onClick.AddListener(() =>
                     {
                         FindItemButtonClick(founded[2].Id, founded[2].ParentId);
@@ -441,8 +444,8 @@ internal class SchemesTab : TabUI
             itemUI.CountText.gameObject.SetActive(false);
             itemUI.SlotLevel.gameObject.SetActive(false);
             _hierarchyItemsUIList.Add(newNodeItem);
-            _hierarchyItemsUIList[i].transform.localPosition = new Vector2(-9f, (hasSkills ? currentNode.NodeItems.Count * -60 : 0)
-                + (i > 0 ? _hierarchyItemsUIList[i - 1].transform.localPosition.y - 100f : -50f + _hierarchyFormRect.sizeDelta.y / 2 - (parentButtonActive ? 80 : 0)));
+            newNodeItem.transform.localPosition = new Vector2(-9f,
+                _hierarchyItemsUIList.Count > 1 ? _hierarchyItemsUIList[_hierarchyItemsUIList.Count - 2].transform.localPosition.y - 100f : -50f + _hierarchyFormRect.sizeDelta.y / 2 - (parentButtonActive ? 80 : 0));
         }
     }
 

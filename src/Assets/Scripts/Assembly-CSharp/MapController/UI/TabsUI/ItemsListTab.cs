@@ -551,7 +551,7 @@ internal class ItemsListTab : TabUI
         Item staticItem = StaticValues.GetItemFromStaticData(item.ItemName);
         if (this._emptyForCountOfItem < item.Count)
         {
-            item.Count = (int)this._emptyForCountOfItem;
+            item = new CommonItem { ItemName = item.ItemName, Count = (int)this._emptyForCountOfItem, CurrentHP = item.CurrentHP };
         }
 
         ((ItemCountPanelUI)ViewGlobalController.ItemCountView).InitInfoPanel(this.SendItemFromStorageToCargo, item, ItemCountPanelUI.CountPanelState.Default);

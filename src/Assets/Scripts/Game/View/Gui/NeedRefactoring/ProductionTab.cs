@@ -377,7 +377,7 @@ internal class ProductionTab : TabUI
             {
                 for (int i = 0; i < this._lineUIList.Count; i++)
                 {
-                    this.SetTextForProductionSkill(MainDataModel.UserCurrentProduction[i], this._lineUIList[i]);
+                    this.SetTextForProductionSkill(MainDataModel.UserCurrentProduction.FirstOrDefault(p => p.Id.ToString() == this._lineUIList[i].name), this._lineUIList[i]);
                 }
             }
         }

@@ -156,12 +156,14 @@ internal class MarketCreateOrderTab : TabUI
             {
                 _findItemsList[1].gameObject.SetActive(true);
                 _findItemsList[1].GetComponentInChildren<Text>().text = founded[0].NodeName;
+                _findItemsList[1].GetComponentInChildren<Button>().onClick.RemoveAllListeners();
                 _findItemsList[1].GetComponentInChildren<Button>().onClick
                     .AddListener(() => FindItemButtonClick(founded[0].Id, founded[0].ParentId));
                 if (founded.Count > 1)
                 {
                     _findItemsList[2].gameObject.SetActive(true);
                     _findItemsList[2].GetComponentInChildren<Text>().text = founded[1].NodeName;
+                    _findItemsList[2].GetComponentInChildren<Button>().onClick.RemoveAllListeners();
                     _findItemsList[2].GetComponentInChildren<Button>().onClick
                         .AddListener(() => FindItemButtonClick(founded[1].Id, founded[1].ParentId));
                 }
@@ -173,6 +175,7 @@ internal class MarketCreateOrderTab : TabUI
                 {
                     _findItemsList[3].gameObject.SetActive(true);
                     _findItemsList[3].GetComponentInChildren<Text>().text = founded[2].NodeName;
+                    _findItemsList[3].GetComponentInChildren<Button>().onClick.RemoveAllListeners();
                     _findItemsList[3].GetComponentInChildren<Button>().onClick
                         .AddListener(() => FindItemButtonClick(founded[2].Id, founded[2].ParentId));
                 }
@@ -287,9 +290,9 @@ internal class MarketCreateOrderTab : TabUI
             {
             }
             _hierarchyItemsUIList.Add(newNodeItem);
-            _hierarchyItemsUIList[i].transform.localPosition = new Vector2(-9, (isItemsInHierarchy ? currentNode.NodeItems.Count*-60 : 0) + (i > 0
-                ? _hierarchyItemsUIList[i - 1].transform.localPosition.y - 100f
-                : -50 + _hierarchyFormRect.sizeDelta.y / 2 - (isParentButtonActive ? 80 : 0)));
+            newNodeItem.transform.localPosition = new Vector2(-9, _hierarchyItemsUIList.Count > 1
+                ? _hierarchyItemsUIList[_hierarchyItemsUIList.Count - 2].transform.localPosition.y - 100f
+                : -50 + _hierarchyFormRect.sizeDelta.y / 2 - (isParentButtonActive ? 80 : 0));
         }
     }
     //событие для выбора узла
