@@ -170,6 +170,9 @@ namespace Client.Tests
                 player.Do("click equipment EquipOrUnequipFromSlot");
                 player.Do("click equipment SelectEquipmentSlotByNumber 1");
                 player.Do("click equipment OpenItemInfoPanel");
+                player.Do("click equipment EquipOrUnequipFromSlot"); // the pick closed unsent: the info button still shows nothing
+                player.Do("click seletectitem Close");
+                player.Do("click equipment OpenItemInfoPanel");
                 player.Do("click equipment SelectSlotTypeByIndex 6");
                 player.WaitFor("Тип слота: Оборудование внутреннего типа.");
                 Assert.DoesNotContain("error:", player.Screen);

@@ -839,11 +839,11 @@ internal class EquipmentTab : TabUI
 
     public void OpenItemInfoPanel()
     {
-        if (_itemSelecting)
+        if (_itemSelecting && _currentSelectedItem > -1)
         {
             ((InfoPanelUI)ViewGlobalController.InfoPanelView).InitInfoPanel(InfoPanelType.Item, _currentItemList[_currentSelectedItem].ItemName);
         }
-        else if (_shipSelecting)
+        else if (_shipSelecting && _currentSelectedItem > -1)
         {
             ((InfoPanelUI)ViewGlobalController.InfoPanelView).InitInfoPanel(InfoPanelType.Ship, _currentItemList[_currentSelectedItem].ItemName);
         }
