@@ -268,7 +268,8 @@ namespace Client.Tests
                 var screen = player.WaitFor("Астероид\\nСканирование производилось");
                 Assert.Contains("SlotButton: \"Cupric Ore\"", screen);
                 Assert.Contains("CountBackground: \"100\"", screen);
-                Assert.Equal(2, Regex.Matches(screen, "SlotButton: \"\\?\"").Count); // the two not scanned
+                string scanner = Regex.Matches(screen, "== [^\n]*\\(ScannerUIViewLogic\\)\n(?:  [^\n]*\n)*(?===)").First(m => m.Value.Contains("Сканирование производилось")).Value; // one show's
+                Assert.Equal(2, Regex.Matches(scanner, "SlotButton: \"\\?\"").Count); // the two not scanned
 
                 player.Do("press scanner ?"); // another asteroid: only its contents
                 screen = player.WaitFor("Астероид\\nСканирование не производилось.");
