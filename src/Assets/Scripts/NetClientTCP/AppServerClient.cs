@@ -254,8 +254,7 @@ namespace netAPP
                     case CommandEnum.AddChar:
                         var player = JsonConvert.DeserializeObject<Character>(data);
                         Debug.Log(player.Name);
-                        var ship = new ShipBasic(player.CurrentShip, player);
-                        MainDataModel.Ships.Add(ship);
+                        MainDataModel.Ships.Add(new ShipBasic(player.CurrentShip, player));
                         break;
                     case CommandEnum.UpdateStandingWithChar:
                         #region UpdateStandingWithChar
@@ -414,14 +413,14 @@ namespace netAPP
                                 break;
                             }
                         }
-                        var Bships = newDest == null ? null : MainDataModel.Ships.FirstOrDefault(item => item.CharacterName == newDest.Character && item.ShipName == newDest.ShipName);
-                        if (Bships != null)
+                        var movingShip = newDest == null ? null : MainDataModel.Ships.FirstOrDefault(item => item.CharacterName == newDest.Character && item.ShipName == newDest.ShipName);
+                        if (movingShip != null)
                         {
-                            Bships.Move.NewDest = newDest;
-                            if (Bships.Move.IsWarping)
+                            movingShip.Move.NewDest = newDest;
+                            if (movingShip.Move.IsWarping)
                             {
-                                Bships.Move.IsWarping = true;
-                                Bships.Move.WarpingState = WarpingState.Jump4_NewJump;
+                                movingShip.Move.IsWarping = true;
+                                movingShip.Move.WarpingState = WarpingState.Jump4_NewJump;
                             }
                         }
                         else
@@ -437,18 +436,18 @@ namespace netAPP
                         break;
                     case CommandEnum.JumpS:
                         #region JumpS
-                        var t5 = JsonConvert.DeserializeObject<List<string>>(data);
-                        if (MainDataModel.CurrentCharacter.Name == t5[0])
+                        var jumpSNames = JsonConvert.DeserializeObject<List<string>>(data);
+                        if (MainDataModel.CurrentCharacter.Name == jumpSNames[0])
                         {
                             MainDataModel.PlayerShip.Move.NewDest.IsWarping = true;
                             MainDataModel.PlayerShip.Move.WarpingState = WarpingState.Jump4_NewJump;
                         }
                         else
                         {
-                            var BShips = MainDataModel.Ships.FirstOrDefault(item => item.CharacterName == t5[0] && item.ShipName == t5[1]);
-                            if (BShips != null)
+                            var jumpingShip = MainDataModel.Ships.FirstOrDefault(item => item.CharacterName == jumpSNames[0] && item.ShipName == jumpSNames[1]);
+                            if (jumpingShip != null)
                             {
-                                BShips.Move.IsWarping = true;
+                                jumpingShip.Move.IsWarping = true;
                             }
                         }
                         if (MainController.Route.Count > 0)
@@ -459,36 +458,36 @@ namespace netAPP
                         break;
                     case CommandEnum.Jump:
                         #region Jump
-                        var t6 = JsonConvert.DeserializeObject<List<string>>(data);
-                        if (MainDataModel.CurrentCharacter.Name == t6[0])
+                        var jumpNames = JsonConvert.DeserializeObject<List<string>>(data);
+                        if (MainDataModel.CurrentCharacter.Name == jumpNames[0])
                         {
                             MainDataModel.PlayerShip.Move.NewDest.IsWarping = true;
                             MainDataModel.PlayerShip.Move.WarpingState = WarpingState.Jump1_Start;
                         }
                         else
                         {
-                            var BShips = MainDataModel.Ships.FirstOrDefault(item => item.CharacterName == t6[0] && item.ShipName == t6[1]);
-                            if (BShips != null)
+                            var jumpingShip = MainDataModel.Ships.FirstOrDefault(item => item.CharacterName == jumpNames[0] && item.ShipName == jumpNames[1]);
+                            if (jumpingShip != null)
                             {
-                                BShips.Move.IsWarping = true;
+                                jumpingShip.Move.IsWarping = true;
                             }
                         }
                         #endregion
                         break;
                     case CommandEnum.JumpExit:
                         #region JumpExit
-                        var t7 = JsonConvert.DeserializeObject<List<string>>(data);
-                        if (MainDataModel.CurrentCharacter.Name == t7[0])
+                        var jumpExitNames = JsonConvert.DeserializeObject<List<string>>(data);
+                        if (MainDataModel.CurrentCharacter.Name == jumpExitNames[0])
                         {
                             MainDataModel.PlayerShip.Move.NewDest.IsWarping = true;
                             MainDataModel.PlayerShip.Move.WarpingState = WarpingState.Jump7_StartExit;
                         }
                         else
                         {
-                            var BShips = MainDataModel.Ships.FirstOrDefault(item => item.CharacterName == t7[0] && item.ShipName == t7[1]);
-                            if (BShips != null)
+                            var jumpingShip = MainDataModel.Ships.FirstOrDefault(item => item.CharacterName == jumpExitNames[0] && item.ShipName == jumpExitNames[1]);
+                            if (jumpingShip != null)
                             {
-                                BShips.Move.IsWarping = true;
+                                jumpingShip.Move.IsWarping = true;
                             }
                         }
                         #endregion
@@ -616,12 +615,12 @@ namespace netAPP
                         //никаких проверок подключения к модулям так как это только чужие корабли
                         var info = JsonConvert.DeserializeObject<ModulesWithTarget>(data);
 
-                        var ships = MainDataModel.Ships.FirstOrDefault(item => item.ShipName == info.ShipName && item.CharacterName == info.CharacterName);
-                        if (ships != null)
+                        var otherShip = MainDataModel.Ships.FirstOrDefault(item => item.ShipName == info.ShipName && item.CharacterName == info.CharacterName);
+                        if (otherShip != null)
                         {
                             foreach (var currentSlot in info.SlotsForUpdate)
                             {
-                                var slotForUpdate = ships.UserShipEquipment.FirstOrDefault(item => item.SlotId == currentSlot.SlotId);
+                                var slotForUpdate = otherShip.UserShipEquipment.FirstOrDefault(item => item.SlotId == currentSlot.SlotId);
                                 if (slotForUpdate != null)
                                 {
                                     slotForUpdate.IsActiveNow = currentSlot.IsActiveNow;
@@ -697,8 +696,7 @@ namespace netAPP
                         }
                         else
                         {
-                            var UShip = new ShipBasic(unDockData.CurrentShip, unDockData);
-                            MainDataModel.Ships.Add(UShip);
+                            MainDataModel.Ships.Add(new ShipBasic(unDockData.CurrentShip, unDockData));
                             MainDataModel.MessageList.Add(new ChatMessage
                             {
                                 Character = unDockData.Name,
@@ -872,8 +870,7 @@ namespace netAPP
                     case CommandEnum.Spawn:
                         #region Spawn
                         var arriveShip = JsonConvert.DeserializeObject<SpawnMob>(data);
-                        var spawnShip = new ShipBasic(arriveShip.Ship, arriveShip.Character, true);
-                        MainDataModel.Ships.Add(spawnShip);
+                        MainDataModel.Ships.Add(new ShipBasic(arriveShip.Ship, arriveShip.Character, true));
                         #endregion
                         break;
                     case CommandEnum.GetWrecks:
