@@ -89,26 +89,26 @@ namespace netAPP
                     {
                         connect();
                     }
-                    input.Read(StreamReader, 0, 1);
-                    CommandEnum cmd = (CommandEnum)StreamReader[0];
-                    int mustread = input.Read(StreamReader, 0, 4);
+                    input.Read(readBuffer, 0, 1);
+                    CommandEnum cmd = (CommandEnum)readBuffer[0];
+                    int mustread = input.Read(readBuffer, 0, 4);
                     while (mustread != 4)
                     {
-                        int headerread = input.Read(StreamReader, mustread, 4 - mustread);
+                        int headerread = input.Read(readBuffer, mustread, 4 - mustread);
                         if (headerread <= 0)
                         {
                             throw new EndOfStreamException();
                         }
                         mustread = mustread + headerread;
                     }
-                    int size = BitConverter.ToInt32(StreamReader, 0);
+                    int size = BitConverter.ToInt32(readBuffer, 0);
 
                     int totalread = 0;
                     int currentread = size;
                     while (totalread != size)
                     {
                         currentread = size - totalread;
-                        int bodyread = input.Read(StreamReader, totalread, currentread);
+                        int bodyread = input.Read(readBuffer, totalread, currentread);
                         if (bodyread <= 0)
                         {
                             throw new EndOfStreamException();
@@ -120,7 +120,7 @@ namespace netAPP
                         }
                     }
 
-                    string data = Encoding.Unicode.GetString(StreamReader, 0, size);
+                    string data = Encoding.Unicode.GetString(readBuffer, 0, size);
                     update(cmd, data);
                 }
             }
@@ -149,11 +149,11 @@ namespace netAPP
                 mtx.WaitOne();
                 output.WriteByte((byte)cmdMessage.cmd);
                 string dataJson = JsonConvert.SerializeObject(cmdMessage.data);
-                StreamWriter = Encoding.Unicode.GetBytes(dataJson);
+                writeBuffer = Encoding.Unicode.GetBytes(dataJson);
                 // Длина сообщения.
-                output.Write(BitConverter.GetBytes(StreamWriter.Length), 0, 4);
+                output.Write(BitConverter.GetBytes(writeBuffer.Length), 0, 4);
                 // Сообщение.
-                output.Write(StreamWriter, 0, StreamWriter.Length);
+                output.Write(writeBuffer, 0, writeBuffer.Length);
                 output.Flush();
             }
             catch (Exception e)
@@ -1096,8 +1096,8 @@ namespace netAPP
         private Thread ThreadRead;
         protected Thread reader = null;
         protected TcpClient tcp;
-        private byte[] StreamReader = new byte[10000000];
-        private byte[] StreamWriter;
+        private byte[] readBuffer = new byte[10000000];
+        private byte[] writeBuffer;
         #endregion
 
         #region Base info

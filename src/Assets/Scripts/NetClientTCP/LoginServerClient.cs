@@ -32,8 +32,8 @@ namespace netAPP
         public string AppServerIp;
         public string primary_login_server;
         public string secondary_login_server;
-        private byte[] StreamReader = new byte[10000000];
-        private byte[] StreamWriter;
+        private byte[] readBuffer = new byte[10000000];
+        private byte[] writeBuffer;
         private Stream input;
         private Stream output;
 
@@ -120,20 +120,20 @@ namespace netAPP
                         Debug.LogError("OFFLINE");
                     }
 
-                    input.Read(StreamReader, 0, 1);
-                    var cmd = (CommandEnum)StreamReader[0];
-                    var size1 = input.Read(StreamReader, 0, 4);//length
+                    input.Read(readBuffer, 0, 1);
+                    var cmd = (CommandEnum)readBuffer[0];
+                    var size1 = input.Read(readBuffer, 0, 4);//length
                     while (size1 != 4)
                     {
-                        var headerCount = input.Read(StreamReader, size1, 4 - size1);
+                        var headerCount = input.Read(readBuffer, size1, 4 - size1);
                         if (headerCount <= 0)
                         {
                             throw new EndOfStreamException();
                         }
                         size1 = size1 + headerCount;
                     }
-                    Int32 origsize = StreamReader[0] + (StreamReader[1] << 8) + (StreamReader[2] << 16) + (StreamReader[3] << 24);
-                    if (origsize < 0 || origsize > StreamReader.Length)
+                    Int32 origsize = readBuffer[0] + (readBuffer[1] << 8) + (readBuffer[2] << 16) + (readBuffer[3] << 24);
+                    if (origsize < 0 || origsize > readBuffer.Length)
                     {
                         throw new InvalidDataException("Invalid message length: " + origsize);
                     }
@@ -142,7 +142,7 @@ namespace netAPP
                     while (size != origsize)
                     {
                         tmpSize = origsize - size;
-                        var readCount = input.Read(StreamReader, size, tmpSize);
+                        var readCount = input.Read(readBuffer, size, tmpSize);
                         if (readCount <= 0)
                         {
                             throw new EndOfStreamException();
@@ -160,7 +160,7 @@ namespace netAPP
                         TimeForNextReconnect = _lastPingDateTime.AddSeconds(30);
                         continue;
                     }
-                    string data = (Encoding.Unicode.GetString(StreamReader, 0, origsize));
+                    string data = (Encoding.Unicode.GetString(readBuffer, 0, origsize));
 
                     update(cmd, data);
                 }
@@ -196,9 +196,9 @@ namespace netAPP
                 mtx.WaitOne();
                 output.WriteByte((byte)mes.cmd);
                 var str = JsonConvert.SerializeObject(mes.data);
-                StreamWriter = Encoding.Unicode.GetBytes(str);
-                output.Write(BitConverter.GetBytes(StreamWriter.Length), 0, 4);
-                output.Write(StreamWriter, 0, StreamWriter.Length);
+                writeBuffer = Encoding.Unicode.GetBytes(str);
+                output.Write(BitConverter.GetBytes(writeBuffer.Length), 0, 4);
+                output.Write(writeBuffer, 0, writeBuffer.Length);
                 output.Flush();
             }
             catch (Exception ex)
