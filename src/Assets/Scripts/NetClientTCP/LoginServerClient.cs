@@ -52,8 +52,7 @@ namespace netAPP
         public void start()
         {
             tcp = new TcpClient();
-            Thread reader = new Thread(read);
-            reader.Start();
+            new Thread(read).Start();
         }
 
         internal static void Reconnect()
@@ -122,15 +121,15 @@ namespace netAPP
 
                     input.Read(readBuffer, 0, 1);
                     var cmd = (CommandEnum)readBuffer[0];
-                    var size1 = input.Read(readBuffer, 0, 4);//length
-                    while (size1 != 4)
+                    var headerRead = input.Read(readBuffer, 0, 4);//length
+                    while (headerRead != 4)
                     {
-                        var headerCount = input.Read(readBuffer, size1, 4 - size1);
+                        var headerCount = input.Read(readBuffer, headerRead, 4 - headerRead);
                         if (headerCount <= 0)
                         {
                             throw new EndOfStreamException();
                         }
-                        size1 = size1 + headerCount;
+                        headerRead = headerRead + headerCount;
                     }
                     Int32 origsize = readBuffer[0] + (readBuffer[1] << 8) + (readBuffer[2] << 16) + (readBuffer[3] << 24);
                     if (origsize < 0 || origsize > readBuffer.Length)
@@ -174,8 +173,7 @@ namespace netAPP
 
         internal void send(CommandEnum cmd, object data)
         {
-            Thread m = new Thread(_send);
-            m.Start(new message(cmd, data));
+            new Thread(_send).Start(new message(cmd, data));
         }
 
         class message
@@ -195,8 +193,7 @@ namespace netAPP
             {
                 mtx.WaitOne();
                 output.WriteByte((byte)mes.cmd);
-                var str = JsonConvert.SerializeObject(mes.data);
-                writeBuffer = Encoding.Unicode.GetBytes(str);
+                writeBuffer = Encoding.Unicode.GetBytes(JsonConvert.SerializeObject(mes.data));
                 output.Write(BitConverter.GetBytes(writeBuffer.Length), 0, 4);
                 output.Write(writeBuffer, 0, writeBuffer.Length);
                 output.Flush();
@@ -273,11 +270,11 @@ namespace netAPP
                         MainController.AlertList.Add(new AlertData { Title = "Ошибка сервера", Text = JsonConvert.DeserializeObject<string>(data) });
                         break;
                     case CommandEnum.Version:
-                        var ServerVersion = JsonConvert.DeserializeObject<string>(data);
-                        if (DataSource.ServerVersion != ServerVersion)
+                        var serverVersion = JsonConvert.DeserializeObject<string>(data);
+                        if (DataSource.ServerVersion != serverVersion)
                         {
                             MainController.IsValidVersion = false;
-                            MainController.AlertList.Add(new AlertData { FirstButtonAction = MainObjectScript.UpDate, Title = "Устаревшая версия клиента", Text = "Необходимо обновить версию клиента до " + ServerVersion + "." });
+                            MainController.AlertList.Add(new AlertData { FirstButtonAction = MainObjectScript.UpDate, Title = "Устаревшая версия клиента", Text = "Необходимо обновить версию клиента до " + serverVersion + "." });
                         }
                         else
                         {
