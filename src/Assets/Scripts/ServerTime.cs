@@ -14,11 +14,11 @@ public static class ServerTime {
     public static long Offset = 0;
 
     static long _start = 0;
-    public static void SetResponse(long t)
+    public static void SetResponse(long serverTicks)
     {
         long end = DateTime.Now.Ticks;
         long computerLatestion = (end - _start) / 2;
-        Offset = ( t + computerLatestion - DateTime.Now.Ticks ) / TicsToMilisekond;
+        Offset = ( serverTicks + computerLatestion - DateTime.Now.Ticks ) / TicsToMilisekond;
 
     }
 
