@@ -116,14 +116,14 @@ internal class SelectCharacterUIViewLogic : BaseUIViewLogic
 		else if (NeedUpdate)
 		{
 			NeedUpdate = false;
-		    if (string.IsNullOrEmpty(MainController.UserSettings.PrevVersion) || MainController.UserSettings.PrevVersion != "v. 0.2.15")
+		    if (string.IsNullOrEmpty(MainController.UserSettings.PrevVersion) || MainController.UserSettings.PrevVersion != DataSource.ClientVersion)
 			{
-                if (MainController.UserSettings.PrevVersion != "v. 0.2.15")
+                if (MainController.UserSettings.PrevVersion != DataSource.ClientVersion)
 				{
 					((AboutVersionUI)ViewGlobalController.AboutVersionView).InitAboutPanel();
 					ViewGlobalController.AboutVersionView.SetActive(true);
 				}
-                MainController.UserSettings.PrevVersion = "v. 0.2.15";
+                MainController.UserSettings.PrevVersion = DataSource.ClientVersion;
 			    new FileService().SaveUserSettingsData(MainController.UserSettings);
 			}
 
