@@ -53,7 +53,7 @@ public class FileService
         }
     }
 
-    public StarSystem LoadSystemsData2()
+    public StarSystem LoadSavedSystemData()
     {
         StarSystem store = new StarSystem();
         string json = File.ReadAllText(Path.Combine(Application.persistentDataPath, _fileName));
@@ -65,7 +65,7 @@ public class FileService
         return store;
     }
 
-    public void CopyDataFile2()
+    public void BackUpDataFile()
     {
         try
         {
@@ -84,7 +84,7 @@ public class FileService
             }
         }
     }
-    public void SaveSystemsData2(StarSystem systemsData, string callerFunctionName)
+    public void SaveSystemData(StarSystem systemsData, string callerFunctionName)
     {
         List<StarSystem> list = new List<StarSystem>();
         list.Add(systemsData);
