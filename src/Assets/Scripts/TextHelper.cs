@@ -495,9 +495,7 @@ internal class TextHelper
                 break;
         }
 
-        string name = _nameList[UnityEngine.Random.Range(0, _nameList.Count)] + secondName;
-
-        return name;
+        return _nameList[UnityEngine.Random.Range(0, _nameList.Count)] + secondName;
     }
     #endregion
 
@@ -600,8 +598,7 @@ internal class TextHelper
     {
         var system = MainDataModel.StarSystems.FirstOrDefault((item) => item.SystemsID == systemId);
 
-        FileService service = new FileService();
-        system.Instance = service.LoadInstanceData(system.SystemsID);
+        system.Instance = new FileService().LoadInstanceData(system.SystemsID);
 
         var instance = system.Instance.FirstOrDefault(inst => inst.InstanceID == instanceId);
         if (instance != null)
