@@ -69,9 +69,9 @@ internal class ItemCountPanelUI : BaseUIViewLogic, IAlertUI
 
     private string _itemName = string.Empty;
 
-    private Action<CommonItem>          _actionForSendT1;
-    private Action<CommonItem, int>     _actionForSendT2;
-    private Action<Market>              _actionForSendT3;
+    private Action<CommonItem>          _actionForSendItem;
+    private Action<CommonItem, int>     _actionForSendItemWithPrice;
+    private Action<Market>              _actionForSendMarket;
 
     private CommonItem _itemForSend;
     private Market     _marketForSend;
@@ -86,26 +86,26 @@ internal class ItemCountPanelUI : BaseUIViewLogic, IAlertUI
 
     public void InitInfoPanel(Action<CommonItem> actionForSend, CommonItem itemForSend, CountPanelState countPanelState)
     {
-        _actionForSendT1 = actionForSend;
-        _actionForSendT2 = null;
-        _actionForSendT3 = null;
+        _actionForSendItem = actionForSend;
+        _actionForSendItemWithPrice = null;
+        _actionForSendMarket = null;
         InitPanelWithCommonItem(itemForSend, countPanelState);
     }
 
     public void InitMarketPanel(Action<CommonItem, int> actionForSend, CommonItem itemForSend, CountPanelState countPanelState, int walletMaxOrItemsCount)
     {
-        _actionForSendT1 = null;
-        _actionForSendT2 = actionForSend;
-        _actionForSendT3 = null;
+        _actionForSendItem = null;
+        _actionForSendItemWithPrice = actionForSend;
+        _actionForSendMarket = null;
         _walletMaxOrItemsCount = walletMaxOrItemsCount;
         InitPanelWithCommonItem(itemForSend, countPanelState);
     }
 
     public void InitMarketPanel(Action<Market> actionForSend, Market marketItem, CountPanelState countPanelState, int walletMaxOrItemsCount)
     {
-        _actionForSendT1 = null;
-        _actionForSendT2 = null;
-        _actionForSendT3 = actionForSend;
+        _actionForSendItem = null;
+        _actionForSendItemWithPrice = null;
+        _actionForSendMarket = actionForSend;
         _walletMaxOrItemsCount = walletMaxOrItemsCount;
         _itemForSend = null;
         _marketForSend = new Market
@@ -285,27 +285,27 @@ internal class ItemCountPanelUI : BaseUIViewLogic, IAlertUI
     {
         if (_itemForSend != null)
         {
-            if (_actionForSendT1 != null)
+            if (_actionForSendItem != null)
             {
                 _itemForSend.Count = (int) _countSlider.value;
-                _actionForSendT1.Invoke(_itemForSend);
+                _actionForSendItem.Invoke(_itemForSend);
             }
-            else if (_actionForSendT2 != null)
+            else if (_actionForSendItemWithPrice != null)
             {
                 _itemForSend.Count = (int) _countSlider.value;
-                _actionForSendT2.Invoke(_itemForSend, _priceForOneItem);
+                _actionForSendItemWithPrice.Invoke(_itemForSend, _priceForOneItem);
             }
         }
         else if(_marketForSend != null)
         {
-            if (_actionForSendT3 != null)
+            if (_actionForSendMarket != null)
             {
                 _marketForSend.Count = (int) _countSlider.value;
                 if (_countPanelState == CountPanelState.CreateNewOrder)
                 {
                     _marketForSend.Price = _priceForOneItem;
                 }
-                _actionForSendT3.Invoke(_marketForSend);
+                _actionForSendMarket.Invoke(_marketForSend);
             }
         }
         Close();

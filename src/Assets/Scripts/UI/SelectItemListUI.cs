@@ -39,9 +39,9 @@ internal class SelectItemListUI : BaseUIViewLogic, IAlertUI
 
     private List<SqlAdapter.CommonItem> _currentItemList;
 
-    private Action<CommonItem> _actionForSendT1;
-    private Action<CommonItem, int> _actionForSendT2;
-    private Action<Market> _actionForSendT3;
+    private Action<CommonItem> _actionForSendItem;
+    private Action<CommonItem, int> _actionForSendItemWithPrice;
+    private Action<Market> _actionForSendMarket;
     private CommonItem _commonItemForSend;
     private Item _currentItemForSend;
     bool _needSkillIgnore = false;
@@ -58,7 +58,7 @@ internal class SelectItemListUI : BaseUIViewLogic, IAlertUI
             OnEnable();
         }
 
-        _actionForSendT1 = actionForSend;
+        _actionForSendItem = actionForSend;
         _currentItemList = itemsForSelecting;
         _titleForItemSelectingPanel.text = titleText;
 
@@ -81,9 +81,9 @@ internal class SelectItemListUI : BaseUIViewLogic, IAlertUI
             SkillsHelper.CheckAvailableWorkWithItem(MainDataModel.UserSkills, _currentItemForSend
             ) || _needSkillIgnore)
         {
-            if (_commonItemForSend != null && _actionForSendT1 != null)
+            if (_commonItemForSend != null && _actionForSendItem != null)
             {
-                _actionForSendT1(_commonItemForSend);
+                _actionForSendItem(_commonItemForSend);
             }
 
             Close();
