@@ -169,11 +169,11 @@ internal class SelectItemListUI : BaseUIViewLogic, IAlertUI
         {
             var rect = ItemsForm.GetComponent<RectTransform>();
             rect.sizeDelta = new Vector2(rect.sizeDelta.x,
-                (_currentItemList.Count - 1) / 4 > 2 ? 150 * ((_currentItemList.Count - 1) / 4 + 1) : 436);
+                (_currentItemList.Count - 1) / ItemsOnRowCount > 2 ? 150 * ((_currentItemList.Count - 1) / ItemsOnRowCount + 1) : 436);
 
             for (int i = 0, itemCounter = 0; itemCounter < _currentItemList.Count; i++)
             {
-                for (int j = 0; j < 4 && itemCounter < _currentItemList.Count; j++, itemCounter++)
+                for (int j = 0; j < ItemsOnRowCount && itemCounter < _currentItemList.Count; j++, itemCounter++)
                 {
                     var newItem = Instantiate(ItemPrefab);
                     newItem.transform.SetParent(ItemsForm.transform, true);
@@ -249,18 +249,18 @@ internal class SelectItemListUI : BaseUIViewLogic, IAlertUI
 
         currentItemUI.BackgroundImage.color = ColorHelper.SelectObjectColor;
 
-        var currentItemV2 = _currentItemList[ _currentSelectedItem ];
+        var listItem = _currentItemList[ _currentSelectedItem ];
         var currentItem = new CommonItem
         {
-            Count = currentItemV2.Count,
-            ItemName = currentItemV2.ItemName,
-            CurrentHP = currentItemV2.CurrentHP
+            Count = listItem.Count,
+            ItemName = listItem.ItemName,
+            CurrentHP = listItem.CurrentHP
         };
 
         _itemSelectedButton.gameObject.SetActive(true);
         _itemInfoButton.gameObject.SetActive(true);
 
-        _currentItemForSend = StaticValues.GetItemFromStaticData(currentItemV2.ItemName);
+        _currentItemForSend = StaticValues.GetItemFromStaticData(listItem.ItemName);
 
         if (_currentItemForSend != null)
         {
@@ -269,7 +269,7 @@ internal class SelectItemListUI : BaseUIViewLogic, IAlertUI
         }
         else
         {
-            Debug.LogError("Не найден предмет {" + currentItemV2.ItemName + "}.");
+            Debug.LogError("Не найден предмет {" + listItem.ItemName + "}.");
         }
 
         _commonItemForSend = currentItem;
