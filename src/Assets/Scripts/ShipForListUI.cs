@@ -37,9 +37,9 @@ public class ShipForListUI : MonoBehaviour
 
 	internal Text CountText;
 
-	private static Color32 _selectedContactColor = new Color32(241, 189, 0, 255);
+	private static Color32 _selectedColor = new Color32(241, 189, 0, 255);
 
-	private static Color32 _unselectedContactColor = new Color32(165, 239, 237, 255);
+	private static Color32 _unselectedColor = new Color32(165, 239, 237, 255);
 
 	private bool _init = true;
 
@@ -109,27 +109,27 @@ public class ShipForListUI : MonoBehaviour
 	    Init();
     }
 
-    internal void SetCurrentShipIndicator(bool setOnline)
+    internal void SetCurrentShipIndicator(bool isCurrentShip)
     {
-	    _isCurrentShipIndicator.gameObject.SetActive(setOnline);
+	    _isCurrentShipIndicator.gameObject.SetActive(isCurrentShip);
     }
 
-    internal void SetContactBackgroundColor(bool isCurrentSelectedContact)
+    internal void SetBackgroundColor(bool isCurrentSelected)
     {
-	    if (isCurrentSelectedContact)
+	    if (isCurrentSelected)
 	    {
-			BackgroundImage.color = _selectedContactColor;
+			BackgroundImage.color = _selectedColor;
 			if (BackgroundImage != _mainBackgroundImage)
 			{
-				_mainBackgroundImage.color = _selectedContactColor;
+				_mainBackgroundImage.color = _selectedColor;
 			}
 	    }
 	    else
 	    {
-		    BackgroundImage.color = _unselectedContactColor;
+		    BackgroundImage.color = _unselectedColor;
 		    if (BackgroundImage != _mainBackgroundImage)
 		    {
-			    _mainBackgroundImage.color = _unselectedContactColor;
+			    _mainBackgroundImage.color = _unselectedColor;
 		    }
 	    }
     }

@@ -181,7 +181,7 @@ class ShipsListTab : TabUI
             return;
         }
 
-        itemUI.SetContactBackgroundColor(isSelected);
+        itemUI.SetBackgroundColor(isSelected);
     }
 
     void Update()

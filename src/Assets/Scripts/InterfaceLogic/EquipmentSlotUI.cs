@@ -27,8 +27,8 @@ public class EquipmentSlotUI : MonoBehaviour
     private bool _slotIsNotEmpty;
 
 
-    private static Color32 _selectedContactColor = new Color32(241,189,0,255);
-    private static Color32 _unselectedContactColor = new Color32(165, 239, 237, 255);
+    private static Color32 _selectedColor = new Color32(241,189,0,255);
+    private static Color32 _unselectedColor = new Color32(165, 239, 237, 255);
 
     [SerializeField]
     private Color _textActiveColor = Color.white;
