@@ -160,24 +160,24 @@ internal class EquipmentTab : TabUI
             if (!_itemSelecting && !_shipSelecting)
             {
                 // Запись в строки прогресс баров значений мощьностей текущего корабля.
-                var currentShield = StaticValues.GetMaxShield(_shipEquipment);
-                PlayerShipShieldProgressBar.gameObject.SetActive(currentShield > 0);
-                PlayerShipShieldProgressBar.SetNewValueText(currentShield, MainDataModel.PlayerShip.ShipCurrentValues.CurrentShield, "Щит");
+                var maxShield = StaticValues.GetMaxShield(_shipEquipment);
+                PlayerShipShieldProgressBar.gameObject.SetActive(maxShield > 0);
+                PlayerShipShieldProgressBar.SetNewValueText(maxShield, MainDataModel.PlayerShip.ShipCurrentValues.CurrentShield, "Щит");
 
                 // Мощность батареи равна 0, то становится оранжевой.
-                var currentEnergy = StaticValues.GetMaxEnergy(_shipEquipment);
-                PlayerShipEnergyProgressBar.SetNewValueText(currentEnergy, MainDataModel.PlayerShip.ShipCurrentValues.CurrentEnergy, "Батарея");
-                PlayerShipEnergyProgressBar.SetIsErrorColor(currentEnergy == 0);
+                var maxEnergy = StaticValues.GetMaxEnergy(_shipEquipment);
+                PlayerShipEnergyProgressBar.SetNewValueText(maxEnergy, MainDataModel.PlayerShip.ShipCurrentValues.CurrentEnergy, "Батарея");
+                PlayerShipEnergyProgressBar.SetIsErrorColor(maxEnergy == 0);
 
                 // Мощность топлива равна 0, то становится оранжевой.
-                var currentFuel = StaticValues.GetMaxFuel(_shipEquipment);
-                PlayerShipFuelProgressBar.SetNewValueText(currentFuel, MainDataModel.PlayerShip.ShipCurrentValues.CurrentFuel, "Топливо");
-                PlayerShipFuelProgressBar.SetIsErrorColor(currentFuel == 0);
+                var maxFuel = StaticValues.GetMaxFuel(_shipEquipment);
+                PlayerShipFuelProgressBar.SetNewValueText(maxFuel, MainDataModel.PlayerShip.ShipCurrentValues.CurrentFuel, "Топливо");
+                PlayerShipFuelProgressBar.SetIsErrorColor(maxFuel == 0);
 
                 // Мощность брони равна 0 - становится оранжевой.
-                var currentArmor = StaticValues.GetMaxArmor(_shipType, _shipEquipment);
-                PlayerShipArmorProgressBar.SetNewValueText(currentArmor, MainDataModel.PlayerShip.ShipCurrentValues.CurrentArmor, "Броня");
-                PlayerShipArmorProgressBar.SetIsErrorColor(currentArmor == 0);
+                var maxArmor = StaticValues.GetMaxArmor(_shipType, _shipEquipment);
+                PlayerShipArmorProgressBar.SetNewValueText(maxArmor, MainDataModel.PlayerShip.ShipCurrentValues.CurrentArmor, "Броня");
+                PlayerShipArmorProgressBar.SetIsErrorColor(maxArmor == 0);
 
                 // Мощность CPU равна 0 или стастройки выше лимита - становится оранжевой.
                 var maxCPU = StaticValues.GetMaxCPU(_shipEquipment);
@@ -194,8 +194,8 @@ internal class EquipmentTab : TabUI
                 _launchButton.ChangeActiveState(MainDataModel.CurrentCharacter.InStation, "Пуск", string.Empty);
 
                 var refuelRepairButtnsState = !MainObjectScript.IsEditMode && MainDataModel.CurrentCharacter.InStation && !IsShipCalculator && !_itemSelecting;
-                _refuelButton.ChangeActiveState(refuelRepairButtnsState && currentFuel > MainDataModel.PlayerShip.ShipCurrentValues.CurrentFuel, "Заправка", _refuelValue + " кр.");
-                _repairButton.ChangeActiveState(refuelRepairButtnsState && currentArmor > MainDataModel.PlayerShip.ShipCurrentValues.CurrentArmor, "Ремонт", _repairValue + " кр.");
+                _refuelButton.ChangeActiveState(refuelRepairButtnsState && maxFuel > MainDataModel.PlayerShip.ShipCurrentValues.CurrentFuel, "Заправка", _refuelValue + " кр.");
+                _repairButton.ChangeActiveState(refuelRepairButtnsState && maxArmor > MainDataModel.PlayerShip.ShipCurrentValues.CurrentArmor, "Ремонт", _repairValue + " кр.");
             }
         }
     }
@@ -867,9 +867,9 @@ internal class EquipmentTab : TabUI
 
     private CommonItem _newItem;
 
-    private void EquipItem(CommonItem currentSelectedSlot)
+    private void EquipItem(CommonItem selectedItem)
     {
-        if (currentSelectedSlot == null)
+        if (selectedItem == null)
         {
             _newItem = null;
         }
@@ -884,19 +884,19 @@ internal class EquipmentTab : TabUI
                     SlotSize = _selectedSlotSize,
                     Item = new Item()
                     {
-                        Name = currentSelectedSlot.ItemName
+                        Name = selectedItem.ItemName
                     }
                 };
                 MainController.AppServerClient.send(CommandEnum.ItemFromStorageToEquip, shipEquipment);
             }
             else
             {
-                _newItem = currentSelectedSlot;
+                _newItem = selectedItem;
             }
         }
         else
         {
-            var currentShip = StaticValues.ShipStatic.FirstOrDefault((s) => s.Name == currentSelectedSlot.ItemName);
+            var currentShip = StaticValues.ShipStatic.FirstOrDefault((s) => s.Name == selectedItem.ItemName);
             if (currentShip != null)
             {
                 _shipType = currentShip.ItemShipValue.ItemShipName;
