@@ -452,7 +452,7 @@ internal class ProductionTab : TabUI
 
             lineObject.name = this.IsAllUserProduction ? MainDataModel.UserCurrentProduction[k].Id.ToString() : k.ToString();
 
-            lineObject.transform.localPosition = new Vector2(-9, k > 0 ? this._lineUIList[k - 1].transform.localPosition.y - 100 : -50 + (float)this._lineFormRect.sizeDelta.y / 2);
+            lineObject.transform.localPosition = new Vector2(-9, k > 0 ? this._lineUIList[k - 1].transform.localPosition.y - 100 : -50 + this._lineFormRect.sizeDelta.y / 2);
 
             this._lineUIList.Add(lineObject);
 
@@ -511,9 +511,9 @@ internal class ProductionTab : TabUI
             itemForProduction.ItemProductionScheme,
             productionLine.Count);
 
-        var h = (float)(secCount - lineFinishTime.TotalSeconds) * 100 / secCount / 100;
+        var progress = (float)(secCount - lineFinishTime.TotalSeconds) * 100 / secCount / 100;
 
-        productionLineUI.ProgressImage.fillAmount = h;
+        productionLineUI.ProgressImage.fillAmount = progress;
     }
 
     /// <summary>
