@@ -379,11 +379,11 @@ internal class SchemesTab : TabUI
             return;
         }
         var children = hierarchyList.ToList();
-        bool hasSkills = _currentNodeId != -1 && currentNode.NodeItems != null && currentNode.NodeItems.Count > 0;
-        if (children.Count * 100 + (parentButtonActive ? 80 : 0) + (hasSkills ? currentNode.NodeItems.Count * 100 : 0) > _hierarchyFormStartHeight)
+        bool currentNodeHasItems = _currentNodeId != -1 && currentNode.NodeItems != null && currentNode.NodeItems.Count > 0;
+        if (children.Count * 100 + (parentButtonActive ? 80 : 0) + (currentNodeHasItems ? currentNode.NodeItems.Count * 100 : 0) > _hierarchyFormStartHeight)
         {
             _hierarchyFormRect.sizeDelta = new Vector2(_hierarchyFormRect.sizeDelta.x, children.Count * 100 + 100 
-                + (parentButtonActive ? 80 : 0) + (hasSkills ? currentNode.NodeItems.Count * 100 : 0));
+                + (parentButtonActive ? 80 : 0) + (currentNodeHasItems ? currentNode.NodeItems.Count * 100 : 0));
             _hierarchyFormScroll.value = 1;
         }
         else
@@ -397,7 +397,7 @@ internal class SchemesTab : TabUI
             _upToParentLevelButton.transform.localPosition = new Vector2(-9f, -50f + _hierarchyFormRect.sizeDelta.y / 2);
         }
 
-        if (hasSkills)
+        if (currentNodeHasItems)
         {
             for (int i = 0; i < currentNode.NodeItems.Count; i++)
             {

@@ -248,11 +248,11 @@ internal class SkillsTab : TabUI
         }
         _currentLevelHierarchyItems = childs.ToList();
 
-        var currentNodeItems = _currentNodeId != -1 && currentNode.NodeItems != null && currentNode.NodeItems.Count > 0;
+        var currentNodeHasItems = _currentNodeId != -1 && currentNode.NodeItems != null && currentNode.NodeItems.Count > 0;
 
-        if (_currentLevelHierarchyItems.Count * 100 + (upToParentLevelButtonIsActive ? 80 : 0) + (currentNodeItems ? currentNode.NodeItems.Count * 100 : 0) > _hierarchyFormStartHeight)
+        if (_currentLevelHierarchyItems.Count * 100 + (upToParentLevelButtonIsActive ? 80 : 0) + (currentNodeHasItems ? currentNode.NodeItems.Count * 100 : 0) > _hierarchyFormStartHeight)
         {
-            _hierarchyFormRect.sizeDelta = new Vector2(_hierarchyFormRect.sizeDelta.x, _currentLevelHierarchyItems.Count * 100 + 100 + (upToParentLevelButtonIsActive ? 80 : 0) + (currentNodeItems ? currentNode.NodeItems.Count * 100 : 0));
+            _hierarchyFormRect.sizeDelta = new Vector2(_hierarchyFormRect.sizeDelta.x, _currentLevelHierarchyItems.Count * 100 + 100 + (upToParentLevelButtonIsActive ? 80 : 0) + (currentNodeHasItems ? currentNode.NodeItems.Count * 100 : 0));
             _hierarchyFormScroll.value = 1;
         }
         else
@@ -339,7 +339,7 @@ internal class SkillsTab : TabUI
                 learningSkill.EquipmentLevelText.text = userSkill.CurrentLoadLevel.ToString();
             }
             _hierarchyItemsUIList.Add(nodeItem);
-            _hierarchyItemsUIList[i].transform.localPosition = new Vector2(-9f, ((currentNodeItems ? currentNode.NodeItems.Count * -60 : 0) + (i > 0 ? _hierarchyItemsUIList[i - 1].transform.localPosition.y - 100 : -50 + _hierarchyFormRect.sizeDelta.y / 2 - (upToParentLevelButtonIsActive ? 80 : 0))));
+            _hierarchyItemsUIList[i].transform.localPosition = new Vector2(-9f, ((currentNodeHasItems ? currentNode.NodeItems.Count * -60 : 0) + (i > 0 ? _hierarchyItemsUIList[i - 1].transform.localPosition.y - 100 : -50 + _hierarchyFormRect.sizeDelta.y / 2 - (upToParentLevelButtonIsActive ? 80 : 0))));
         }
     }
 
