@@ -174,9 +174,9 @@ internal class FAQTab : TabUI
     {
         this._currentPageNumber = newPageNumber;
         bool isSpecificPage = this._currentPageNumber > 0;
-        this._pageNumberText.text = (this._currentPageNumber == 0 ? string.Empty : this._currentPageNumber + " страница из " + 22) + "\n" + FAQHelper.GetHelpTitleText(this._currentPageNumber);
+        this._pageNumberText.text = (this._currentPageNumber == 0 ? string.Empty : this._currentPageNumber + " страница из " + FAQHelper.FINISH_PAGE) + "\n" + FAQHelper.GetHelpTitleText(this._currentPageNumber);
         this._peviousPageButton.gameObject.SetActive(isSpecificPage);
-        this._nextPageButton.gameObject.SetActive(this._currentPageNumber != 22);
+        this._nextPageButton.gameObject.SetActive(this._currentPageNumber != FAQHelper.FINISH_PAGE);
         this._scrollView.gameObject.SetActive(!isSpecificPage);
         this._panelForHelp.SetActive(isSpecificPage);
 

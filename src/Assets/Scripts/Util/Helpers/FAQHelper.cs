@@ -25,16 +25,16 @@ class FAQHelper
         string itemName = FastUIType.FAQ.ToString();
         switch(helpPageNumber)
         {
-            case 2:
+            case HANGAR_PAGE:
                 itemName = "Hangar";
                 break;
-            case 4:
+            case EQUIPMENT_PAGE:
                 itemName = "Equipment";
                 break;
-            case 9:
+            case SKILLS_PAGE:
                 itemName = "Skills";
                 break;
-            case 15:
+            case MARKET_PAGE:
                 itemName = "Market";
                 break;
         }
@@ -49,19 +49,19 @@ class FAQHelper
         {
             return TextHelper.GetUITextById(UITextCode.TableOfContent);
         }
-        else if (helpPageNumber == 1)
+        else if (helpPageNumber == HELLO_PAGE)
         {
             return "Приветствие";
         }
-        else if (helpPageNumber >= 2 && helpPageNumber < 4)
+        else if (helpPageNumber >= HANGAR_PAGE && helpPageNumber < EQUIPMENT_PAGE)
         {
             return "Терминал станции";
         }
-        else if (helpPageNumber >= 4 && helpPageNumber < 9)
+        else if (helpPageNumber >= EQUIPMENT_PAGE && helpPageNumber < SKILLS_PAGE)
         {
             return "Оснастка корабля";
         }
-        else if (helpPageNumber >= 9 && helpPageNumber < MARKET_PAGE)
+        else if (helpPageNumber >= SKILLS_PAGE && helpPageNumber < MARKET_PAGE)
         {
             return "Работа с навыками";
         }
