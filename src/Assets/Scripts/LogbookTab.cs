@@ -147,14 +147,14 @@ internal class LogbookTab : TabUI
     /// <param name="listUIItem">Объекта списка.</param>
     private void SetSelectedStyleAction(bool isSelected, GameObject listUIItem)
     {
-        LogbookRecordUI messageUI = listUIItem.GetComponentInChildren<LogbookRecordUI>();
-        if (messageUI == null)
+        LogbookRecordUI recordItem = listUIItem.GetComponentInChildren<LogbookRecordUI>();
+        if (recordItem == null)
         {
             Debug.LogError("recordItem not found");
             return;
         }
 
-        messageUI.SetContactBackgroundColor(isSelected);
+        recordItem.SetContactBackgroundColor(isSelected);
     }
 
     /// <summary>

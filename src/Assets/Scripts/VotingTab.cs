@@ -139,7 +139,7 @@ internal class VotingTab : TabUI
 
     private void StartInit()
     {
-        _scrollView.Init(SetRatingItemData, true, _listItemPrefab.gameObject, null, null);
+        _scrollView.Init(SetVotingItemData, true, _listItemPrefab.gameObject, null, null);
 
         _updateVoitingButton.gameObject.SetActive(false);
     }
@@ -153,7 +153,7 @@ internal class VotingTab : TabUI
         }
     }
 
-    private  void SetRatingItemData(int index, GameObject listUIItem)
+    private  void SetVotingItemData(int index, GameObject listUIItem)
     {
         var votingItemUI = listUIItem.GetComponent<VoitingItemUI>();
 
