@@ -136,7 +136,7 @@ internal class ShipLogic : BasicSpaceObject
         if (tag != "Player")
         {
             if (!ThisShip.InStation)
-                transform.position = new Vector3((float)ThisShip.CurrentX, (float)ThisShip.CurrentY, 3);
+                transform.position = new Vector3(ThisShip.CurrentX, ThisShip.CurrentY, 3);
             if (ShipSprite.GetComponent<ShipLogic>() != null)
             {
                 ModulesLineRendererList = new List<LineRenderer>();
@@ -158,7 +158,7 @@ internal class ShipLogic : BasicSpaceObject
                            : ShipSprite.GetComponent<BoxCollider2D>().size.y;
             FrameSprite.transform.localScale = new Vector2(maxScale + 0.6f, maxScale + 0.6f);
             FrameSprite.SetActive(false);
-            ShipRenderer.transform.rotation = Quaternion.AngleAxis((float)ThisShip.CurrentAngle, Vector3.forward);
+            ShipRenderer.transform.rotation = Quaternion.AngleAxis(ThisShip.CurrentAngle, Vector3.forward);
         }
     }
 
@@ -172,7 +172,7 @@ internal class ShipLogic : BasicSpaceObject
         ShieldRenderer.SetActive(ThisShip.ShipCurrentValues.CurrentShield > 0);
         if (ShieldRenderer.activeSelf)
         {
-            ShieldRenderer.GetComponentInChildren<SpriteRenderer>().color = new Color(1f, 1f, 1f, (float)ThisShip.ShipCurrentValues.CurrentShield / (float)ThisShip.ShieldMax);
+            ShieldRenderer.GetComponentInChildren<SpriteRenderer>().color = new Color(1f, 1f, 1f, (float)ThisShip.ShipCurrentValues.CurrentShield / ThisShip.ShieldMax);
         }
 
         //Flight
@@ -220,7 +220,7 @@ internal class ShipLogic : BasicSpaceObject
                         nextTime = Time.time + pauseTime;
                     }
                     ShipMoveUpdate(ThisShip);
-                    ShipRenderer.transform.rotation = Quaternion.AngleAxis((float)ThisShip.CurrentAngle, Vector3.forward);
+                    ShipRenderer.transform.rotation = Quaternion.AngleAxis(ThisShip.CurrentAngle, Vector3.forward);
                     transform.position = new Vector3((float)ThisShip.Move.CurrentParameter.CurrentPosition.x, (float)ThisShip.Move.CurrentParameter.CurrentPosition.y, 3);
                     ThisShip.CurrentPosition =
                         new Vector2(transform.position.x, transform.position.y);
@@ -322,8 +322,8 @@ internal class ShipLogic : BasicSpaceObject
         }
         #endregion
 
-        var targetShip = (ShipLogic)null;
-        var targetAsteroid = (AsteroidLogic) null;
+        ShipLogic targetShip = null;
+        AsteroidLogic targetAsteroid = null;
 
         var modules = ThisShip.UserShipEquipment.Where(item => item.Item != null && SqlAdapter.StaticValues.IsExternalEquipment(item.Item.Group)).ToList();
         for (var i = 0; i < ExternalEquipments.Count; i++)
@@ -342,7 +342,7 @@ internal class ShipLogic : BasicSpaceObject
                 if (SqlAdapter.StaticValues.GetTargetingTypeByEquipmentName(modules[i].Item.Group) == 0 || targetShip != null || targetAsteroid != null)
                 {
                     var dlr = new Vector2(pos1.x, pos1.y) - new Vector2(ModulesLineRendererList[i].transform.position.x, ModulesLineRendererList[i].transform.position.y); 
-                    var angle = Mathf.Atan2(-dlr.x, dlr.y) * 57.29578f;
+                    var angle = Mathf.Atan2(-dlr.x, dlr.y) * Mathf.Rad2Deg;
                     ExternalEquipments[i].transform.rotation = Quaternion.AngleAxis(angle, Vector3.forward);
 
 
