@@ -166,7 +166,7 @@ internal class ShipLogic : BasicSpaceObject
     {
         if (ThisShip == null)
             return;
-        var flagMove = ThisShip.InStation ? true : ThisShip.Move.IsFinishPoint();
+        var isStopped = ThisShip.InStation ? true : ThisShip.Move.IsFinishPoint();
 
         //Щит
         ShieldRenderer.SetActive(ThisShip.ShipCurrentValues.CurrentShield > 0);
@@ -181,13 +181,13 @@ internal class ShipLogic : BasicSpaceObject
             foreach (var fl in DriveJetList)
             {
                 fl.gameObject.SetActive(!ThisShip.Move.IsWarping);
-                fl.enableEmission = flagMove ? false : true;
+                fl.enableEmission = isStopped ? false : true;
             }
         }
         //Включить/выключить дюзы
         foreach (var th in ShipThrusters)
         {
-            th.gameObject.SetActive(flagMove ? false : true);
+            th.gameObject.SetActive(isStopped ? false : true);
         }
 
 
@@ -206,7 +206,7 @@ internal class ShipLogic : BasicSpaceObject
                         ThisShip.StandingNeedUpdate = false;
                     }
 
-                    if (!flagMove)
+                    if (!isStopped)
                     {
                         ThisShip.DestinationPoint = ThisShip.Move.CurrentParameter.DestPosition.Get_UnityEngine_Vector2();
                     }
@@ -338,11 +338,11 @@ internal class ShipLogic : BasicSpaceObject
                 if (ModulesLineRendererList.Count <= i) continue;
                 if (ExternalEquipments.Count <= i) continue;
                 if (ShipBasic.GetCooldownProgress(modules[i].LastUpdate, modules[i].LastUpdate + EquipmentSlot.GetCooldownTime(string.Empty), false) > MainController.ModuleWorkDelta) continue;
-                var pos1 = SetTargetObjectForModule(ref targetShip, ref targetAsteroid,  modules, i);
+                var targetPosition = SetTargetObjectForModule(ref targetShip, ref targetAsteroid,  modules, i);
                 if (SqlAdapter.StaticValues.GetTargetingTypeByEquipmentName(modules[i].Item.Group) == 0 || targetShip != null || targetAsteroid != null)
                 {
-                    var dlr = new Vector2(pos1.x, pos1.y) - new Vector2(ModulesLineRendererList[i].transform.position.x, ModulesLineRendererList[i].transform.position.y); 
-                    var angle = Mathf.Atan2(-dlr.x, dlr.y) * Mathf.Rad2Deg;
+                    var toTarget = new Vector2(targetPosition.x, targetPosition.y) - new Vector2(ModulesLineRendererList[i].transform.position.x, ModulesLineRendererList[i].transform.position.y); 
+                    var angle = Mathf.Atan2(-toTarget.x, toTarget.y) * Mathf.Rad2Deg;
                     ExternalEquipments[i].transform.rotation = Quaternion.AngleAxis(angle, Vector3.forward);
 
 
@@ -356,7 +356,7 @@ internal class ShipLogic : BasicSpaceObject
                             new Vector3(ModulesLineRendererList[i].transform.position.x,
                                 ModulesLineRendererList[i].transform.position.y,
                                 ModulesLineRendererList[i].transform.position.z));
-                        LaserDraw(i, pos1.x, pos1.y);
+                        LaserDraw(i, targetPosition.x, targetPosition.y);
                     }
                 }
             }
@@ -369,7 +369,7 @@ internal class ShipLogic : BasicSpaceObject
             {
                 if (!equipment[i].IsActiveNow) continue;
                 if (ShipBasic.GetCooldownProgress(equipment[i].LastUpdate, equipment[i].LastUpdate + EquipmentSlot.GetCooldownTime(string.Empty), false) > MainController.ModuleWorkDelta) continue;
-                var pos1 = SetTargetObjectForModule(ref targetShip, ref targetAsteroid, equipment, i);
+                var targetPosition = SetTargetObjectForModule(ref targetShip, ref targetAsteroid, equipment, i);
                 if (SqlAdapter.StaticValues.GetTargetingTypeByEquipmentName(equipment[i].Item.Group) == 0 || targetShip != null || targetAsteroid != null)
                 {
                     var typeModule = ClientEquipmentHelper.GetTypeOfModuleActive(equipment[i].Item.Group);
