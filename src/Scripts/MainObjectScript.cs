@@ -685,8 +685,7 @@ public class MainObjectScript : MonoBehaviour
 
         try
         {
-            var npcDataService = new FileService();
-            MainDataModel.StarSystems = npcDataService.LoadSystemsData();
+            MainDataModel.StarSystems = new FileService().LoadSystemsData();
             for (int i = 0; i < MainDataModel.StarSystems.Count; i++)
             {
                 var systemWithLine = SystemsRefLines.FirstOrDefault(s => s.SystemA == i + 1);
@@ -721,8 +720,7 @@ public class MainObjectScript : MonoBehaviour
         #region Загрузка игровых данных (Станции)
         try
         {
-            var npcDataService = new FileService();
-            MainDataModel.Stations = npcDataService.LoadStationsData();
+            MainDataModel.Stations = new FileService().LoadStationsData();
         }
         catch (Exception e)
         {
