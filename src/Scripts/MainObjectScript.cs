@@ -1261,7 +1261,7 @@ public class MainObjectScript : MonoBehaviour
         {
             if (LifeSavingUIViewLogic.LifeSavingTimerPlus > 0)
             {
-                LifeSavingUIViewLogic.LifeSavingTimerPlus = (int)((LifeSavingUIViewLogic.TimeOfLifeSaving - MainController.GetCurrentTimeTicks()) / 10000000);
+                LifeSavingUIViewLogic.LifeSavingTimerPlus = (int)((LifeSavingUIViewLogic.TimeOfLifeSaving - MainController.GetCurrentTimeTicks()) / TimeSpan.TicksPerSecond);
             }
             else if (LifeSavingUIViewLogic.LifeSavingTimerPlus == 0)
             {

@@ -252,7 +252,7 @@ public class MainPlayerController : MonoBehaviour
                                                     if (MainController.GameState == GameStateEnum.GameOnSpace && MainDataModel.PlayerShip.ShipScriptState == ShipScriptStateEnum.Empty)
                                                     {
                                                         if ((!InSpaceUIViewLogic.ObjectIsSelected || !overlapPoint || (overlapPoint && overlapPoint.gameObject.tag == "Station")) &&
-                                                            (MainObjectScript.OfflineTest || lastMoveSendTime + 10000000 < DateTime.Now.Ticks))
+                                                            (MainObjectScript.OfflineTest || lastMoveSendTime + TimeSpan.TicksPerSecond < DateTime.Now.Ticks))
                                                         {
                                                             ray = Camera.main.ScreenPointToRay(Input.mousePosition);
 
