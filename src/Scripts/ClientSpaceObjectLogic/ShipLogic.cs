@@ -136,7 +136,7 @@ internal class ShipLogic : BasicSpaceObject
         if (tag != "Player")
         {
             if (!ThisShip.InStation)
-                transform.position = new Vector3((float)ThisShip.CurrentX, (float)ThisShip.CurrentY, 3);
+                transform.position = new Vector3(ThisShip.CurrentX, ThisShip.CurrentY, 3);
             if (ShipSprite.GetComponent<ShipLogic>() != null)
             {
                 ModulesLineRendererList = new List<LineRenderer>();
@@ -158,7 +158,7 @@ internal class ShipLogic : BasicSpaceObject
                            : ShipSprite.GetComponent<BoxCollider2D>().size.y;
             FrameSprite.transform.localScale = new Vector2(maxScale + 0.6f, maxScale + 0.6f);
             FrameSprite.SetActive(false);
-            ShipRenderer.transform.rotation = Quaternion.AngleAxis((float)ThisShip.CurrentAngle, Vector3.forward);
+            ShipRenderer.transform.rotation = Quaternion.AngleAxis(ThisShip.CurrentAngle, Vector3.forward);
         }
     }
 
@@ -166,13 +166,13 @@ internal class ShipLogic : BasicSpaceObject
     {
         if (ThisShip == null)
             return;
-        var flagMove = ThisShip.InStation ? true : ThisShip.Move.IsFinishPoint();
+        var isStopped = ThisShip.InStation ? true : ThisShip.Move.IsFinishPoint();
 
         //Щит
         ShieldRenderer.SetActive(ThisShip.ShipCurrentValues.CurrentShield > 0);
         if (ShieldRenderer.activeSelf)
         {
-            ShieldRenderer.GetComponentInChildren<SpriteRenderer>().color = new Color(1f, 1f, 1f, (float)ThisShip.ShipCurrentValues.CurrentShield / (float)ThisShip.ShieldMax);
+            ShieldRenderer.GetComponentInChildren<SpriteRenderer>().color = new Color(1f, 1f, 1f, (float)ThisShip.ShipCurrentValues.CurrentShield / ThisShip.ShieldMax);
         }
 
         //Flight
@@ -181,13 +181,13 @@ internal class ShipLogic : BasicSpaceObject
             foreach (var fl in DriveJetList)
             {
                 fl.gameObject.SetActive(!ThisShip.Move.IsWarping);
-                fl.enableEmission = flagMove ? false : true;
+                fl.enableEmission = isStopped ? false : true;
             }
         }
         //Включить/выключить дюзы
         foreach (var th in ShipThrusters)
         {
-            th.gameObject.SetActive(flagMove ? false : true);
+            th.gameObject.SetActive(isStopped ? false : true);
         }
 
 
@@ -206,7 +206,7 @@ internal class ShipLogic : BasicSpaceObject
                         ThisShip.StandingNeedUpdate = false;
                     }
 
-                    if (!flagMove)
+                    if (!isStopped)
                     {
                         ThisShip.DestinationPoint = ThisShip.Move.CurrentParameter.DestPosition.Get_UnityEngine_Vector2();
                     }
@@ -220,7 +220,7 @@ internal class ShipLogic : BasicSpaceObject
                         nextTime = Time.time + pauseTime;
                     }
                     ShipMoveUpdate(ThisShip);
-                    ShipRenderer.transform.rotation = Quaternion.AngleAxis((float)ThisShip.CurrentAngle, Vector3.forward);
+                    ShipRenderer.transform.rotation = Quaternion.AngleAxis(ThisShip.CurrentAngle, Vector3.forward);
                     transform.position = new Vector3((float)ThisShip.Move.CurrentParameter.CurrentPosition.x, (float)ThisShip.Move.CurrentParameter.CurrentPosition.y, 3);
                     ThisShip.CurrentPosition =
                         new Vector2(transform.position.x, transform.position.y);
@@ -322,8 +322,8 @@ internal class ShipLogic : BasicSpaceObject
         }
         #endregion
 
-        var targetShip = (ShipLogic)null;
-        var targetAsteroid = (AsteroidLogic) null;
+        ShipLogic targetShip = null;
+        AsteroidLogic targetAsteroid = null;
 
         var modules = ThisShip.UserShipEquipment.Where(item => item.Item != null && SqlAdapter.StaticValues.IsExternalEquipment(item.Item.Group)).ToList();
         for (var i = 0; i < ExternalEquipments.Count; i++)
@@ -338,11 +338,11 @@ internal class ShipLogic : BasicSpaceObject
                 if (ModulesLineRendererList.Count <= i) continue;
                 if (ExternalEquipments.Count <= i) continue;
                 if (ShipBasic.GetCooldownProgress(modules[i].LastUpdate, modules[i].LastUpdate + EquipmentSlot.GetCooldownTime(string.Empty), false) > MainController.ModuleWorkDelta) continue;
-                var pos1 = SetTargetObjectForModule(ref targetShip, ref targetAsteroid,  modules, i);
+                var targetPosition = SetTargetObjectForModule(ref targetShip, ref targetAsteroid,  modules, i);
                 if (SqlAdapter.StaticValues.GetTargetingTypeByEquipmentName(modules[i].Item.Group) == 0 || targetShip != null || targetAsteroid != null)
                 {
-                    var dlr = new Vector2(pos1.x, pos1.y) - new Vector2(ModulesLineRendererList[i].transform.position.x, ModulesLineRendererList[i].transform.position.y); 
-                    var angle = Mathf.Atan2(-dlr.x, dlr.y) * 57.29578f;
+                    var toTarget = new Vector2(targetPosition.x, targetPosition.y) - new Vector2(ModulesLineRendererList[i].transform.position.x, ModulesLineRendererList[i].transform.position.y); 
+                    var angle = Mathf.Atan2(-toTarget.x, toTarget.y) * Mathf.Rad2Deg;
                     ExternalEquipments[i].transform.rotation = Quaternion.AngleAxis(angle, Vector3.forward);
 
 
@@ -356,7 +356,7 @@ internal class ShipLogic : BasicSpaceObject
                             new Vector3(ModulesLineRendererList[i].transform.position.x,
                                 ModulesLineRendererList[i].transform.position.y,
                                 ModulesLineRendererList[i].transform.position.z));
-                        LaserDraw(i, pos1.x, pos1.y);
+                        LaserDraw(i, targetPosition.x, targetPosition.y);
                     }
                 }
             }
@@ -369,7 +369,7 @@ internal class ShipLogic : BasicSpaceObject
             {
                 if (!equipment[i].IsActiveNow) continue;
                 if (ShipBasic.GetCooldownProgress(equipment[i].LastUpdate, equipment[i].LastUpdate + EquipmentSlot.GetCooldownTime(string.Empty), false) > MainController.ModuleWorkDelta) continue;
-                var pos1 = SetTargetObjectForModule(ref targetShip, ref targetAsteroid, equipment, i);
+                var targetPosition = SetTargetObjectForModule(ref targetShip, ref targetAsteroid, equipment, i);
                 if (SqlAdapter.StaticValues.GetTargetingTypeByEquipmentName(equipment[i].Item.Group) == 0 || targetShip != null || targetAsteroid != null)
                 {
                     var typeModule = ClientEquipmentHelper.GetTypeOfModuleActive(equipment[i].Item.Group);
