@@ -73,7 +73,7 @@ internal class FastPanelUIViewLogic : BaseUIViewLogic
 
     private void OnEnable()
     {
-        if (this._fastUIList == null || this._fastUIList.Count < 5)
+        if (this._fastUIList == null || this._fastUIList.Count < FastUICount)
         {
             Debug.Log("_fastUIList is not set.");
             base.enabled = false;
@@ -88,7 +88,7 @@ internal class FastPanelUIViewLogic : BaseUIViewLogic
     private void Start()
     {
         base.NeedUpdate = true;
-        for (int i = 0; i < 5; i++)
+        for (int i = 0; i < FastUICount; i++)
         {
             int fastUIIndex = i + 1;
             this._fastUIList[i].Button.onClick.AddListener(delegate
@@ -168,7 +168,7 @@ internal class FastPanelUIViewLogic : BaseUIViewLogic
 
     private FastUIItem GetFastUI(int index)
     {
-        if (index >= 0 && index < 5)
+        if (index >= 0 && index < FastUICount)
         {
             return this._fastUIList[index];
         }
