@@ -309,7 +309,7 @@ public class TargetUI : MonoBehaviour  {
         return new GameObject();
     }
 
-    public static bool IsThisTa(Target currentTarget, Target newTarget)
+    public static bool IsThisTarget(Target currentTarget, Target newTarget)
     {
         if (currentTarget == null
             || newTarget == null

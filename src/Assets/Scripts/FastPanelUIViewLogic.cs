@@ -352,10 +352,10 @@ internal class FastPanelUIViewLogic : BaseUIViewLogic
             StationLogic selectedStation = (StationLogic)MainPlayerController.CurrentSelectedSpaceObject;
             target = new Target(SpaceObjectType.Station, string.Empty, string.Empty, selectedStation.ThisStation.StationName, 0);
         }
-        Target existTarget = MainDataModel.PlayerTargets.FirstOrDefault((Target item) => TargetUI.IsThisTa(item, target));
+        Target existTarget = MainDataModel.PlayerTargets.FirstOrDefault((Target item) => TargetUI.IsThisTarget(item, target));
         if (existTarget != null)
         {
-            List<ShipEquipment> slots = FunctionOfShipButtonUI.EquipmentForActive.Where((ShipEquipment item) => TargetUI.IsThisTa(item.Target, target)).ToList();
+            List<ShipEquipment> slots = FunctionOfShipButtonUI.EquipmentForActive.Where((ShipEquipment item) => TargetUI.IsThisTarget(item.Target, target)).ToList();
             Debug.LogError("НЕ ОШИБКА. отладка.     slots != null : " + (slots != null));
             if (slots != null)
             {
