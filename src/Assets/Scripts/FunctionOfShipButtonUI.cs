@@ -110,7 +110,7 @@ public class FunctionOfShipButtonUI : MonoBehaviour {
 			if (MainPlayerController.CurrentSelectedSpaceObject && MainPlayerController.CurrentSelectedSpaceObject is ShipLogic && !((ShipLogic)MainPlayerController.CurrentSelectedSpaceObject).ThisShip.IsCurrentPlayer) {
 				switch (functionType) {
 					case FunctionTypeEnum.Target:
-						return needState && selectedShipAlive && MainDataModel.PlayerTargets.FirstOrDefault(item => item.CharacterName == ((ShipLogic)MainPlayerController.CurrentSelectedSpaceObject).ThisShip.CharacterName && item.ShipName == ((ShipLogic)MainPlayerController.CurrentSelectedSpaceObject).ThisShip.ShipName) == null && MainDataModel.PlayerTargets.Count < 3;
+						return needState && selectedShipAlive && MainDataModel.PlayerTargets.FirstOrDefault(item => item.CharacterName == ((ShipLogic)MainPlayerController.CurrentSelectedSpaceObject).ThisShip.CharacterName && item.ShipName == ((ShipLogic)MainPlayerController.CurrentSelectedSpaceObject).ThisShip.ShipName) == null && MainDataModel.PlayerTargets.Count < SqlAdapter.StaticValues.MaxTargetCount;
 					case FunctionTypeEnum.Untarget:
 						return needState && selectedShipAlive && MainDataModel.PlayerTargets.Any(item => item.CharacterName == ((ShipLogic)MainPlayerController.CurrentSelectedSpaceObject).ThisShip.CharacterName && item.ShipName == ((ShipLogic)MainPlayerController.CurrentSelectedSpaceObject).ThisShip.ShipName && item.TargetState == TargetState.Ready);
 				}
@@ -121,7 +121,7 @@ public class FunctionOfShipButtonUI : MonoBehaviour {
 			switch (functionType) {
 				case FunctionTypeEnum.Target:
 					return needState
-							&& MainDataModel.PlayerTargets.FirstOrDefault(item => item.ObjectId == ((WreckLogic)MainPlayerController.CurrentSelectedSpaceObject).ThisObject.Id) == null && MainDataModel.PlayerTargets.Count < 3
+							&& MainDataModel.PlayerTargets.FirstOrDefault(item => item.ObjectId == ((WreckLogic)MainPlayerController.CurrentSelectedSpaceObject).ThisObject.Id) == null && MainDataModel.PlayerTargets.Count < SqlAdapter.StaticValues.MaxTargetCount
 							;
 				case FunctionTypeEnum.Untarget:
 					return needState && MainDataModel.PlayerTargets.Any(item => item.ObjectId == ((WreckLogic)MainPlayerController.CurrentSelectedSpaceObject).ThisObject.Id && item.TargetState == TargetState.Ready);
@@ -132,7 +132,7 @@ public class FunctionOfShipButtonUI : MonoBehaviour {
 		if (MainPlayerController.CurrentSelectedSpaceObject is ContainerLogic) {
 			switch (functionType) {
 				case FunctionTypeEnum.Target:
-					return needState && MainDataModel.PlayerTargets.FirstOrDefault(item => item.ObjectId == ((ContainerLogic)MainPlayerController.CurrentSelectedSpaceObject).ThisObject.Id) == null && MainDataModel.PlayerTargets.Count < 3;
+					return needState && MainDataModel.PlayerTargets.FirstOrDefault(item => item.ObjectId == ((ContainerLogic)MainPlayerController.CurrentSelectedSpaceObject).ThisObject.Id) == null && MainDataModel.PlayerTargets.Count < SqlAdapter.StaticValues.MaxTargetCount;
 				case FunctionTypeEnum.Untarget:
 					return needState && MainDataModel.PlayerTargets.Any(item => item.ObjectId == ((ContainerLogic)MainPlayerController.CurrentSelectedSpaceObject).ThisObject.Id && item.TargetState == TargetState.Ready);
 				default:
@@ -142,7 +142,7 @@ public class FunctionOfShipButtonUI : MonoBehaviour {
 		if (MainPlayerController.CurrentSelectedSpaceObject is AsteroidLogic) {
 			switch (functionType) {
 				case FunctionTypeEnum.Target:
-					return needState && MainDataModel.PlayerTargets.FirstOrDefault(item => item.ObjectId == ((AsteroidLogic)MainPlayerController.CurrentSelectedSpaceObject).ThisObject.Id) == null && MainDataModel.PlayerTargets.Count < 3;
+					return needState && MainDataModel.PlayerTargets.FirstOrDefault(item => item.ObjectId == ((AsteroidLogic)MainPlayerController.CurrentSelectedSpaceObject).ThisObject.Id) == null && MainDataModel.PlayerTargets.Count < SqlAdapter.StaticValues.MaxTargetCount;
 				case FunctionTypeEnum.Untarget:
 					return needState && MainDataModel.PlayerTargets.Any(item => item.ObjectId == ((AsteroidLogic)MainPlayerController.CurrentSelectedSpaceObject).ThisObject.Id && item.TargetState == TargetState.Ready);
 				default:

@@ -124,7 +124,7 @@ class InSpaceUIViewLogic : BaseUIViewLogic
             _stationButtonText = _stationPanelUI.GetComponentInChildren<Text>();
         }
 
-        if (_targetUIList == null || _targetUIList.Count < 3)
+        if (_targetUIList == null || _targetUIList.Count < SqlAdapter.StaticValues.MaxTargetCount)
         {
             Debug.Log("_targetUIList is not set.");
             enabled = false;
@@ -197,12 +197,12 @@ class InSpaceUIViewLogic : BaseUIViewLogic
             if (!MainDataModel.PlayerShip.InStation)
             {
                 InSpaceUI.gameObject.SetActive(
-                    MainDataModel.PlayerShip.Move.WarpingState == 0 &&
+                    MainDataModel.PlayerShip.Move.WarpingState == WarpingState.NoWarp &&
                     !MainDataModel.JumpRotate &&
                     MainController.GameState != GameStateEnum.SelfDestruct);
 
                 ViewGlobalController.FastPanelView.gameObject.SetActive(
-                    MainDataModel.PlayerShip.Move.WarpingState == 0 &&
+                    MainDataModel.PlayerShip.Move.WarpingState == WarpingState.NoWarp &&
                     !MainDataModel.JumpRotate &&
                     MainController.GameState != GameStateEnum.SelfDestruct &&
                     MainController.GameState != GameStateEnum.LifeSavingOnSpace);
