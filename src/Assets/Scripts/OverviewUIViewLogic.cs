@@ -79,11 +79,11 @@ internal class OverviewUIViewLogic : BaseUIViewLogic
         }
     }
 
-    private float nextTimeForNewMessage;
-    private float deltaForNewMessage = 3.5f;
+    private float nextTimeForRefresh;
+    private float deltaForRefresh = 3.5f;
     private void Start()
     {
-        nextTimeForNewMessage = Time.time + deltaForNewMessage;
+        nextTimeForRefresh = Time.time + deltaForRefresh;
 
         for (int i = 0; i < _filterButtons.Count; i++)
         {
@@ -104,7 +104,7 @@ internal class OverviewUIViewLogic : BaseUIViewLogic
         {
             NeedUpdate = false;
 
-            nextTimeForNewMessage = Time.time + deltaForNewMessage;
+            nextTimeForRefresh = Time.time + deltaForRefresh;
 
             _overviewItems = new List<OverviewItem>();
 
@@ -241,9 +241,9 @@ internal class OverviewUIViewLogic : BaseUIViewLogic
             }
         }
 
-        if (Time.time >= nextTimeForNewMessage)
+        if (Time.time >= nextTimeForRefresh)
         {
-            nextTimeForNewMessage = Time.time + deltaForNewMessage;
+            nextTimeForRefresh = Time.time + deltaForRefresh;
             NeedUpdate = true;
         }
     }
@@ -361,23 +361,23 @@ internal class OverviewUIViewLogic : BaseUIViewLogic
                         
                         break;
                     case SpaceObjectType.Container:
-                        var filter2 = this._overviewFilterList.FirstOrDefault(f => f.IsActive && f.Type == OverviewObjectFilterType.Containers);
-                        if (filter2 != null)
+                        var containerFilter = this._overviewFilterList.FirstOrDefault(f => f.IsActive && f.Type == OverviewObjectFilterType.Containers);
+                        if (containerFilter != null)
                         {
                             newSelectedItem = this._overviewItems.FirstOrDefault(i => i.ObjectType == SpaceObjectType.Container && i.Key == currentKey);
                         }
                         break;
                     case SpaceObjectType.Wreck:
-                        var filter3 = this._overviewFilterList.FirstOrDefault(f => f.IsActive && f.Type == OverviewObjectFilterType.Wrecks);
-                        if (filter3 != null)
+                        var wreckFilter = this._overviewFilterList.FirstOrDefault(f => f.IsActive && f.Type == OverviewObjectFilterType.Wrecks);
+                        if (wreckFilter != null)
                         {
                             newSelectedItem = this._overviewItems.FirstOrDefault(i => i.ObjectType == SpaceObjectType.Wreck && i.Key == currentKey);
                         }
 
                         break;
                     case SpaceObjectType.Asteroid:
-                        var filter4 = this._overviewFilterList.FirstOrDefault(f => f.IsActive && f.Type == OverviewObjectFilterType.Asteroids);
-                        if (filter4 != null)
+                        var asteroidFilter = this._overviewFilterList.FirstOrDefault(f => f.IsActive && f.Type == OverviewObjectFilterType.Asteroids);
+                        if (asteroidFilter != null)
                         {
                             newSelectedItem = this._overviewItems.FirstOrDefault(i => i.ObjectType == SpaceObjectType.Asteroid && i.Key == currentKey);
                         }
@@ -392,7 +392,7 @@ internal class OverviewUIViewLogic : BaseUIViewLogic
         if (newSelectedItem != null)
         {
             _selectedItem = newSelectedItem;
-            nextTimeForNewMessage = Time.time + deltaForNewMessage;
+            nextTimeForRefresh = Time.time + deltaForRefresh;
             NeedUpdate = true;
         }
     }
