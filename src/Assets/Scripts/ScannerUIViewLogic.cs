@@ -279,22 +279,22 @@ internal class ScannerUIViewLogic : BaseUIViewLogic
 		}
 		for (int i = 0; i < this._itemsOnSelectedObjects.Count; i++)
 		{
-			GameObject gameObject = UnityEngine.Object.Instantiate(this._itemPrefab);
-			gameObject.transform.SetParent(this._itemsFormRect.transform, true);
-            gameObject.name = _itemsOnSelectedObjects[i].ItemName;
-			gameObject.transform.localPosition = new Vector2(-9f, (i > 0 ? (this._itemsUIList[i - 1].transform.localPosition.y - 100f) : (-50f + this._itemsFormRect.sizeDelta.y / 2f)));
-			this._itemsUIList.Add(gameObject);
+			GameObject objectOfList = UnityEngine.Object.Instantiate(this._itemPrefab);
+			objectOfList.transform.SetParent(this._itemsFormRect.transform, true);
+            objectOfList.name = _itemsOnSelectedObjects[i].ItemName;
+			objectOfList.transform.localPosition = new Vector2(-9f, (i > 0 ? (this._itemsUIList[i - 1].transform.localPosition.y - 100f) : (-50f + this._itemsFormRect.sizeDelta.y / 2f)));
+			this._itemsUIList.Add(objectOfList);
 
-			Button ib = gameObject.GetComponentInChildren<UnityEngine.UI.Button>();
-			ItemUI itemUI_script = gameObject.GetComponent<ItemUI>();
+			Button itemButton = objectOfList.GetComponentInChildren<UnityEngine.UI.Button>();
+			ItemUI itemUI_script = objectOfList.GetComponent<ItemUI>();
 			itemUI_script.CountBackground.gameObject.SetActive(true);
 			itemUI_script.CountText.gameObject.SetActive(true);
 			itemUI_script.EquipmentLevelText.gameObject.SetActive(false);
 			itemUI_script.SlotLevel.gameObject.SetActive(false);
 
 			itemUI_script.CountText.text = _itemsOnSelectedObjects[i].Count.ToString();
-			ib.GetComponentInChildren<UnityEngine.UI.Text>().text = _itemsOnSelectedObjects[i].ItemName;
-			SpriteHelper.SetItemIconForItem(ItemGroupEnum.BaseResource, _itemsOnSelectedObjects[i].ItemName, ib.image);
+			itemButton.GetComponentInChildren<UnityEngine.UI.Text>().text = _itemsOnSelectedObjects[i].ItemName;
+			SpriteHelper.SetItemIconForItem(ItemGroupEnum.BaseResource, _itemsOnSelectedObjects[i].ItemName, itemButton.image);
 		}
 		_itemsFormRect.sizeDelta = new Vector2(_itemsFormRect.sizeDelta.x, _itemsOnSelectedObjects.Count*60 + 60);
 		_itemsFormScroll.value = 1f;
