@@ -122,8 +122,8 @@ class ItemListViewUIViewLogic : BaseUIViewLogic
                 {
                     RectTransform itemsFormTransform = _itemsForm.GetComponent<RectTransform>();
                     itemsFormTransform.sizeDelta = new Vector2(itemsFormTransform.sizeDelta.x,
-                        (MainDataModel.CurrentCargo.Count - 1) / 4 > 2
-                            ? 150 * ((MainDataModel.CurrentCargo.Count - 1) / 4 + 1)
+                        (MainDataModel.CurrentCargo.Count - 1) / ItemsOnRowCount > 2
+                            ? 150 * ((MainDataModel.CurrentCargo.Count - 1) / ItemsOnRowCount + 1)
                             : 436);
                     for(int row = 0, index = 0; index < MainDataModel.CurrentCargo.Count; row++)
                     {
@@ -204,8 +204,8 @@ class ItemListViewUIViewLogic : BaseUIViewLogic
 
                     RectTransform itemsFormTransform = _itemsForm.GetComponent<RectTransform>();
                     itemsFormTransform.sizeDelta = new Vector2(itemsFormTransform.sizeDelta.x,
-                        (MainDataModel.CurrentSelectedForLootWreck.ItemsForLoot.Count - 1) / 4 > 2
-                            ? 150 * ((MainDataModel.CurrentSelectedForLootWreck.ItemsForLoot.Count - 1) / 4 + 1)
+                        (MainDataModel.CurrentSelectedForLootWreck.ItemsForLoot.Count - 1) / ItemsOnRowCount > 2
+                            ? 150 * ((MainDataModel.CurrentSelectedForLootWreck.ItemsForLoot.Count - 1) / ItemsOnRowCount + 1)
                             : 436);
                     for (int row = 0, index = 0; index < MainDataModel.CurrentSelectedForLootWreck.ItemsForLoot.Count; row++)
                     {
@@ -294,8 +294,8 @@ class ItemListViewUIViewLogic : BaseUIViewLogic
 
                     RectTransform itemsFormTransform = _itemsForm.GetComponent<RectTransform>();
                     itemsFormTransform.sizeDelta = new Vector2(itemsFormTransform.sizeDelta.x,
-                        (MainDataModel.CurrentSelectedForLootContainer.ItemsForLoot.Count - 1) / 4 > 2
-                            ? 150 * ((MainDataModel.CurrentSelectedForLootContainer.ItemsForLoot.Count - 1) / 4 + 1)
+                        (MainDataModel.CurrentSelectedForLootContainer.ItemsForLoot.Count - 1) / ItemsOnRowCount > 2
+                            ? 150 * ((MainDataModel.CurrentSelectedForLootContainer.ItemsForLoot.Count - 1) / ItemsOnRowCount + 1)
                             : 436);
                     for (int row = 0, index = 0; index < MainDataModel.CurrentSelectedForLootContainer.ItemsForLoot.Count; row++)
                     {
@@ -353,9 +353,9 @@ class ItemListViewUIViewLogic : BaseUIViewLogic
         }
     }
 
-    private void ItemSelected(GameObject targetUI, ItemUI currentItemUI)
+    private void ItemSelected(GameObject itemObject, ItemUI currentItemUI)
     {
-        _currentSelectedItem = _itemsUIList.IndexOf(targetUI);
+        _currentSelectedItem = _itemsUIList.IndexOf(itemObject);
         foreach (var gameObj in _itemsUIList)
         {
             var itemUi = gameObj.GetComponent<ItemUI>();
