@@ -11,8 +11,8 @@ public class Hits  {
         }
     }
 
-    public static void SetHitsComponent(HitsTextComponent[] arr) {
-        sample = arr;
+    public static void SetHitsComponent(HitsTextComponent[] components) {
+        sample = components;
     }
 
     internal static List<HitText> CurrentNewHitsList = new List<HitText>();
@@ -45,10 +45,10 @@ public class Hits  {
     public static void UpdateHitList() {
         if (CurrentNewHitsList.Count > 0) {
             int i = 0;
-            int counter = -1;
+            int freeIndex = -1;
             for (i = 0; i < Sample.Length; i++) {
                 if (!Sample[i].isActiveAndEnabled) {
-                    counter = i;
+                    freeIndex = i;
                     break;
                 }
             }
@@ -56,17 +56,17 @@ public class Hits  {
                 CurrentNewHitsList.RemoveAt(0);
                 return;
             }
-            if (counter == -1) {
+            if (freeIndex == -1) {
                 return;
             }
-            Color a = CurrentNewHitsList[0].Color;
-            a.a = 0;
-            Sample[counter].getText.fontSize = CurrentNewHitsList[0].FontSize;
-            Sample[counter].getText.text = CurrentNewHitsList[0].Damage.ToString();
-            Sample[counter].getTransform.sizeDelta = new Vector2(Sample[counter].getText.preferredWidth, Sample[counter].getText.preferredHeight);
-            Sample[counter].getText.color = CurrentNewHitsList[0].Color;
-            Sample[counter].SetOptions(a, CurrentNewHitsList[0].LifeTime, CurrentNewHitsList[0].Position);
-            Sample[counter].gameObject.SetActive(true);
+            Color clearColor = CurrentNewHitsList[0].Color;
+            clearColor.a = 0;
+            Sample[freeIndex].getText.fontSize = CurrentNewHitsList[0].FontSize;
+            Sample[freeIndex].getText.text = CurrentNewHitsList[0].Damage.ToString();
+            Sample[freeIndex].getTransform.sizeDelta = new Vector2(Sample[freeIndex].getText.preferredWidth, Sample[freeIndex].getText.preferredHeight);
+            Sample[freeIndex].getText.color = CurrentNewHitsList[0].Color;
+            Sample[freeIndex].SetOptions(clearColor, CurrentNewHitsList[0].LifeTime, CurrentNewHitsList[0].Position);
+            Sample[freeIndex].gameObject.SetActive(true);
             CurrentNewHitsList.RemoveAt(0);
         }
     }
