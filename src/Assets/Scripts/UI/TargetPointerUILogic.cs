@@ -85,9 +85,9 @@ public class TargetPointerUILogic : MonoBehaviour
     {
         bool behind = false;
         Vector3 fwd = _camera.transform.TransformDirection(Vector3.forward);
-        Vector3 tolL = point - _camera.transform.position;
+        Vector3 toPoint = point - _camera.transform.position;
 
-        if (Vector3.Dot(fwd, tolL) < 0)
+        if (Vector3.Dot(fwd, toPoint) < 0)
         {
             behind = true;
         }

@@ -80,10 +80,10 @@ public class TargetPointersController : MonoBehaviour
 
     internal static TargetPointerUILogic GetNewPointer(GameObject targetForPointer, PointerType pointerType)
     {
-        var folder = GameObject.Instantiate(_pointerPrefab.gameObject);
-        folder.name = ("pointer.#" + System.DateTime.Now.ToString("MM_dd_yyyy_tt"));
-        folder.transform.SetParent(PointerFolder.transform);
-        var newPointer = folder.GetComponent<TargetPointerUILogic>();
+        var pointerObject = GameObject.Instantiate(_pointerPrefab.gameObject);
+        pointerObject.name = ("pointer.#" + System.DateTime.Now.ToString("MM_dd_yyyy_tt"));
+        pointerObject.transform.SetParent(PointerFolder.transform);
+        var newPointer = pointerObject.GetComponent<TargetPointerUILogic>();
         if (newPointer == null)
         {
             Debug.LogError("Pointer not found");
@@ -92,7 +92,7 @@ public class TargetPointersController : MonoBehaviour
         {
             newPointer.Target = targetForPointer.transform;
             newPointer.Type = pointerType;
-            _pointersList.Add(folder);
+            _pointersList.Add(pointerObject);
         }
         return newPointer;
     }
