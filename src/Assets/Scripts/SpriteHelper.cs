@@ -53,8 +53,8 @@ public static class SpriteHelper
 
     public static Sprite GetSprite(SpriteTypeEnum imageType, string imageName, Sprite sprite)
     {
-        Texture2D Texture2D = GetTextureForSprite(imageType, imageName);
-        sprite = Sprite.Create(Texture2D, new Rect(0, 0, Texture2D.width, Texture2D.height), new Vector2());
+        Texture2D texture = GetTextureForSprite(imageType, imageName);
+        sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2());
         return sprite;
     }
 
@@ -173,8 +173,8 @@ public static class SpriteHelper
                 break;
 
             case ItemGroupEnum.Material:
-                int index2 = SqlAdapter.StaticValues.MaterialStatic.FindIndex(item => item.Name == itemName);
-                SpriteHelper.LoadPicture(SpriteTypeEnum.Materials, "Material" + index2, image);
+                int materialIndex = SqlAdapter.StaticValues.MaterialStatic.FindIndex(item => item.Name == itemName);
+                SpriteHelper.LoadPicture(SpriteTypeEnum.Materials, "Material" + materialIndex, image);
                 break;
 
             case ItemGroupEnum.RepairComponents:
