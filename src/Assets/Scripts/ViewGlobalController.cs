@@ -986,21 +986,21 @@ public class ViewGlobalController : MonoBehaviour
           }
           break;
         case FastUIType.UndockCheck:
-          List<UndockCheck> lList = UndockCheck.InitUndockCheckList(false);
-          UndockCheck.CheckShipSystems(ref lList, MainDataModel.PlayerShip.UserShipEquipment, MainDataModel.PlayerShip.ShipType, MainDataModel.PlayerShip.ShipCurrentValues, false);
-          lList = lList.Where(item => item.CheckIsOk == false || item.IsWarning == true).ToList(); 
-          if (lList.Count == 0)
+          List<UndockCheck> undockCheckList = UndockCheck.InitUndockCheckList(false);
+          UndockCheck.CheckShipSystems(ref undockCheckList, MainDataModel.PlayerShip.UserShipEquipment, MainDataModel.PlayerShip.ShipType, MainDataModel.PlayerShip.ShipCurrentValues, false);
+          undockCheckList = undockCheckList.Where(item => item.CheckIsOk == false || item.IsWarning == true).ToList(); 
+          if (undockCheckList.Count == 0)
           {
-              lList.Add(new UndockCheck { CheckType = UndockCheck.UndockCheckType.Summary, CheckIsOk = true });
+              undockCheckList.Add(new UndockCheck { CheckType = UndockCheck.UndockCheckType.Summary, CheckIsOk = true });
           }
 
-          if (lList.All(item => item.CheckIsOk == true && item.IsWarning == false))
+          if (undockCheckList.All(item => item.CheckIsOk == true && item.IsWarning == false))
           {
               MainObjectScript.UpdateUndockInfo();
           } 
           else
           {
-              UndockCheckUIViewLogic.UndockCheckList = lList;
+              UndockCheckUIViewLogic.UndockCheckList = undockCheckList;
               UndockCheckView.NeedUpdate = true;
               CloseCurrentAndOpenNewUI(CurrentView, UndockCheckView);
               fastUI.IsActive = true;
