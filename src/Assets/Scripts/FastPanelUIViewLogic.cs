@@ -73,7 +73,7 @@ internal class FastPanelUIViewLogic : BaseUIViewLogic
 
     private void OnEnable()
     {
-        if (this._fastUIList == null || this._fastUIList.Count < 5)
+        if (this._fastUIList == null || this._fastUIList.Count < FastUICount)
         {
             Debug.Log("_fastUIList is not set.");
             base.enabled = false;
@@ -88,7 +88,7 @@ internal class FastPanelUIViewLogic : BaseUIViewLogic
     private void Start()
     {
         base.NeedUpdate = true;
-        for (int i = 0; i < 5; i++)
+        for (int i = 0; i < FastUICount; i++)
         {
             int fastUIIndex = i + 1;
             this._fastUIList[i].Button.onClick.AddListener(delegate
@@ -168,7 +168,7 @@ internal class FastPanelUIViewLogic : BaseUIViewLogic
 
     private FastUIItem GetFastUI(int index)
     {
-        if (index >= 0 && index < 5)
+        if (index >= 0 && index < FastUICount)
         {
             return this._fastUIList[index];
         }
@@ -352,10 +352,10 @@ internal class FastPanelUIViewLogic : BaseUIViewLogic
             StationLogic selectedStation = (StationLogic)MainPlayerController.CurrentSelectedSpaceObject;
             target = new Target(SpaceObjectType.Station, string.Empty, string.Empty, selectedStation.ThisStation.StationName, 0);
         }
-        Target existTarget = MainDataModel.PlayerTargets.FirstOrDefault((Target item) => TargetUI.IsThisTa(item, target));
+        Target existTarget = MainDataModel.PlayerTargets.FirstOrDefault((Target item) => TargetUI.IsThisTarget(item, target));
         if (existTarget != null)
         {
-            List<ShipEquipment> slots = FunctionOfShipButtonUI.EquipmentForActive.Where((ShipEquipment item) => TargetUI.IsThisTa(item.Target, target)).ToList();
+            List<ShipEquipment> slots = FunctionOfShipButtonUI.EquipmentForActive.Where((ShipEquipment item) => TargetUI.IsThisTarget(item.Target, target)).ToList();
             Debug.LogError("НЕ ОШИБКА. отладка.     slots != null : " + (slots != null));
             if (slots != null)
             {
