@@ -30,9 +30,7 @@ namespace SqlAdapter
 
 		public static ProductionLine GetProductionLineByType(List<ProductionLine> allLines, ProductionLineType lineType)
 		{
-			ProductionLine line = allLines.FirstOrDefault(l => l.LineType == lineType);
-
-			return line;
+			return allLines.FirstOrDefault(l => l.LineType == lineType);
 		}
 
 		public static int GetCountOfSecForProduction(ProductionScheme scheme, int count)

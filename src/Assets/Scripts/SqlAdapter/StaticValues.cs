@@ -548,12 +548,10 @@ namespace SqlAdapter
                 return null;
             }
 
-            var itemSlot = itemSlotList.FirstOrDefault(item
+            return itemSlotList.FirstOrDefault(item
                    => item.Type == slotType
                    && item.Equipment == null
                    && item.Size >= slot.Item.ItemEquipment.Size);
-
-            return itemSlot;
         }
 
         public static List<ItemSlot> GetShipSlotsWithEquipment(List<ShipEquipment> shipEquipment, string shipType)
