@@ -193,29 +193,29 @@ namespace SqlAdapter
                 switch (equipmentSize)
                 {
                     case 1:
-                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.Weapon1), equipmentSize, 10)) return SlotTypeEnum.Weapon1;
-                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.Weapon2), equipmentSize, 11)) return SlotTypeEnum.Weapon2;
-                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.Weapon3), equipmentSize, 12)) return SlotTypeEnum.Weapon3;
-                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.Weapon4), equipmentSize, 13)) return SlotTypeEnum.Weapon4;
-                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.Weapon5), equipmentSize, 14)) return SlotTypeEnum.Weapon5;
+                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.Weapon1), equipmentSize, (int)SlotTypeEnum.Weapon1)) return SlotTypeEnum.Weapon1;
+                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.Weapon2), equipmentSize, (int)SlotTypeEnum.Weapon2)) return SlotTypeEnum.Weapon2;
+                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.Weapon3), equipmentSize, (int)SlotTypeEnum.Weapon3)) return SlotTypeEnum.Weapon3;
+                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.Weapon4), equipmentSize, (int)SlotTypeEnum.Weapon4)) return SlotTypeEnum.Weapon4;
+                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.Weapon5), equipmentSize, (int)SlotTypeEnum.Weapon5)) return SlotTypeEnum.Weapon5;
                         break;
                     case 2:
-                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.Weapon2), equipmentSize, 11)) return SlotTypeEnum.Weapon2;
-                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.Weapon3), equipmentSize, 12)) return SlotTypeEnum.Weapon3;
-                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.Weapon4), equipmentSize, 13)) return SlotTypeEnum.Weapon4;
-                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.Weapon5), equipmentSize, 14)) return SlotTypeEnum.Weapon5;
+                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.Weapon2), equipmentSize, (int)SlotTypeEnum.Weapon2)) return SlotTypeEnum.Weapon2;
+                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.Weapon3), equipmentSize, (int)SlotTypeEnum.Weapon3)) return SlotTypeEnum.Weapon3;
+                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.Weapon4), equipmentSize, (int)SlotTypeEnum.Weapon4)) return SlotTypeEnum.Weapon4;
+                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.Weapon5), equipmentSize, (int)SlotTypeEnum.Weapon5)) return SlotTypeEnum.Weapon5;
                         break;
                     case 3:
-                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.Weapon3), equipmentSize, 12)) return SlotTypeEnum.Weapon3;
-                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.Weapon4), equipmentSize, 13)) return SlotTypeEnum.Weapon4;
-                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.Weapon5), equipmentSize, 14)) return SlotTypeEnum.Weapon5;
+                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.Weapon3), equipmentSize, (int)SlotTypeEnum.Weapon3)) return SlotTypeEnum.Weapon3;
+                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.Weapon4), equipmentSize, (int)SlotTypeEnum.Weapon4)) return SlotTypeEnum.Weapon4;
+                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.Weapon5), equipmentSize, (int)SlotTypeEnum.Weapon5)) return SlotTypeEnum.Weapon5;
                         break;
                     case 4:
-                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.Weapon4), equipmentSize, 13)) return SlotTypeEnum.Weapon4;
-                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.Weapon5), equipmentSize, 14)) return SlotTypeEnum.Weapon5;
+                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.Weapon4), equipmentSize, (int)SlotTypeEnum.Weapon4)) return SlotTypeEnum.Weapon4;
+                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.Weapon5), equipmentSize, (int)SlotTypeEnum.Weapon5)) return SlotTypeEnum.Weapon5;
                         break;
                     case 5:
-                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.Weapon5), equipmentSize, 14)) return SlotTypeEnum.Weapon5;
+                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.Weapon5), equipmentSize, (int)SlotTypeEnum.Weapon5)) return SlotTypeEnum.Weapon5;
                         break;
                 }
             }
@@ -224,67 +224,67 @@ namespace SqlAdapter
                 switch (equipmentSize)
                 {
                     case 1:
-                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.SlotS1), equipmentSize, 1)) return SlotTypeEnum.SlotS1;
-                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.SlotS2), equipmentSize, 2)) return SlotTypeEnum.SlotS2;
-                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.SlotS3), equipmentSize, 3)) return SlotTypeEnum.SlotS3;
-                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.SlotS4), equipmentSize, 4)) return SlotTypeEnum.SlotS4;
-                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.SlotS5), equipmentSize, 5)) return SlotTypeEnum.SlotS5;
-                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.SlotS6), equipmentSize, 6)) return SlotTypeEnum.SlotS6;
-                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.SlotS7), equipmentSize, 7)) return SlotTypeEnum.SlotS7;
-                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.SlotS8), equipmentSize, 8)) return SlotTypeEnum.SlotS8;
-                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.SlotS9), equipmentSize, 9)) return SlotTypeEnum.SlotS9;
+                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.SlotS1), equipmentSize, (int)SlotTypeEnum.SlotS1)) return SlotTypeEnum.SlotS1;
+                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.SlotS2), equipmentSize, (int)SlotTypeEnum.SlotS2)) return SlotTypeEnum.SlotS2;
+                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.SlotS3), equipmentSize, (int)SlotTypeEnum.SlotS3)) return SlotTypeEnum.SlotS3;
+                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.SlotS4), equipmentSize, (int)SlotTypeEnum.SlotS4)) return SlotTypeEnum.SlotS4;
+                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.SlotS5), equipmentSize, (int)SlotTypeEnum.SlotS5)) return SlotTypeEnum.SlotS5;
+                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.SlotS6), equipmentSize, (int)SlotTypeEnum.SlotS6)) return SlotTypeEnum.SlotS6;
+                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.SlotS7), equipmentSize, (int)SlotTypeEnum.SlotS7)) return SlotTypeEnum.SlotS7;
+                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.SlotS8), equipmentSize, (int)SlotTypeEnum.SlotS8)) return SlotTypeEnum.SlotS8;
+                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.SlotS9), equipmentSize, (int)SlotTypeEnum.SlotS9)) return SlotTypeEnum.SlotS9;
                         break;
                     case 2:
-                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.SlotS2), equipmentSize, 2)) return SlotTypeEnum.SlotS2;
-                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.SlotS3), equipmentSize, 3)) return SlotTypeEnum.SlotS3;
-                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.SlotS4), equipmentSize, 4)) return SlotTypeEnum.SlotS4;
-                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.SlotS5), equipmentSize, 5)) return SlotTypeEnum.SlotS5;
-                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.SlotS6), equipmentSize, 6)) return SlotTypeEnum.SlotS6;
-                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.SlotS7), equipmentSize, 7)) return SlotTypeEnum.SlotS7;
-                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.SlotS8), equipmentSize, 8)) return SlotTypeEnum.SlotS8;
-                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.SlotS9), equipmentSize, 9)) return SlotTypeEnum.SlotS9;
+                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.SlotS2), equipmentSize, (int)SlotTypeEnum.SlotS2)) return SlotTypeEnum.SlotS2;
+                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.SlotS3), equipmentSize, (int)SlotTypeEnum.SlotS3)) return SlotTypeEnum.SlotS3;
+                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.SlotS4), equipmentSize, (int)SlotTypeEnum.SlotS4)) return SlotTypeEnum.SlotS4;
+                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.SlotS5), equipmentSize, (int)SlotTypeEnum.SlotS5)) return SlotTypeEnum.SlotS5;
+                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.SlotS6), equipmentSize, (int)SlotTypeEnum.SlotS6)) return SlotTypeEnum.SlotS6;
+                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.SlotS7), equipmentSize, (int)SlotTypeEnum.SlotS7)) return SlotTypeEnum.SlotS7;
+                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.SlotS8), equipmentSize, (int)SlotTypeEnum.SlotS8)) return SlotTypeEnum.SlotS8;
+                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.SlotS9), equipmentSize, (int)SlotTypeEnum.SlotS9)) return SlotTypeEnum.SlotS9;
                         break;
                     case 3:
-                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.SlotS3), equipmentSize, 3)) return SlotTypeEnum.SlotS3;
-                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.SlotS4), equipmentSize, 4)) return SlotTypeEnum.SlotS4;
-                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.SlotS5), equipmentSize, 5)) return SlotTypeEnum.SlotS5;
-                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.SlotS6), equipmentSize, 6)) return SlotTypeEnum.SlotS6;
-                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.SlotS7), equipmentSize, 7)) return SlotTypeEnum.SlotS7;
-                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.SlotS8), equipmentSize, 8)) return SlotTypeEnum.SlotS8;
-                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.SlotS9), equipmentSize, 9)) return SlotTypeEnum.SlotS9;
+                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.SlotS3), equipmentSize, (int)SlotTypeEnum.SlotS3)) return SlotTypeEnum.SlotS3;
+                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.SlotS4), equipmentSize, (int)SlotTypeEnum.SlotS4)) return SlotTypeEnum.SlotS4;
+                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.SlotS5), equipmentSize, (int)SlotTypeEnum.SlotS5)) return SlotTypeEnum.SlotS5;
+                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.SlotS6), equipmentSize, (int)SlotTypeEnum.SlotS6)) return SlotTypeEnum.SlotS6;
+                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.SlotS7), equipmentSize, (int)SlotTypeEnum.SlotS7)) return SlotTypeEnum.SlotS7;
+                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.SlotS8), equipmentSize, (int)SlotTypeEnum.SlotS8)) return SlotTypeEnum.SlotS8;
+                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.SlotS9), equipmentSize, (int)SlotTypeEnum.SlotS9)) return SlotTypeEnum.SlotS9;
                         break;
                     case 4:
-                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.SlotS4), equipmentSize, 4)) return SlotTypeEnum.SlotS4;
-                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.SlotS5), equipmentSize, 5)) return SlotTypeEnum.SlotS5;
-                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.SlotS6), equipmentSize, 6)) return SlotTypeEnum.SlotS6;
-                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.SlotS7), equipmentSize, 7)) return SlotTypeEnum.SlotS7;
-                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.SlotS8), equipmentSize, 8)) return SlotTypeEnum.SlotS8;
-                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.SlotS9), equipmentSize, 9)) return SlotTypeEnum.SlotS9;
+                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.SlotS4), equipmentSize, (int)SlotTypeEnum.SlotS4)) return SlotTypeEnum.SlotS4;
+                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.SlotS5), equipmentSize, (int)SlotTypeEnum.SlotS5)) return SlotTypeEnum.SlotS5;
+                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.SlotS6), equipmentSize, (int)SlotTypeEnum.SlotS6)) return SlotTypeEnum.SlotS6;
+                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.SlotS7), equipmentSize, (int)SlotTypeEnum.SlotS7)) return SlotTypeEnum.SlotS7;
+                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.SlotS8), equipmentSize, (int)SlotTypeEnum.SlotS8)) return SlotTypeEnum.SlotS8;
+                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.SlotS9), equipmentSize, (int)SlotTypeEnum.SlotS9)) return SlotTypeEnum.SlotS9;
                         break;
                     case 5:
-                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.SlotS5), equipmentSize, 5)) return SlotTypeEnum.SlotS5;
-                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.SlotS6), equipmentSize, 6)) return SlotTypeEnum.SlotS6;
-                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.SlotS7), equipmentSize, 7)) return SlotTypeEnum.SlotS7;
-                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.SlotS8), equipmentSize, 8)) return SlotTypeEnum.SlotS8;
-                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.SlotS9), equipmentSize, 9)) return SlotTypeEnum.SlotS9;
+                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.SlotS5), equipmentSize, (int)SlotTypeEnum.SlotS5)) return SlotTypeEnum.SlotS5;
+                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.SlotS6), equipmentSize, (int)SlotTypeEnum.SlotS6)) return SlotTypeEnum.SlotS6;
+                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.SlotS7), equipmentSize, (int)SlotTypeEnum.SlotS7)) return SlotTypeEnum.SlotS7;
+                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.SlotS8), equipmentSize, (int)SlotTypeEnum.SlotS8)) return SlotTypeEnum.SlotS8;
+                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.SlotS9), equipmentSize, (int)SlotTypeEnum.SlotS9)) return SlotTypeEnum.SlotS9;
                         break;
                     case 6:
-                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.SlotS6), equipmentSize, 6)) return SlotTypeEnum.SlotS6;
-                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.SlotS7), equipmentSize, 7)) return SlotTypeEnum.SlotS7;
-                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.SlotS8), equipmentSize, 8)) return SlotTypeEnum.SlotS8;
-                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.SlotS9), equipmentSize, 9)) return SlotTypeEnum.SlotS9;
+                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.SlotS6), equipmentSize, (int)SlotTypeEnum.SlotS6)) return SlotTypeEnum.SlotS6;
+                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.SlotS7), equipmentSize, (int)SlotTypeEnum.SlotS7)) return SlotTypeEnum.SlotS7;
+                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.SlotS8), equipmentSize, (int)SlotTypeEnum.SlotS8)) return SlotTypeEnum.SlotS8;
+                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.SlotS9), equipmentSize, (int)SlotTypeEnum.SlotS9)) return SlotTypeEnum.SlotS9;
                         break;
                     case 7:
-                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.SlotS7), equipmentSize, 7)) return SlotTypeEnum.SlotS7;
-                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.SlotS8), equipmentSize, 8)) return SlotTypeEnum.SlotS8;
-                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.SlotS9), equipmentSize, 9)) return SlotTypeEnum.SlotS9;
+                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.SlotS7), equipmentSize, (int)SlotTypeEnum.SlotS7)) return SlotTypeEnum.SlotS7;
+                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.SlotS8), equipmentSize, (int)SlotTypeEnum.SlotS8)) return SlotTypeEnum.SlotS8;
+                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.SlotS9), equipmentSize, (int)SlotTypeEnum.SlotS9)) return SlotTypeEnum.SlotS9;
                         break;
                     case 8:
-                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.SlotS8), equipmentSize, 8)) return SlotTypeEnum.SlotS8;
-                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.SlotS9), equipmentSize, 9)) return SlotTypeEnum.SlotS9;
+                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.SlotS8), equipmentSize, (int)SlotTypeEnum.SlotS8)) return SlotTypeEnum.SlotS8;
+                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.SlotS9), equipmentSize, (int)SlotTypeEnum.SlotS9)) return SlotTypeEnum.SlotS9;
                         break;
                     case 9:
-                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.SlotS9), equipmentSize, 9)) return SlotTypeEnum.SlotS9;
+                        if (IsFreeSlot(slotFreeCountList, GetSlotSize(shipType, SlotTypeEnum.SlotS9), equipmentSize, (int)SlotTypeEnum.SlotS9)) return SlotTypeEnum.SlotS9;
                         break;
                 }
             }
