@@ -291,9 +291,9 @@ namespace SqlAdapter
             return SlotTypeEnum.Empty;
         }
 
-        public static bool IsFreeSlot(List<Slot> _slotsFreeCount, int slotSize, int equipmentSize, int slotTypeIndex)
+        public static bool IsFreeSlot(List<Slot> slotsFreeCount, int slotSize, int equipmentSize, int slotTypeIndex)
         {
-            if (slotSize >= equipmentSize && _slotsFreeCount[slotTypeIndex].Count > 0) return true;
+            if (slotSize >= equipmentSize && slotsFreeCount[slotTypeIndex].Count > 0) return true;
             return false;
         }
 
