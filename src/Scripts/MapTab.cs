@@ -191,10 +191,10 @@ internal class MapTab : TabUI
                             {
                                 if (instance.SubOrbitNumber > 0)
                                 {
-                                    SqlAdapter.Instance lehgth = _selectedSystem.Instance.FirstOrDefault(inst => inst.SubOrbitNumber == 0 && inst.OrbitNumber == instance.OrbitNumber);
-                                    if (lehgth != null)
+                                    SqlAdapter.Instance planet = _selectedSystem.Instance.FirstOrDefault(inst => inst.SubOrbitNumber == 0 && inst.OrbitNumber == instance.OrbitNumber);
+                                    if (planet != null)
                                     {
-                                        Vector planetPosition = MapHelper.GetSpaceMapObjectPosition(ref lehgth);
+                                        Vector planetPosition = MapHelper.GetSpaceMapObjectPosition(ref planet);
                                         logic.SetRadiusDrawValues(planetPosition.x, planetPosition.y);
 
                                     }
