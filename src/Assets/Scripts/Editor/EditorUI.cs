@@ -285,8 +285,8 @@ internal class EditorUI : BaseUIViewLogic
                 {
                     if (hitCollider.gameObject.tag == "MapSystem")
                     {
-                        var test = _newStarSystems.FirstOrDefault(i => i.X == hitCollider.transform.position.x && i.Y == hitCollider.transform.position.y);
-                        if (test == null)
+                        var newSystem = _newStarSystems.FirstOrDefault(i => i.X == hitCollider.transform.position.x && i.Y == hitCollider.transform.position.y);
+                        if (newSystem == null)
                         {
                             _currentSelectedSystemPosition = hitCollider.transform.position;
                             MainController.AlertList.Add(new AlertData
