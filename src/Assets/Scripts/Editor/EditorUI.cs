@@ -211,12 +211,11 @@ internal class EditorUI : BaseUIViewLogic
         NeedUpdate = true;
 
         var systemTypeDropdownOptions = new List<Dropdown.OptionData>();
-        for (int i = 0; i <= 18; i++)
+        for (int i = 0; i <= (int)StarType.M8; i++)
         {
-            string b = ((StarType)i).ToString();
             systemTypeDropdownOptions.Add(new Dropdown.OptionData
             {
-                text = b
+                text = ((StarType)i).ToString()
             });
         }
         _systemTypeDropdown.options = systemTypeDropdownOptions;
