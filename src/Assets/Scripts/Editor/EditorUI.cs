@@ -221,11 +221,11 @@ internal class EditorUI : BaseUIViewLogic
         _systemTypeDropdown.options = systemTypeDropdownOptions;
 
         systemTypeDropdownOptions = new List<Dropdown.OptionData>();
-        foreach (var corp in _instanceTypes)
+        foreach (var instanceType in _instanceTypes)
         {
             systemTypeDropdownOptions.Add(new Dropdown.OptionData
             {
-                text = corp
+                text = instanceType
             });
         }
         _instanceTypeDropdown.options = systemTypeDropdownOptions;
