@@ -211,22 +211,21 @@ internal class EditorUI : BaseUIViewLogic
         NeedUpdate = true;
 
         var systemTypeDropdownOptions = new List<Dropdown.OptionData>();
-        for (int i = 0; i <= 18; i++)
+        for (int i = 0; i <= (int)StarType.M8; i++)
         {
-            string b = ((StarType)i).ToString();
             systemTypeDropdownOptions.Add(new Dropdown.OptionData
             {
-                text = b
+                text = ((StarType)i).ToString()
             });
         }
         _systemTypeDropdown.options = systemTypeDropdownOptions;
 
         systemTypeDropdownOptions = new List<Dropdown.OptionData>();
-        foreach (var corp in _instanceTypes)
+        foreach (var instanceType in _instanceTypes)
         {
             systemTypeDropdownOptions.Add(new Dropdown.OptionData
             {
-                text = corp
+                text = instanceType
             });
         }
         _instanceTypeDropdown.options = systemTypeDropdownOptions;
@@ -285,8 +284,8 @@ internal class EditorUI : BaseUIViewLogic
                 {
                     if (hitCollider.gameObject.tag == "MapSystem")
                     {
-                        var test = _newStarSystems.FirstOrDefault(i => i.X == hitCollider.transform.position.x && i.Y == hitCollider.transform.position.y);
-                        if (test == null)
+                        var newSystem = _newStarSystems.FirstOrDefault(i => i.X == hitCollider.transform.position.x && i.Y == hitCollider.transform.position.y);
+                        if (newSystem == null)
                         {
                             _currentSelectedSystemPosition = hitCollider.transform.position;
                             MainController.AlertList.Add(new AlertData
