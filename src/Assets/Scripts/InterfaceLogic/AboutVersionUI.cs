@@ -112,7 +112,7 @@ internal class AboutVersionUI : BaseUIViewLogic, IAlertUI
         if (IsFirstInit)
         {
             IsFirstInit = false;
-            _scrollView.Init(SetRatingItemData, true, _listItemPrefab.gameObject, null, null);
+            _scrollView.Init(SetVersionRecordItemData, true, _listItemPrefab.gameObject, null, null);
             _tab1ButtonText.text = AboutVersionInfo[0].Version;
             _tab2ButtonText.text = AboutVersionInfo[1].Version;
             _tab3ButtonText.text = AboutVersionInfo[2].Version;
@@ -126,7 +126,7 @@ internal class AboutVersionUI : BaseUIViewLogic, IAlertUI
         _scrollView.Refresh(AboutVersionInfo[_currentVersionIndex].Records);                     
     }
 
-    private void SetRatingItemData(int index, GameObject listUIItem)
+    private void SetVersionRecordItemData(int index, GameObject listUIItem)
     {
         var item = listUIItem.GetComponent<RatingItemUI>();
         if (item == null)

@@ -291,7 +291,7 @@ namespace netAPP
                         }
                         else
                         {
-                            LifeSavingUIViewLogic.LifeSavingTimerPlus = (int)((LifeSavingUIViewLogic.TimeOfLifeSaving - MainController.GetCurrentTimeTicks()) / 10000000);
+                            LifeSavingUIViewLogic.LifeSavingTimerPlus = (int)((LifeSavingUIViewLogic.TimeOfLifeSaving - MainController.GetCurrentTimeTicks()) / TimeSpan.TicksPerSecond);
                         }
                         #endregion
                         break;
