@@ -650,7 +650,7 @@ internal class EquipmentTab : TabUI
     public void SelfDestruct()
     {
         SelfDestructUIViewLogic.SelfDestructTimerPlus = Time.time + 1;
-        SelfDestructUIViewLogic.SelfDestructTimer = 5f;
+        SelfDestructUIViewLogic.SelfDestructTimer = SelfDestructUIViewLogic.SelfDestructDelta;
         MainController.GameState = GameStateEnum.SelfDestruct;
         ViewGlobalController.CloseCurrentAndOpenNewUI(ViewGlobalController.CurrentView, ViewGlobalController.InSpaceView);
         SelfDestructUIViewLogic.InitTimer = true;
