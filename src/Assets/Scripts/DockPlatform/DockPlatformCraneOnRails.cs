@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class СargoСraneOnRails : MonoBehaviour
+public class DockPlatformCraneOnRails : MonoBehaviour
 {
     [SerializeField] private bool _isLeftPosition;
     private System.Random _random = new System.Random();
