@@ -45,7 +45,7 @@ internal class ScannerUIViewLogic : BaseUIViewLogic
 
 	internal string CurrentKey = String.Empty;
 
-	private List<ObjectOfScannerList2> _itemsForList;
+	private List<ObjectOfScannerList> _itemsForList;
 
 	private TypeOfScannerList _scannerListType = TypeOfScannerList.Ships;
 
@@ -138,14 +138,14 @@ internal class ScannerUIViewLogic : BaseUIViewLogic
 	private void RefreshList()
 	{
 		DateTime serverTime = DataSource.Source.GetServerTime(DateTime.Now);
-		_itemsForList = new List<ObjectOfScannerList2>();
+		_itemsForList = new List<ObjectOfScannerList>();
 		switch (this._scannerListType)
 		{
 				case TypeOfScannerList.Asteroids:
 				this._selectedObjectText.text = "Ни один астероид не выбран.";
 				foreach (var item in _onlyScannedObjects.isOn ? MainDataModel.Asteroids.Where(a => a.ScanTime != DateTime.MinValue) : MainDataModel.Asteroids)
 				{
-					_itemsForList.Add(new ObjectOfScannerList2
+					_itemsForList.Add(new ObjectOfScannerList
 						{
 							Key = item.Id.ToString(),
 							Range = (int) (100*MathHelper.GetDistanceBetweenTwoPoints(MainDataModel.PlayerShip.Move.CurrentParameter.CurrentPosition.x, MainDataModel.PlayerShip.Move.CurrentParameter.CurrentPosition.y, item.X, item.Y)),
@@ -224,7 +224,7 @@ internal class ScannerUIViewLogic : BaseUIViewLogic
 			switch (listType)
 			{
 					case SpaceObjectType.Asteroid:
-					ObjectOfScannerList2 selectedScannerResult = _itemsForList.FirstOrDefault(i => i.Key == CurrentKey);
+					ObjectOfScannerList selectedScannerResult = _itemsForList.FirstOrDefault(i => i.Key == CurrentKey);
 					if (selectedScannerResult != null)
 					{
 						GameObject objectOfList = _hierarchyItemsUIList.FirstOrDefault(i => i.name == selectedScannerResult.Title);
@@ -301,7 +301,7 @@ internal class ScannerUIViewLogic : BaseUIViewLogic
 		_detailsOfSelectedObjectPanel.SetActive(true);
 	}
 
-    private class ObjectOfScannerList2
+    private class ObjectOfScannerList
     {
         internal string Key, Title;
 
