@@ -1,5 +1,4 @@
 using SqlAdapter;
-using SqlAdapter.PlayerShipService;
 using UnityEngine;
 using UnityEngine.UI;
 
