@@ -1,4 +1,3 @@
-using Assets.Scripts;
 using netAPP;
 using SqlAdapter;
 using System;

@@ -4,7 +4,6 @@ using Random = UnityEngine.Random;
 using SqlAdapter;
 using UnityEngine;
 using UnityEngine.UI;
-using PropertyInfo;
 
 /// <summary>
 /// Основная логика станции

@@ -4,7 +4,6 @@ using System.Linq;
 
 using SqlAdapter;
 using netAPP;
-using AssemblyCSharp;
 
 using UnityEngine;
 using UnityEngine.UI;
