@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using SqlAdapter;
-using ScriptsAdapter.Generator;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -3,8 +3,6 @@ using System.Linq;
 using SqlAdapter;
 using UnityEngine;
 using UnityEngine.UI;
-using GameLogic;
-using ReplaySystem;
 
 class ItemListViewUIViewLogic : BaseUIViewLogic
 {

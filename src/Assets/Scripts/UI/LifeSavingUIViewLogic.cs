@@ -1,8 +1,6 @@
 using SqlAdapter;
 using UnityEngine;
 using UnityEngine.UI;
-using GameLogic;
-using Tutorial;
 
 class LifeSavingUIViewLogic : BaseUIViewLogic
 {

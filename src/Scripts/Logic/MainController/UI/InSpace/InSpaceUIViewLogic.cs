@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
-using SqlAdapter.ModelDD;
-using SqlAdapter.ModelHelpers;
 using SqlAdapter;
 
 class InSpaceUIViewLogic : BaseUIViewLogic
