@@ -122,7 +122,14 @@ namespace Client.Tests
         /// <summary>Closes the open alert, as its OK button does.</summary>
         internal void CloseAlert() => Do("click alert CloseAlert");
 
-        internal bool Quits(double seconds = 10) => _game.WaitForExit(TimeSpan.FromSeconds(seconds));
+        // WaitForExit with a timeout does not wait for the last lines of the log; the one without does, once the game has left.
+        internal bool Quits(double seconds = 10)
+        {
+            if (!_game.WaitForExit(TimeSpan.FromSeconds(seconds)))
+                return false;
+            _game.WaitForExit();
+            return true;
+        }
 
         /// <summary>Quits the game (as the player would) and waits for it, leaving the server running.</summary>
         internal void Stop()
