@@ -101,21 +101,40 @@ namespace Client.Tests
             get { lock (_log) return _log.ToString(); }
         }
 
-        /// <summary>Looks at the screen (`show`) until it shows <paramref name="text"/>; returns that screen.</summary>
+        /// <summary>Looks at the screen (`show`) until it shows <paramref name="text"/>; returns that one look.</summary>
         internal string WaitFor(string text, double seconds = 20)
         {
             var end = DateTime.Now.AddSeconds(seconds);
             while (true)
             {
-                int mark = Screen.Length;
-                Do("show");
-                Do("wait 0.2");
-                Thread.Sleep(300);
-                string shown = Screen.Substring(mark);
+                string shown = Look(end);
                 if (shown.Contains(text))
                     return shown;
                 if (DateTime.Now > end || _game.HasExited)
                     throw new Xunit.Sdk.XunitException("the screen did not show \"" + text + "\":\n" + shown + "\nlog:\n" + _log);
+            }
+        }
+
+        int _looks;
+
+        // One `show`, read up to the game's answer to a click on a view that is not there, which it prints right after;
+        // so a look answered late is not read together with the next one.
+        string Look(DateTime end)
+        {
+            int mark = Screen.Length;
+            string endOfLook = "no view endoflook" + ++_looks;
+            Do("show");
+            Do("click endoflook" + _looks + " x");
+            Do("wait 0.2");
+            while (true)
+            {
+                Thread.Sleep(50);
+                string shown = Screen.Substring(mark);
+                int at = shown.IndexOf(endOfLook, StringComparison.Ordinal);
+                if (at >= 0)
+                    return shown.Substring(0, at);
+                if (DateTime.Now > end.AddSeconds(10) || _game.HasExited)
+                    return shown;
             }
         }
 
