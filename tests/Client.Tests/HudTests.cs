@@ -24,14 +24,6 @@ namespace Client.Tests
             player.WaitFor(view);
         }
 
-        /// <summary>Looks until the screen shows <paramref name="text"/> and no longer <paramref name="gone"/>.</summary>
-        static void WaitWithout(Player player, string text, string gone)
-        {
-            var end = DateTime.Now.AddSeconds(20);
-            while (player.WaitFor(text).Contains(gone))
-                Assert.True(DateTime.Now < end, "the screen still shows " + gone);
-        }
-
         /// <summary>A started game whose pilot enters in space, at its station, with one ore in the cargo.</summary>
         static Player InSpace(out Character pilot, out string ore)
         {
@@ -42,7 +34,7 @@ namespace Client.Tests
             ore = StaticValues.OtherItemsStatic.First(i => i.Group == ItemGroupEnum.BaseResource).Name;
             World.Put(player.Server.World.Cargo(pilot.CurrentShip), ore, 1);
             Enter(player.Start(), "InSpaceUI (InSpaceUIViewLogic)");
-            WaitWithout(player, "== InSpaceView", "== WarpInfoView"); // the ship arrives in warp
+            player.WaitWithout("== InSpaceView", "== WarpInfoView"); // the ship arrives in warp
             return player;
         }
 
@@ -65,21 +57,21 @@ namespace Client.Tests
                 player.Do("press terminaltabcontroller Чертежи и производство");
                 player.WaitFor("_productionAndSchemesUI (ProductionAndSchemesTab)");
                 player.Do("click viewglobal CloseCurrentView");
-                WaitWithout(player, "== StationOnlyDockView", "== TerminalTabControllerView");
+                player.WaitWithout("== StationOnlyDockView", "== TerminalTabControllerView");
 
                 player.Do("click fastpanel OpenUIByName OpenMenu");
                 string menu = player.WaitFor("_fastUIItemList_0/_countBlock: \"2\""); // two jumps: 1 → 2 → 3
                 Assert.Contains("_fastUIItemList_6/Button: \"Чертежи и производство\"", menu);
                 player.Do("press menupanel Склад"); // a tab: it opens in its window
                 Assert.Contains("== ShipAndDockTabControllerView", player.WaitFor("== StorageView"));
-                WaitWithout(player, "== StorageView", "== MenuPanelView");
+                player.WaitWithout("== StorageView", "== MenuPanelView");
                 player.Do("click fastpanel OpenUIByName OpenMenu");
                 player.Do("click menupanel CloseCurrentAndOpenNewUI 0");
-                WaitWithout(player, "== StationOnlyDockView", "== ShipAndDockTabControllerView");
+                player.WaitWithout("== StationOnlyDockView", "== ShipAndDockTabControllerView");
                 player.Do("click fastpanel OpenUIByName OpenMenu");
                 player.WaitFor("MenuPanelUI (MenuPanelUIViewLogic)");
                 player.Do("click fastpanel OpenUIByName CloseMenu");
-                WaitWithout(player, "== StationOnlyDockView", "== MenuPanelView");
+                player.WaitWithout("== StationOnlyDockView", "== MenuPanelView");
 
                 // In space the terminal's production tab, the one last open, is disabled: the terminal opens its first tab.
                 player.Do("click fastpanel OpenUIByName UndockCheck");
@@ -97,7 +89,7 @@ namespace Client.Tests
                 player.Do("click fastpanel OpenUI 2");
                 player.WaitFor("MapUI (TabControllerUI)");
                 player.Do("click viewglobal CloseCurrentView");
-                WaitWithout(player, "== InSpaceView", "== MapView");
+                player.WaitWithout("== InSpaceView", "== MapView");
                 player.Do("click fastpanel OpenUI 4");
                 player.WaitFor("(AgentsAndMissionsTab)");
                 int mark = player.Screen.Length;
@@ -176,9 +168,9 @@ namespace Client.Tests
                 player.WaitFor("_stationOnlyDockUI (BaseUIViewLogic)");
                 player.Do("click fastpanel OpenUIByName OpenMenu");
                 player.Do("press menupanel Настройки");
-                WaitWithout(player, "== SettingsView", "== StationOnlyDockView");
+                player.WaitWithout("== SettingsView", "== StationOnlyDockView");
                 player.Do("click settings Back");
-                WaitWithout(player, "== StationOnlyDockView", "== SettingsView");
+                player.WaitWithout("== StationOnlyDockView", "== SettingsView");
             }
         }
 
@@ -208,12 +200,12 @@ namespace Client.Tests
                     player.WaitFor("Новое в версии 0.2.15");
                     player.Do("click aboutversion Close");
                     player.Do("click selectcharacter SelectCharacter 0");
-                    WaitWithout(player, "== FastPanelView", "_onlineStatusImage");
+                    player.WaitWithout("== FastPanelView", "_onlineStatusImage");
 
                     Process.Start("kill", "-STOP " + server.Id).WaitForExit();
                     player.WaitFor(Offline); // no ping for 5 s
                     Process.Start("kill", "-CONT " + server.Id).WaitForExit();
-                    WaitWithout(player, "== FastPanelView", "_onlineStatusImage");
+                    player.WaitWithout("== FastPanelView", "_onlineStatusImage");
                     Assert.Contains("new recconect", player.Log);
                     player.Do("click fastpanel OpenUI 1");
                     player.WaitFor("Пилот: Kira Nova");

@@ -99,9 +99,7 @@ namespace Client.Tests
                 player.WaitFor("line _routeMapObjects: 400 240 -> 496 272 -> 576 208");
 
                 player.Do("click mapsystems ClearRoute");
-                var end = DateTime.Now.AddSeconds(20);
-                while (player.WaitFor("System4 [MapSystem]").Contains("line _routeMapObjects"))
-                    Assert.True(DateTime.Now < end, "the route is still drawn");
+                player.WaitWithout("System4 [MapSystem]", "line _routeMapObjects");
                 Assert.Contains("{\"CharacterName\":\"Kira Nova\",\"Route\":[]}", File.ReadAllText(settings));
             }
         }

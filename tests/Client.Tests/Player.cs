@@ -138,6 +138,14 @@ namespace Client.Tests
             }
         }
 
+        /// <summary>Looks until the screen shows <paramref name="text"/> and no longer <paramref name="gone"/>.</summary>
+        internal void WaitWithout(string text, string gone)
+        {
+            var end = DateTime.Now.AddSeconds(20);
+            while (WaitFor(text).Contains(gone))
+                Xunit.Assert.True(DateTime.Now < end, "the screen still shows " + gone);
+        }
+
         /// <summary>Closes the open alert, as its OK button does.</summary>
         internal void CloseAlert() => Do("click alert CloseAlert");
 

@@ -47,13 +47,8 @@ namespace Client.Tests
             }
         }
 
-        /// <summary>Looks at the space screen (or the screen that shows <paramref name="look"/>) until it no longer shows <paramref name="text"/>.</summary>
-        static void WaitUntilGone(Player player, string text, string look = "== FunctionPanelView")
-        {
-            var end = DateTime.Now.AddSeconds(20);
-            while (player.WaitFor(look).Contains(text))
-                Assert.True(DateTime.Now < end, "the screen still shows \"" + text + "\"");
-        }
+        /// <summary>Looks at the space screen until it no longer shows <paramref name="text"/>.</summary>
+        static void WaitUntilGone(Player player, string text) => player.WaitWithout("== FunctionPanelView", text);
 
         /// <summary>Where the screen shows an object (`show`, "tap x y").</summary>
         static string Point(string screen, string name) =>
@@ -354,7 +349,7 @@ namespace Client.Tests
                 player.WaitFor("ItemCountUI");
                 player.Do("click itemcount Send");
                 Until(player, w => w.Cargo(Pilot(player).CurrentShip).Any(i => i.ItemName == "Food" && i.Count == 6) && Place(player).Containers.Count == 0);
-                WaitUntilGone(player, "#container_#", "Предметов: 0");
+                player.WaitWithout("Предметов: 0", "#container_#");
             }
         }
 
